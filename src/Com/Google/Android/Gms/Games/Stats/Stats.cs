@@ -1,0 +1,8 @@
+namespace Com.Google.Android.Gms.Games.Stats {
+    public interface Stats {
+        /// <summary>
+        /// Returns a pending result. The stats arrive later through its callback.
+        /// </summary>
+        Com.Google.Android.Gms.Common.Api.PendingResult<Stats_LoadPlayerStatsResultObject> loadPlayerStats(Com.Google.Android.Gms.Common.Api.GoogleApiClient arg_GoogleApiClient_1, bool arg_bool_2);
+    }
+}

@@ -1,0 +1,14 @@
+using Newtonsoft.Json;
+
+namespace drataVio.core.actions {
+    /// <summary>
+    /// Unloads the transport of the given ware type.
+    /// </summary>
+    public sealed class UnloadTransport : AbstractAction<DefaultResult> {
+        public UnloadTransport(string wareType) :
+            base("unloadTransport") {
+
+            AddField("wareType", wareType);
+        }
+    }
+}

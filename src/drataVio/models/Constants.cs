@@ -1,0 +1,580 @@
+namespace drataVio.models {
+    /// <summary>
+    /// Game rule constants from the server, cached on disk per app version. Sprite fields are
+    /// filled in locally by InitializeResources and are never serialized.
+    /// </summary>
+    public sealed class Constants : ChangeEventSource<Constants> {
+        public Constants.Game game;
+        public System.Collections.Generic.Dictionary<string, Constants.Building> buildings;
+        public System.Collections.Generic.Dictionary<string, Constants.Unit> units;
+        public System.Collections.Generic.Dictionary<int, Constants.Achievement> achievements;
+        public System.Collections.Generic.Dictionary<int, Constants.Quest> quests;
+        public int[] ranks;
+        public System.Collections.Generic.Dictionary<string, Constants.SkinItem> skinItems;
+        public System.Collections.Generic.Dictionary<string, Constants.BoosterItem> boosterItems;
+        public System.Collections.Generic.Dictionary<string, Constants.PremiumItem> premiumItems;
+        public System.Collections.Generic.Dictionary<string, Constants.DurationItem> durationItems;
+        public Constants.UnitPosition[] battlePositions;
+        public Constants.UnitPosition[] defensePositions;
+        public System.Collections.Generic.Dictionary<string, Constants.TradeWare> tradeWares;
+        public System.Collections.Generic.Dictionary<int, Constants.Outpost> outposts;
+        public System.Collections.Generic.Dictionary<int, Constants.AvatarItem> avatarItems;
+        public System.Collections.Generic.Dictionary<int, Constants.TownDecoration> townDecorations;
+        public System.Collections.Generic.Dictionary<int, System.Collections.Generic.Dictionary<string, int>> townMapLoot;
+        public int[] challengeRanks;
+        public int[][] challengeUnits;
+        public int[] challengeRankPoints;
+        public System.Collections.Generic.Dictionary<string, int>[] challengeAwards;
+        public Constants.PaymentItem[] paymentItems;
+        /// <summary>
+        /// The file name includes the app version, so a cache written by another build is not
+        /// loaded.
+        /// </summary>
+        private static readonly string SERIALIZATION_FILE = string.Concat("constants-", App.APP_VERSION, ".data");
+        private static readonly string ALL_SERIALIZATION_FILES = "constants*.data";
+        /// <summary>
+        /// Both arrays fix the display order of battleUnits and defenseUnits. Entry i of each forms
+        /// the pair listed in the two maps below.
+        /// </summary>
+        private static readonly string[] _battleUnits = new string[]{"trooper", "engineer", "support", "assault", "recon", "specops"};
+        private static readonly string[] _defenseUnits = new string[]{"trooper2", "gunner", "support2", "assault2", "sniper", "response"};
+        private static readonly System.Collections.Generic.Dictionary<string, string> _battleUnit2defenseUnit = new System.Collections.Generic.Dictionary<string, string>(){{ "trooper", "trooper2" }, { "engineer", "gunner" }, { "support", "support2" }, { "assault", "assault2" }, { "recon", "sniper" }, { "specops", "response" }};
+        private static readonly System.Collections.Generic.Dictionary<string, string> _defenseUnit2battleUnit = new System.Collections.Generic.Dictionary<string, string>(){{ "trooper2", "trooper" }, { "gunner", "engineer" }, { "support2", "support" }, { "assault2", "assault" }, { "sniper", "recon" }, { "response", "specops" }};
+        public Constants() {
+        }
+        public override Models.Types type {
+            get {
+                return Models.Types.con;
+            }
+        }
+        [Newtonsoft.Json.JsonIgnoreAttribute]
+        public System.Collections.Generic.Dictionary<string, string> battleUnit2defenseUnit {
+            get {
+                return _battleUnit2defenseUnit;
+            }
+        }
+        [Newtonsoft.Json.JsonIgnoreAttribute]
+        public System.Collections.Generic.Dictionary<string, string> defenseUnit2battleUnit {
+            get {
+                return _defenseUnit2battleUnit;
+            }
+        }
+        [Newtonsoft.Json.JsonIgnoreAttribute]
+        public Constants.Unit[] battleUnits {
+            get;
+            internal set;
+        }
+        [Newtonsoft.Json.JsonIgnoreAttribute]
+        public Constants.Unit[] defenseUnits {
+            get;
+            internal set;
+        }
+        [Newtonsoft.Json.JsonIgnoreAttribute]
+        public UnityEngine.Sprite[] groupMemberStatusIcons {
+            get;
+            internal set;
+        }
+        [Newtonsoft.Json.JsonIgnoreAttribute]
+        public System.Collections.Generic.Dictionary<int, UnityEngine.Sprite> rankIcons {
+            get;
+            internal set;
+        }
+        [Newtonsoft.Json.JsonIgnoreAttribute]
+        public System.Collections.Generic.Dictionary<string, UnityEngine.Sprite> effectIcons {
+            get;
+            internal set;
+        }
+        /// <summary>
+        /// Falls back to an empty Constants with version -1 when no cache file loads, so
+        /// MaybeUpdate will ignore it.
+        /// </summary>
+        public static Constants TryReadFromFile() {
+            Constants a = new drataVio.core.FileSerializer<Constants>().Load(SERIALIZATION_FILE);
+            if (a == null) {
+                return new Constants();
+            }
+            return a;
+        }
+        public void SaveToFile() {
+            // The wildcard pattern lets the serializer handle constants files other than the
+            // current one.
+            new drataVio.core.FileSerializer<Constants>().SaveOne(SERIALIZATION_FILE, ALL_SERIALIZATION_FILES, this);
+        }
+        /// <summary>
+        /// Throws KeyNotFoundException for a rank that has no icon loaded.
+        /// </summary>
+        public UnityEngine.Sprite GetRankSprite(int rank) {
+            return rankIcons[rank];
+        }
+        /// <summary>
+        /// Rebuilds the ordered unit arrays after JSON load. Join keeps the order of the type lists
+        /// and silently skips types missing from units.
+        /// </summary>
+        [System.Runtime.Serialization.OnDeserializedAttribute]
+        private void OnDeserialized(System.Runtime.Serialization.StreamingContext ctx) {
+            battleUnits = System.Linq.Enumerable.ToArray<Constants.Unit>(System.Linq.Enumerable.Join<string, Constants.Unit, string, Constants.Unit>((System.Collections.Generic.IEnumerable<string>)_battleUnits, (System.Collections.Generic.IEnumerable<Constants.Unit>)units.Values, new System.Func<string, string>((string type) => {
+                return type;
+            } ), new System.Func<Constants.Unit, string>((Constants.Unit u) => {
+                return u.type;
+            } ), new System.Func<string, Constants.Unit, Constants.Unit>((string type, Constants.Unit u) => {
+                return u;
+            } )));
+            defenseUnits = System.Linq.Enumerable.ToArray<Constants.Unit>(System.Linq.Enumerable.Join<string, Constants.Unit, string, Constants.Unit>((System.Collections.Generic.IEnumerable<string>)_defenseUnits, (System.Collections.Generic.IEnumerable<Constants.Unit>)units.Values, new System.Func<string, string>((string type) => {
+                return type;
+            } ), new System.Func<Constants.Unit, string>((Constants.Unit u) => {
+                return u.type;
+            } ), new System.Func<string, Constants.Unit, Constants.Unit>((string type, Constants.Unit u) => {
+                return u;
+            } )));
+        }
+        /// <summary>
+        /// Must run after deserialization and after ResourceHolder is filled. Any sprite key that
+        /// has no matching constant throws KeyNotFoundException.
+        /// </summary>
+        public void InitializeResources() {
+            foreach (System.Collections.Generic.KeyValuePair<string, UnityEngine.Sprite> a in global::scene.ResourceHolder.unitIconsNamed) {
+                units[a.Key].typeIcon = a.Value;
+                // The defense counterpart shares the icon of its battle unit, so every key in
+                // unitIconsNamed must be a battle unit type.
+                units[_battleUnit2defenseUnit[a.Key]].typeIcon = a.Value;
+            }
+            foreach (System.Collections.Generic.KeyValuePair<string, UnityEngine.Sprite> d in global::scene.ResourceHolder.buildingsNamed) {
+                buildings[d.Key].image = d.Value;
+                string f = buildings[d.Key].resource;
+                if (!string.IsNullOrEmpty(f)) {
+                    // Production buildings show the resource icon and its "Depot" variant, storage
+                    // buildings only the depot. Other classes use the icon named after the
+                    // building.
+                    if (buildings[d.Key].clazz == "production") {
+                        buildings[d.Key].primaryEffectIcon = global::scene.ResourceHolder.resourcesNamed[f];
+                        buildings[d.Key].secondaryEffectIcon = global::scene.ResourceHolder.resourcesNamed[f + "Depot"];
+                    } else if (buildings[d.Key].clazz == "storage") {
+                        buildings[d.Key].primaryEffectIcon = global::scene.ResourceHolder.resourcesNamed[f + "Depot"];
+                    } else {
+                        buildings[d.Key].primaryEffectIcon = global::scene.ResourceHolder.resourcesNamed[d.Key];
+                    }
+                }
+            }
+            foreach (Constants.Building g in buildings.Values) {
+                g.icon = global::scene.ResourceHolder.buildingIconsNamed[g.type];
+            }
+            rankIcons = new System.Collections.Generic.Dictionary<int, UnityEngine.Sprite>(global::scene.ResourceHolder.ranksNamed.Count);
+            foreach (System.Collections.Generic.KeyValuePair<int, UnityEngine.Sprite> k in global::scene.ResourceHolder.ranksNamed) {
+                rankIcons.Add(k.Key, k.Value);
+            }
+            // Sets the battle unit icons again; this repeats the first loop and leaves defense
+            // units unchanged.
+            foreach (System.Collections.Generic.KeyValuePair<string, UnityEngine.Sprite> m in global::scene.ResourceHolder.unitIconsNamed) {
+                units[m.Key].typeIcon = m.Value;
+            }
+            foreach (System.Collections.Generic.KeyValuePair<string, UnityEngine.Sprite> p in global::scene.ResourceHolder.boosterIconsNamed) {
+                boosterItems[p.Key].icon = p.Value;
+            }
+            // Index order is online, offline, applicant; callers index this array by that status.
+            groupMemberStatusIcons = new UnityEngine.Sprite[]{global::scene.ResourceHolder.groupMemberStatusNamed["online"], global::scene.ResourceHolder.groupMemberStatusNamed["offline"], global::scene.ResourceHolder.groupMemberStatusNamed["applicant"]};
+            foreach (Constants.PremiumItem r in premiumItems.Values) {
+                r.icon = global::scene.ResourceHolder.premiumIconsNamed[r.type];
+            }
+            foreach (Constants.DurationItem t in durationItems.Values) {
+                t.icon = global::scene.ResourceHolder.durationIconsNamed[t.type];
+            }
+            foreach (Constants.SkinItem v in skinItems.Values) {
+                v.image = global::scene.ResourceHolder.skinImagesNamed[v.type];
+                v.icon = global::scene.ResourceHolder.skinIconsNamed[v.type];
+            }
+        }
+        [System.Serializable]
+        public sealed class Game {
+            /// <summary>
+            /// Defaults to 211 when the server JSON leaves gameID out.
+            /// </summary>
+            public int gameID = 211;
+            public int sectorChangeCoins;
+            public int duelChangeCoins;
+            public int nextJobCoins;
+            public int hofGroupsCoinsFirst;
+            public int hofGroupsCoinsSecond;
+            public int hofGroupsCoinsThird;
+            public int hofGroupsCoinsTopTen;
+            public int hofUsersCoinsFirst;
+            public int hofUsersCoinsSecond;
+            public int hofUsersCoinsThird;
+            public int hofUsersCoinsTopTen;
+            public int happeningCoinsFirst;
+            public int happeningCoinsSecond;
+            public int happeningCoinsThird;
+            public int happeningCoinsTopTen;
+            public int videoCoins;
+            public int groupWarMaxDuration;
+            public int groupWarMaxPoints;
+            public int groupWarTickSeconds;
+            public int revengeSeconds;
+            public int resetAllTrainingCoins;
+            public int resetUnitTrainingCoins;
+            public int maxSkillPower;
+            public int maxSkillHealth;
+            public int maxSkillMedEvac;
+            public string androidAppStore;
+            public string iosAppStore;
+            public string wpAppStore;
+            public Game() {
+            }
+            [Newtonsoft.Json.JsonIgnoreAttribute]
+            public string storeUrl {
+                // Any platform other than Android gets the iOS store link, including wpAppStore
+                // platforms.
+                get {
+                    UnityEngine.RuntimePlatform a = UnityEngine.Application.platform;
+                    if (a == UnityEngine.RuntimePlatform.Android) {
+                        return androidAppStore;
+                    }
+                    return iosAppStore;
+                }
+            }
+        }
+        [System.Serializable]
+        public sealed class Building {
+            public string type;
+            public int maxLevel;
+            public string clazz = string.Empty;
+            public string resource = string.Empty;
+            public Building() {
+            }
+            [Newtonsoft.Json.JsonIgnoreAttribute]
+            public UnityEngine.Sprite image {
+                get;
+                internal set;
+            }
+            [Newtonsoft.Json.JsonIgnoreAttribute]
+            public UnityEngine.Sprite icon {
+                get;
+                internal set;
+            }
+            [Newtonsoft.Json.JsonIgnoreAttribute]
+            public UnityEngine.Sprite primaryEffectIcon {
+                get;
+                internal set;
+            }
+            [Newtonsoft.Json.JsonIgnoreAttribute]
+            public UnityEngine.Sprite secondaryEffectIcon {
+                get;
+                internal set;
+            }
+        }
+        [System.Serializable]
+        public sealed class Unit {
+            public string type;
+            public string clazz;
+            public drataVio.models.types.Ware costs;
+            public int mainLevel;
+            public int duration;
+            public int health;
+            public System.Collections.Generic.Dictionary<string, int> power;
+            public Unit() {
+            }
+            [Newtonsoft.Json.JsonIgnoreAttribute]
+            public UnityEngine.Sprite typeIcon {
+                get;
+                internal set;
+            }
+            [Newtonsoft.Json.JsonIgnoreAttribute]
+            public UnityEngine.Sprite image {
+                get;
+                internal set;
+            }
+            public UnityEngine.Sprite GetSkinnedImage(Constants.SkinItem skin) {
+                return global::scene.ResourceHolder.unitsNamed[type];
+            }
+            public bool IsUnlocked() {
+                return Models.town.buildings["main"].level >= mainLevel;
+            }
+            public string GetTitle() {
+                return Models.i18n.Get("units_" + type + "_name");
+            }
+            public double GetDuration() {
+                // With the "timeUnits" premium, duration is scaled by 1 plus effect/100. For
+                // example, 600 with effect -20 gives 480.
+                return Models.user.premiumItems.ContainsKey("timeUnits") ? duration * (1.0 + 0.01 * Models.con.premiumItems["timeUnits"].effects["time.units"]) : duration;
+            }
+        }
+        [System.Serializable]
+        public sealed class Achievement {
+            public int acvID;
+            public string clazz;
+            public string category;
+            public string type;
+            public string subtype;
+            public int[] stages;
+            public int[] scores;
+            public int[] coinRewards;
+            public Achievement() {
+            }
+            public string GetTitle() {
+                return Models.i18n.Get("acv_" + acvID + "_title");
+            }
+            /// <summary>
+            /// The stage is clamped to the range 1 to stages.Length. A text keyed by the stage
+            /// value is preferred over the generic one.
+            /// </summary>
+            public string GetDescription(int stage) {
+                string a = "acv_" + acvID + "_text";
+                if (stage < 1) {
+                    stage = 1;
+                }
+                if (stage > stages.Length) {
+                    stage = stages.Length;
+                }
+                int b = stages[stage - 1];
+                string d = b.ToString("N0");
+                string e = Models.i18n.TryGet(a + "_" + b, new object[]{"stageNum", d});
+                return e ?? Models.i18n.Get(a, new object[]{"stageNum", d});
+            }
+            public int GetReward(int stage) {
+                // A single entry applies to every stage. Otherwise the index is the stage itself,
+                // not stage-1 as in GetDescription.
+                int a = coinRewards.Length == 1 ? coinRewards[0] : coinRewards[stage];
+                return a;
+            }
+            public int GetScore(int stage) {
+                int a = scores.Length == 1 ? scores[0] : scores[stage];
+                return a;
+            }
+            public string GetScoreText(int stage) {
+                int a = GetScore(stage);
+                return a.ToString("N0") + " " + (a == 1 ? Models.i18n.Get("acv.points.sg") : Models.i18n.Get("acv.points.pl"));
+            }
+            public UnityEngine.Sprite GetIcon() {
+                return global::scene.ResourceHolder.achievementsNamed[acvID];
+            }
+        }
+        [System.Serializable]
+        public sealed class Quest {
+            public int questID;
+            public int iconID;
+            public bool isDaily;
+            public int trackSort;
+            public Constants.Quest.QuestReward reward;
+            public Quest() {
+            }
+            public string GetTitle() {
+                return Models.i18n.Get("quest." + questID);
+            }
+            public UnityEngine.Sprite GetIcon() {
+                return global::scene.ResourceHolder.questsNamed[iconID];
+            }
+            public sealed class QuestReward {
+                public string clazz;
+                public string type;
+                public float amount;
+                public QuestReward() {
+                }
+            }
+        }
+        public sealed class SkinItem {
+            public string type;
+            public int coin;
+            public System.Collections.Generic.Dictionary<string, double> effects;
+            public int sort;
+            public SkinItem() {
+            }
+            [Newtonsoft.Json.JsonIgnoreAttribute]
+            public System.Collections.Generic.Dictionary<string, UnityEngine.Sprite> effectIcons {
+                get;
+                internal set;
+            }
+            [Newtonsoft.Json.JsonIgnoreAttribute]
+            public UnityEngine.Sprite image {
+                get;
+                internal set;
+            }
+            [Newtonsoft.Json.JsonIgnoreAttribute]
+            public UnityEngine.Sprite icon {
+                get;
+                internal set;
+            }
+        }
+        public sealed class BoosterItem {
+            public string type;
+            public int charges;
+            public int coin;
+            public System.Collections.Generic.Dictionary<string, double> effects;
+            public BoosterItem() {
+            }
+            [Newtonsoft.Json.JsonIgnoreAttribute]
+            public string title {
+                get {
+                    return Models.i18n.Get("booster_" + type + "_title");
+                }
+            }
+            [Newtonsoft.Json.JsonIgnoreAttribute]
+            public string description {
+                get {
+                    return Models.i18n.Get("booster_" + type + "_description");
+                }
+            }
+            [Newtonsoft.Json.JsonIgnoreAttribute]
+            public UnityEngine.Sprite icon {
+                get;
+                internal set;
+            }
+        }
+        public sealed class PremiumItem {
+            public string type;
+            public int coin;
+            public System.Collections.Generic.Dictionary<string, double> effects;
+            public int sort;
+            public PremiumItem() {
+            }
+            [Newtonsoft.Json.JsonIgnoreAttribute]
+            public UnityEngine.Sprite icon {
+                get;
+                internal set;
+            }
+        }
+        public sealed class DurationItem {
+            public string type;
+            public int duration;
+            public int coin;
+            public int sort;
+            public DurationItem() {
+            }
+            [Newtonsoft.Json.JsonIgnoreAttribute]
+            public UnityEngine.Sprite icon {
+                get;
+                internal set;
+            }
+        }
+        public sealed class UnitPosition {
+            public int position;
+            public double effectValue;
+            public UnitPosition() {
+            }
+        }
+        public sealed class TradeWare {
+            public int risk;
+            public int revenue;
+            public double average;
+            public TradeWare() {
+            }
+        }
+        public class Outpost {
+            public int outpostID;
+            public string name;
+            public int duration;
+            public int speed;
+            public Outpost() {
+            }
+        }
+        public class AvatarItem {
+            public int id;
+            public string sex;
+            public string slot;
+            public int slotID;
+            public string name;
+            public int price;
+            public System.Nullable<System.DateTime> dtStart;
+            public System.Nullable<System.DateTime> dtEnd;
+            public AvatarItem() {
+            }
+            public bool Equals(Constants.AvatarItem item) {
+                return id == item.id;
+            }
+            public override string ToString() {
+                return sex + "." + slot + "." + slotID;
+            }
+            /// <summary>
+            /// A price of -1 marks an item as not for sale. The start and end bounds are each
+            /// optional and are compared with server time.
+            /// </summary>
+            public bool IsBuyable() {
+                if (price == -1) {
+                    return false;
+                }
+                if (dtStart.HasValue && App.ServerNow < dtStart.Value) {
+                    return false;
+                }
+                if (dtEnd.HasValue && App.ServerNow > dtEnd.Value) {
+                    return false;
+                }
+                return true;
+            }
+            /// <summary>
+            /// Items the user already owns cost 0.
+            /// </summary>
+            public int GetUserPrice() {
+                if (Models.user.avatarItems.ContainsKey(id)) {
+                    return 0;
+                }
+                return price;
+            }
+        }
+        public class TownDecoration {
+            public int id;
+            public int position;
+            public string currency;
+            public int price;
+            public System.Collections.Generic.Dictionary<string, int> wares;
+            public TownDecoration() {
+            }
+            public string GetName() {
+                return Models.i18n.Get("townDecoration_" + id + "_name");
+            }
+        }
+        public class PaymentItem {
+            public string productID;
+            public System.Collections.Generic.Dictionary<string, string> prices;
+            public PaymentItem() {
+            }
+            public string GetPriceByCurrency(string currency) {
+                string a;
+                // Falls back to the USD price; throws if USD is also missing.
+                return prices.TryGetValue(currency, out a) ? a : prices["USD"];
+            }
+        }
+        /// <summary>
+        /// Sector ID ranges. Town and group war ranges include both ends; the transport and outpost
+        /// checks exclude both ends, so 600, 699, 700 and 799 match neither.
+        /// </summary>
+        public static class Sector {
+            public const int TOWN_SECTOR_START_ID = 0;
+            public const int TOWN_SECTOR_END_ID = 9;
+            public const int GROUPWAR_SECTOR_START_ID = 200;
+            public const int GROUPWAR_SECTOR_END_ID = 209;
+            public const int HALLOWEEN_BOSS_SECTOR_ID = 300;
+            public const int DUEL_SECTOR_ID = 500;
+            public const int REVENGE_SECTOR_ID = 501;
+            public const int TRANSPORT_SECTOR_START_ID = 600;
+            public const int TRANSPORT_SECTOR_END_ID = 699;
+            public const int OUTPOST_SECTOR_START_ID = 700;
+            public const int OUTPOST_SECTOR_END_ID = 799;
+            public const int CHALLENGE_SECTOR_START_ID = 1000;
+            /// <summary>
+            /// Has no upper bound: every ID of 1000 or more counts as a challenge.
+            /// </summary>
+            public static bool IsChallenge(int sectorID) {
+                return sectorID >= CHALLENGE_SECTOR_START_ID;
+            }
+            public static bool IsGroupWar(int sectorID) {
+                return sectorID >= GROUPWAR_SECTOR_START_ID && sectorID <= GROUPWAR_SECTOR_END_ID;
+            }
+            public static bool IsRevenge(int sectorID) {
+                return sectorID == REVENGE_SECTOR_ID;
+            }
+            public static bool IsDuel(int sectorID) {
+                return sectorID == DUEL_SECTOR_ID;
+            }
+            public static bool IsTown(int sectorID) {
+                return sectorID >= TOWN_SECTOR_START_ID && sectorID <= TOWN_SECTOR_END_ID;
+            }
+            public static bool IsTransport(int sectorID) {
+                return sectorID > TRANSPORT_SECTOR_START_ID && sectorID < TRANSPORT_SECTOR_END_ID;
+            }
+            public static bool IsOutpost(int sectorID) {
+                return sectorID > OUTPOST_SECTOR_START_ID && sectorID < OUTPOST_SECTOR_END_ID;
+            }
+            public static bool IsHalloweenBoss(int sectorID) {
+                return sectorID == HALLOWEEN_BOSS_SECTOR_ID;
+            }
+        }
+    }
+}

@@ -1,0 +1,32 @@
+namespace drataVio.models.chat {
+    internal class ChatHistory {
+        public const int MAX_ENTRIES = 50;
+        /// <summary>
+        /// FIFO buffer holding at most MAX_ENTRIES messages. The oldest message is dropped when the
+        /// 51st arrives.
+        /// </summary>
+        private readonly System.Collections.Generic.Queue<Message> messages = new System.Collections.Generic.Queue<Message>(50);
+        public ChatHistory() {
+        }
+        public void AddMessage(Message msg) {
+            messages.Enqueue(msg);
+            if (messages.Count > MAX_ENTRIES) {
+                messages.Dequeue();
+            }
+        }
+        public System.Collections.Generic.IEnumerable<Message> GetAllMessages() {
+            // Returns the live queue rather than a copy; enumerating it while a message is added
+            // will throw.
+            return messages;
+        }
+        public System.Collections.Generic.IEnumerable<Message> GetLastMessages(int num) {
+            return global::drataVio.core.Extensions.TakeLast<Message>(messages, num);
+        }
+        public int GetMaxMessageID() {
+            // An empty channel yields 0 through DefaultIfEmpty, where Max would otherwise throw.
+            return System.Linq.Enumerable.Max(System.Linq.Enumerable.DefaultIfEmpty<int>(System.Linq.Enumerable.Select<Message, int>((System.Collections.Generic.IEnumerable<Message>)messages, new System.Func<Message, int>((Message m) => {
+                return m.messageID;
+            } ))));
+        }
+    }
+}

@@ -1,0 +1,175 @@
+using battle;
+using Facebook.Unity;
+using drataVio.animations;
+using drataVio.audio;
+using drataVio.client;
+using drataVio.core;
+using drataVio.core.actions;
+using drataVio.core.enums;
+using drataVio.core.model;
+using drataVio.scene.npcconvoy;
+using drataVio.store;
+using drataVio.store.purchases;
+using drataVio.utils;
+using scene;
+using scene.background;
+using scene.battle;
+using scene.login;
+using scene.ui;
+using scene.ui.community;
+using scene.ui.confirmation;
+using scene.ui.customize;
+using scene.ui.mediator;
+using scene.ui.rune;
+using scene.ui.store;
+using UnityEngine;
+
+namespace drataVio.town
+{
+    public class GroupWarTownCameraController : ACameraController
+    {
+        /// <summary>
+        /// Start, middle and end poses the battle camera is set to or panned between; the start
+        /// pose is also applied on init.
+        /// </summary>
+        public static readonly CameraState STATE_BATTLE_START = new CameraState(new Vector3(0, 0, 0), Quaternion.Euler(0f, 000f, 0f), 50, 0.8f);
+        public static readonly CameraState STATE_BATTLE_MIDDLE = new CameraState(new Vector3(3.67f, 3.5f, 0f), Quaternion.Euler(-6.4f, -7.25f, 4.5f), 35, 0.4f);
+        public static readonly CameraState STATE_BATTLE_END = new CameraState(new Vector3(17.16f, 17.58f, 14.38f), Quaternion.Euler(4.3f, -27f, 16.4f), 30, 1f);
+    }
+
+    public class GroupWarTownController : AView
+    {
+        public GroupWarTownCameraController cameraController;
+        public GroupWarBattleController battleController;
+        public GameObject standaloneFX;
+
+        /// <summary>
+        /// Hides the standalone effects and snaps the camera to the battle start pose before any
+        /// state is entered.
+        /// </summary>
+        protected override void DoInit()
+        {
+            standaloneFX.SetActive(false);
+            cameraController.SetState(GroupWarTownCameraController.STATE_BATTLE_START);
+        }
+
+        public override ACameraController GetCamera()
+        {
+            return cameraController;
+        }
+
+        public ABattleController GetBattle()
+        {
+            return battleController;
+        }
+
+        /// <summary>
+        /// Shared base for this town's battle states; the view is cast from the group war
+        /// controller registered for this town.
+        /// </summary>
+        public abstract class BaseState : AViewState
+        {
+            protected readonly GroupWarTownController groupWar;
+
+            protected BaseState(CameraState cameraState) : base(Controllers.groupWar, cameraState)
+            {
+                groupWar = view as GroupWarTownController;
+            }
+
+            /// <summary>
+            /// Hides the window and fullscreen layers so the battle has the screen to itself.
+            /// </summary>
+            protected void PrepareBattle()
+            {
+                prefabs.Window.HideSilently();
+                prefabs.Fullscreen.Hide();
+            }
+
+            /// <summary>
+            /// Hides both battle views, removes all units, then brings back feedback; every exit
+            /// from a battle state ends here.
+            /// </summary>
+            protected void UnprepareBattle()
+            {
+                groupWar.battleController.HideViews();
+                groupWar.battleController.Clear();
+                prefabs.Feedback.Show();
+            }
+        }
+
+        public sealed class BattleStartState : BaseState
+        {
+            private readonly BattleTargetModel _target;
+
+            public BattleStartState(BattleTargetModel target) : base(GroupWarTownCameraController.STATE_BATTLE_START)
+            {
+                _target = target;
+            }
+
+            /// <summary>
+            /// Holds no mutable state beyond its constructor data, so the instance itself serves as
+            /// its snapshot.
+            /// </summary>
+            public override IViewState MakeSnapshot()
+            {
+                return this;
+            }
+
+            protected override void DoEnter(IViewState origin)
+            {
+                PrepareBattle();
+                UiController.headUpDisplay.Show(HUDView.START);
+                groupWar.battleController.ShowStart().SetData(_target);
+            }
+
+            /// <summary>
+            /// Going straight on to playback keeps the prepared screen and units; any other target
+            /// tears the battle down.
+            /// </summary>
+            protected override void DoLeave(IViewState target)
+            {
+                if (!(target is BattlePlayState))
+                {
+                    UnprepareBattle();
+                }
+            }
+        }
+
+        public sealed class BattlePlayState : BaseState
+        {
+            private readonly GetBattleInfo.Result _result;
+
+            public BattlePlayState(GetBattleInfo.Result result) : base(GroupWarTownCameraController.STATE_BATTLE_START)
+            {
+                _result = result;
+            }
+
+            public override IViewState MakeSnapshot()
+            {
+                return this;
+            }
+
+            /// <summary>
+            /// Coming from the intro, the screen is already prepared, so preparing is skipped to
+            /// avoid hiding layers twice.
+            /// </summary>
+            protected override void DoEnter(IViewState origin)
+            {
+                if (!(origin is BattleStartState))
+                {
+                    PrepareBattle();
+                }
+                UiController.headUpDisplay.Show(HUDView.PLAY);
+                groupWar.battleController.ShowPlay().SetData(_result);
+            }
+
+            /// <summary>
+            /// Playback always tears down on leave, whatever the next state is.
+            /// </summary>
+            protected override void DoLeave(IViewState target)
+            {
+                UnprepareBattle();
+            }
+        }
+    }
+}

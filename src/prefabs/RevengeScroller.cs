@@ -1,0 +1,10 @@
+using UnityEngine;
+using drataVio.core.actions;
+using drataVio.models.profiles;
+
+namespace prefabs {
+
+    public class RevengeScroller : InfiniteScroller<GetPossibleRevenges.RevengeEntry>
+    {
+    }
+}

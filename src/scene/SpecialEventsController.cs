@@ -1,0 +1,56 @@
+using drataVio.models;
+using UnityEngine;
+
+namespace scene
+{
+    public class SpecialEventsController : MonoBehaviour
+    { 
+        public XmasHandler xmas;
+        public HalloweenHandler halloween;
+
+        User.XmasEvent _xmas;
+        User.HalloweenEvent _hw;
+
+        void Start()
+        {
+            ChangeEventSource<User>.Changed += OnUserChanged;
+		}
+
+        /// <summary>
+        /// Passes the user's event data to its handler on every user change. Only the Christmas
+        /// event is forwarded here.
+        /// </summary>
+        void OnUserChanged()
+        {
+            SetXmas(Models.user.xmasEvent);
+        }
+
+        void SetXmas(User.XmasEvent e)
+        {
+            xmas.SetData(e);
+
+            if (_xmas != e)
+            {
+                _xmas = e;
+            }
+        }
+        
+        void SetHalloween(User.HalloweenEvent e)
+        {
+            halloween.SetData(e);
+
+            if (_hw != e)
+            {
+                _hw = e;
+            }
+        }
+
+        /// <summary>
+        /// Hides the Christmas display while the intro runs, then restores the last known event.
+        /// </summary>
+        public void PrepareForIntro(bool introRunning)
+        {
+            xmas.SetData(introRunning ? null : _xmas);
+        }
+   }
+}
