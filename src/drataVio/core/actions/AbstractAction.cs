@@ -5,7 +5,6 @@ using drataVio.core.caching;
 using drataVio.models;
 using drataVio.models.payment;
 using drataVio.models.profiles;
-using SocketIO;
 using UnityEngine.UI;
 using Unity.IO.Compression;
 using drataVio.core.serverEvent;

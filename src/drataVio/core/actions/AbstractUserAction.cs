@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using drataVio.prefabs;
-using SocketIO;
 using UnityEngine.UI;
 
 namespace drataVio.core.actions {

@@ -1,5 +1,4 @@
 using drataVio.prefabs;
-using SocketIO;
 using UnityEngine.UI;
 
 namespace drataVio.core.actions {

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using SocketIO;
 
 namespace drataVio.core.actions {
 /// <summary>
