@@ -12,7 +12,7 @@ using drataVio.core.actions;
 namespace drataVio {
     public class Request : MonoBehaviour { 
 
-        public static readonly Uri BASE_URL = new Uri("https://app.example");
+        public static readonly Uri BASE_URL = new Uri(Environment.GetEnvironmentVariable("GAME_SERVER_URL") ?? "https://app.example");
         public static readonly Uri PAYMENT_BASE_URL = new Uri("https://pay.example");
         public static readonly TimeSpan REQUEST_SLOW = TimeSpan.FromSeconds(2);
         public static readonly TimeSpan REQUEST_TIMEOUT = TimeSpan.FromSeconds(30);
