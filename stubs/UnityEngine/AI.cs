@@ -1,0 +1,64 @@
+// Stands in for the engine's navigation (UnityEngine.AI) and audio mixer (UnityEngine.Audio). The agent walks a straight
+// line to its destination at its speed, as if the ground were open.
+using System.Collections.Generic;
+
+namespace UnityEngine.AI
+{
+    public sealed class NavMeshAgent : Behaviour
+    {
+        static readonly List<NavMeshAgent> _enabled = new List<NavMeshAgent>();
+
+        public float speed { get; set; } = 3.5f;
+        public float stoppingDistance { get; set; }
+        public bool hasPath { get; private set; }
+        public bool pathPending => false;
+        public Vector3 destination { get; set; }
+        public float remainingDistance => hasPath ? Vector3.Distance(transform.position, destination) : 0f;
+
+        public bool SetDestination(Vector3 target)
+        {
+            destination = target;
+            hasPath = true;
+            return true;
+        }
+
+        public bool Warp(Vector3 newPosition)
+        {
+            transform.position = newPosition;
+            ResetPath();
+            return true;
+        }
+
+        public void ResetPath() => hasPath = false;
+        public void CompleteOffMeshLink() { }
+
+        void OnEnable() => _enabled.Add(this);
+        void OnDisable() => _enabled.Remove(this);
+
+        // After Update each frame: a step toward the destination, stopping at the stopping distance.
+        internal static void StepAll()
+        {
+            foreach (var a in _enabled.ToArray())
+            {
+                if (!a.hasPath) continue;
+                var pos = a.transform.position;
+                var to = a.destination - pos;
+                float step = Mathf.Min(a.speed * Time.deltaTime, Mathf.Max(0f, to.magnitude - a.stoppingDistance));
+                if (step <= 0f) continue;
+                a.transform.position = pos + to.normalized * step;
+                a.transform.rotation = Quaternion.LookRotation(new Vector3(to.x, 0f, to.z));
+            }
+        }
+    }
+}
+
+namespace UnityEngine.Audio
+{
+    public sealed class AudioMixer : Object
+    {
+        readonly Dictionary<string, float> _values = new Dictionary<string, float>();
+
+        public bool SetFloat(string name, float value) { _values[name] = value; return true; }
+        public bool GetFloat(string name, out float value) => _values.TryGetValue(name, out value);
+    }
+}
