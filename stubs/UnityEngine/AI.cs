@@ -6,7 +6,7 @@ namespace UnityEngine.AI
 {
     public sealed class NavMeshAgent : Behaviour
     {
-        static readonly List<NavMeshAgent> _enabled = new List<NavMeshAgent>();
+        static readonly List<NavMeshAgent> _walking = new List<NavMeshAgent>();
 
         public float speed { get; set; } = 3.5f;
         public float stoppingDistance { get; set; }
@@ -32,13 +32,13 @@ namespace UnityEngine.AI
         public void ResetPath() => hasPath = false;
         public void CompleteOffMeshLink() { }
 
-        void OnEnable() => _enabled.Add(this);
-        void OnDisable() => _enabled.Remove(this);
+        void OnEnable() => _walking.Add(this);
+        void OnDisable() => _walking.Remove(this);
 
         // After Update each frame: a step toward the destination, stopping at the stopping distance.
         internal static void StepAll()
         {
-            foreach (var a in _enabled.ToArray())
+            foreach (var a in _walking.ToArray())
             {
                 if (!a.hasPath) continue;
                 var pos = a.transform.position;

@@ -90,7 +90,12 @@ namespace UnityEngine
                 if (!more)
                 {
                     c._stack.Pop();
-                    if (c._stack.Count == 0) { Stop(c); return; }
+                    if (c._stack.Count == 0)
+                    {
+                        Stop(c);
+                        foreach (var waiting in _running.ToArray()) if (waiting._wait == c) Step(waiting);
+                        return;
+                    }
                     continue;
                 }
                 var y = top.Current;

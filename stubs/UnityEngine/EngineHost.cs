@@ -95,7 +95,6 @@ namespace UnityEngine
         }
 
         internal static void RemoveRoot(GameObject go) => _roots.Remove(go);
-        internal static int RootIndex(GameObject go) => _roots.Where(r => r._scene == go._scene).ToList().IndexOf(go);
         internal static IEnumerable<GameObject> LiveRoots() => _roots.Where(r => !r._asset && !r._destroyed);
         internal static IEnumerable<GameObject> AllRoots() => _roots.Where(r => !r._destroyed);
         internal static IEnumerable<GameObject> LiveObjects(bool includeInactive) =>

@@ -23,10 +23,7 @@ namespace UnityEngine.EventSystems
         public Vector2 position { get; set; }
     }
 
-    public struct RaycastResult
-    {
-        public GameObject gameObject { get; set; }
-    }
+    public struct RaycastResult { }
 
     public class EventSystem : UIBehaviour
     {

@@ -13,7 +13,6 @@ namespace UnityEngine.Events
         [NonSerialized] internal List<Delegate> _calls = new List<Delegate>();
 
         public void RemoveAllListeners() => _calls.Clear();
-        public int GetPersistentEventCount() => 0;
     }
 
     [Serializable]

@@ -113,9 +113,5 @@ namespace UnityEngine
             }
             return World.LiveObjects(false).FirstOrDefault(g => g.name == name);
         }
-
-        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
-        public static GameObject FindGameObjectWithTag(string tag) => World.LiveObjects(false).FirstOrDefault(g => g.tag == tag);
-        public static GameObject[] FindGameObjectsWithTag(string tag) => World.LiveObjects(false).Where(g => g.tag == tag).ToArray();
     }
 }

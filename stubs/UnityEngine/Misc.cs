@@ -13,12 +13,8 @@ namespace UnityEngine
 
     public class Material : Object
     {
-        public Material(Shader shader) { this.shader = shader; }
-        public Material(Material source) { shader = source.shader; color = source.color; }
-        public Shader shader { get; set; }
         public Color color { get; set; } = Color.white;
         public void SetTextureOffset(string name, Vector2 value) => _offsets[name] = value;
-        public Vector2 GetTextureOffset(string name) => _offsets.TryGetValue(name, out var v) ? v : Vector2.zero;
         readonly Dictionary<string, Vector2> _offsets = new Dictionary<string, Vector2>();
     }
 
@@ -27,8 +23,7 @@ namespace UnityEngine
         Material[] _materials = new Material[0];
 
         public bool enabled { get; set; } = true;
-        public Material sharedMaterial { get => _materials.FirstOrDefault(); set => _materials = new[] { value }; }
-        public Material material { get => sharedMaterial; set => sharedMaterial = value; }
+        public Material material { get => _materials.FirstOrDefault(); set => _materials = new[] { value }; }
         public Material[] sharedMaterials { get => _materials; set => _materials = value; }
         public Material[] materials { get => _materials; set => _materials = value; }
 
@@ -61,13 +56,16 @@ namespace UnityEngine
     public sealed class MeshFilter : Component
     {
         public Mesh mesh { get; set; }
-        public Mesh sharedMesh { get => mesh; set => mesh = value; }
     }
 
     public sealed class Camera : Behaviour
     {
-        public static Camera main =>
-            World.LiveObjects(false).Where(g => g.tag == "MainCamera").Select(g => g.GetComponent<Camera>()).FirstOrDefault(c => c != null && c.enabled);
+        static readonly List<Camera> _active = new List<Camera>();
+
+        public static Camera main => _active.FirstOrDefault(c => c.CompareTag("MainCamera"));
+
+        void OnEnable() => _active.Add(this);
+        void OnDisable() => _active.Remove(this);
 
         public float fieldOfView { get; set; } = 60f;
         public int cullingMask { get; set; } = -1;
@@ -202,16 +200,7 @@ namespace UnityEngine
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask) { hitInfo = default; return false; }
     }
 
-    public sealed class Light : Behaviour
-    {
-        public Color color { get; set; } = Color.white;
-        public float intensity { get; set; } = 1f;
-    }
-
-    public sealed class AudioClip : Object
-    {
-        public float length { get; set; }
-    }
+    public sealed class AudioClip : Object { }
 
     public sealed class AudioSource : Behaviour
     {
@@ -231,6 +220,7 @@ namespace UnityEngine
     public sealed class ParticleSystem : Component
     {
         public Color startColor { get; set; } = Color.white;
+        public float time { get; set; }
         public bool isPlaying { get; private set; }
         public void Play() => isPlaying = true;
         public void Stop() => isPlaying = false;
@@ -258,11 +248,8 @@ namespace UnityEngine
 
     public struct AnimatorStateInfo
     {
-        public int fullPathHash { get; set; }
         public int shortNameHash { get; set; }
-        public float normalizedTime { get; set; }
-        public float length { get; set; }
-        public bool IsName(string name) => Animator.StringToHash(name) == shortNameHash || Animator.StringToHash(name) == fullPathHash;
+        public bool IsName(string name) => Animator.StringToHash(name) == shortNameHash;
     }
 
     // Keeps parameters and the state last played; no state machine runs.
@@ -272,7 +259,6 @@ namespace UnityEngine
         int _state;
 
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }
-        public float speed { get; set; } = 1f;
 
         public static int StringToHash(string name)
         {
@@ -289,15 +275,10 @@ namespace UnityEngine
         public bool GetBool(string name) => _params.TryGetValue(StringToHash(name), out var v) && (bool)v;
         public void SetFloat(string name, float value) => _params[StringToHash(name)] = value;
         public void SetFloat(int id, float value) => _params[id] = value;
-        public float GetFloat(string name) => _params.TryGetValue(StringToHash(name), out var v) ? (float)v : 0f;
-        public void SetInteger(string name, int value) => _params[StringToHash(name)] = value;
         public void SetTrigger(string name) => _params[StringToHash(name)] = true;
         public void SetTrigger(int id) => _params[id] = true;
-        public void ResetTrigger(string name) => _params.Remove(StringToHash(name));
         public void Play(string stateName) => _state = StringToHash(stateName);
-        public void Play(int stateNameHash) => _state = stateNameHash;
-        public void Play(string stateName, int layer, float normalizedTime) => _state = StringToHash(stateName);
-        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo { shortNameHash = _state, fullPathHash = _state, length = 1f };
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo { shortNameHash = _state };
     }
 
     public struct Keyframe
@@ -339,7 +320,6 @@ namespace UnityEngine
 
     public struct Touch
     {
-        public int fingerId { get; set; }
         public Vector2 position { get; set; }
         public Vector2 deltaPosition { get; set; }
         public int tapCount { get; set; }
@@ -362,6 +342,9 @@ namespace UnityEngine
         public static int systemMemorySize => 4096;
         public static string operatingSystem => "Android OS 10 / API-29";
         public static string deviceModel => "Stand-in Device";
+        // Stable per machine, as a device's id is.
+        public static string deviceUniqueIdentifier =>
+            new Guid(System.Security.Cryptography.MD5.HashData(System.Text.Encoding.UTF8.GetBytes(Environment.MachineName))).ToString("N");
         public static bool SupportsTextureFormat(TextureFormat format) => true;
     }
 

@@ -13,9 +13,7 @@ namespace UnityEngine
         string _name;
 
         public virtual string name { get => _name; set => _name = value; }
-        public HideFlags hideFlags { get; set; }
 
-        public int GetInstanceID() => _id;
 
         internal Object CloneAsset()
         {
@@ -70,12 +68,8 @@ namespace UnityEngine
         public static Object FindObjectOfType(Type type) => FindObjectsOfType(type).FirstOrDefault();
         public static T[] FindObjectsOfType<T>() where T : Object => FindObjectsOfType(typeof(T)).Cast<T>().ToArray();
         public static Object[] FindObjectsOfType(Type type) =>
-            World.LiveObjects(false).SelectMany(g => g._components).Where(type.IsInstanceOfType).Cast<Object>()
-                .Concat(typeof(GameObject) == type ? World.LiveObjects(false) : Enumerable.Empty<Object>()).ToArray();
+            World.LiveObjects(false).SelectMany(g => g._components).Where(type.IsInstanceOfType).ToArray();
     }
-
-    [Flags]
-    public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSaveInEditor = 4, NotEditable = 8, DontSaveInBuild = 16, DontUnloadUnusedAsset = 32, DontSave = 52, HideAndDontSave = 61 }
 
     [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]

@@ -20,7 +20,6 @@ namespace UnityEngine.SceneManagement
 
         public string name => _info?.name;
         public bool isLoaded => _info != null && _info.isLoaded;
-        public bool IsValid() => _info != null;
 
         public GameObject[] GetRootGameObjects()
         {

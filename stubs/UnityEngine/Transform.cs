@@ -21,7 +21,6 @@ namespace UnityEngine
         public int childCount => _children.Count;
         public Transform GetChild(int index) => _children[index];
         public IEnumerator GetEnumerator() => _children.ToArray().GetEnumerator();
-        public bool hasChanged { get; set; }
 
         public void SetParent(Transform parent) => SetParent(parent, true);
 
@@ -61,14 +60,6 @@ namespace UnityEngine
             return t;
         }
 
-        public bool IsChildOf(Transform parent)
-        {
-            for (var t = this; t != null; t = t._parent) if (t == parent) return true;
-            return false;
-        }
-
-        public int GetSiblingIndex() => _parent == null ? World.RootIndex(_gameObject) : _parent._children.IndexOf(this);
-
         public void SetSiblingIndex(int index)
         {
             if (_parent == null) return;
@@ -76,9 +67,7 @@ namespace UnityEngine
             _parent._children.Insert(Mathf.Clamp(index, 0, _parent._children.Count), this);
         }
 
-        public void SetAsFirstSibling() => SetSiblingIndex(0);
         public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-        public void DetachChildren() { foreach (var c in _children.ToArray()) c.SetParent(null); }
 
         public Vector3 localPosition { get => _localPosition; set => _localPosition = value; }
         public Quaternion localRotation { get => _localRotation; set => _localRotation = value; }
@@ -99,9 +88,9 @@ namespace UnityEngine
 
         public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
         public Vector3 lossyScale => _parent == null ? _localScale : Vector3.Scale(_parent.lossyScale, _localScale);
-        public Vector3 right { get => rotation * Vector3.right; set => rotation = Quaternion.FromToRotation(Vector3.right, value); }
-        public Vector3 up { get => rotation * Vector3.up; set => rotation = Quaternion.FromToRotation(Vector3.up, value); }
-        public Vector3 forward { get => rotation * Vector3.forward; set => rotation = Quaternion.LookRotation(value); }
+        public Vector3 right => rotation * Vector3.right;
+        public Vector3 up => rotation * Vector3.up;
+        public Vector3 forward => rotation * Vector3.forward;
 
         public Vector3 TransformPoint(Vector3 p)
         {
@@ -117,7 +106,6 @@ namespace UnityEngine
         }
 
         public Vector3 TransformDirection(Vector3 d) => rotation * d;
-        public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
 
         public void Translate(Vector3 translation, Space relativeTo = Space.Self) =>
             position += relativeTo == Space.World ? translation : TransformDirection(translation);
@@ -137,8 +125,6 @@ namespace UnityEngine
 
     public sealed class RectTransform : Transform
     {
-        public enum Axis { Horizontal, Vertical }
-        public enum Edge { Left, Right, Top, Bottom }
 
         internal Vector2 _anchorMin = new Vector2(0.5f, 0.5f), _anchorMax = new Vector2(0.5f, 0.5f), _pivot = new Vector2(0.5f, 0.5f);
         internal Vector2 _sizeDelta = new Vector2(100f, 100f);
@@ -202,29 +188,6 @@ namespace UnityEngine
                 _sizeDelta += offset;
                 anchoredPosition += Vector2.Scale(offset, _pivot);
             }
-        }
-
-        public void SetSizeWithCurrentAnchors(Axis axis, float size)
-        {
-            int i = (int)axis;
-            var s = _sizeDelta;
-            s[i] = size - ParentRect.size[i] * (_anchorMax[i] - _anchorMin[i]);
-            _sizeDelta = s;
-        }
-
-        public void GetLocalCorners(Vector3[] corners)
-        {
-            var r = rect;
-            corners[0] = new Vector3(r.xMin, r.yMin);
-            corners[1] = new Vector3(r.xMin, r.yMax);
-            corners[2] = new Vector3(r.xMax, r.yMax);
-            corners[3] = new Vector3(r.xMax, r.yMin);
-        }
-
-        public void GetWorldCorners(Vector3[] corners)
-        {
-            GetLocalCorners(corners);
-            for (int i = 0; i < 4; i++) corners[i] = TransformPoint(corners[i]);
         }
     }
 }

@@ -11,24 +11,10 @@ namespace UnityEngine
     {
         public float alpha { get; set; } = 1f;
         public bool interactable { get; set; } = true;
-        public bool blocksRaycasts { get; set; } = true;
-        public bool ignoreParentGroups { get; set; }
     }
 
     public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
     public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
-
-    public class Font : Object { }
-
-    [Serializable]
-    public class RectOffset
-    {
-        public int left, right, top, bottom;
-        public RectOffset() { }
-        public RectOffset(int left, int right, int top, int bottom) { this.left = left; this.right = right; this.top = top; this.bottom = bottom; }
-        public int horizontal => left + right;
-        public int vertical => top + bottom;
-    }
 }
 
 namespace UnityEngine.UI
@@ -38,39 +24,29 @@ namespace UnityEngine.UI
         Color _color = Color.white;
 
         public virtual Color color { get => _color; set => _color = value; }
-        public bool raycastTarget { get; set; } = true;
         public virtual Material material { get; set; }
         public RectTransform rectTransform => (RectTransform)transform;
     }
 
-    public abstract class MaskableGraphic : Graphic
-    {
-        public bool maskable { get; set; } = true;
-    }
+    public abstract class MaskableGraphic : Graphic { }
 
     public class Text : MaskableGraphic
     {
         public virtual string text { get; set; } = "";
-        public Font font { get; set; }
         public int fontSize { get; set; } = 14;
         public FontStyle fontStyle { get; set; }
         public TextAnchor alignment { get; set; }
         public int resizeTextMaxSize { get; set; } = 40;
-        public override string ToString() => text;
     }
 
     public class Image : MaskableGraphic
     {
         public enum Type { Simple, Sliced, Tiled, Filled }
-        public enum FillMethod { Horizontal, Vertical, Radial90, Radial180, Radial360 }
 
         float _fillAmount = 1f;
 
         public Sprite sprite { get; set; }
-        public Sprite overrideSprite { get => _override ?? sprite; set => _override = value; }
-        Sprite _override;
         public Type type { get; set; }
-        public FillMethod fillMethod { get; set; } = FillMethod.Radial360;
         public float fillAmount { get => _fillAmount; set => _fillAmount = Mathf.Clamp01(value); }
         public bool preserveAspect { get; set; }
     }
@@ -78,7 +54,6 @@ namespace UnityEngine.UI
     public class RawImage : MaskableGraphic
     {
         public Texture texture { get; set; }
-        public Rect uvRect { get; set; } = new Rect(0f, 0f, 1f, 1f);
     }
 
     [Serializable]
@@ -107,7 +82,7 @@ namespace UnityEngine.UI
         public Graphic targetGraphic { get; set; }
         public Image image { get => targetGraphic as Image; set => targetGraphic = value; }
 
-        // Interactable unless a CanvasGroup up the hierarchy says no (up to one that ignores its parents).
+        // Interactable unless a CanvasGroup up the hierarchy says no.
         public virtual bool IsInteractable()
         {
             if (!_interactable) return false;
@@ -115,7 +90,6 @@ namespace UnityEngine.UI
             {
                 var g = t.GetComponent<CanvasGroup>();
                 if (g != null && g.enabled && !g.interactable) return false;
-                if (g != null && g.enabled && g.ignoreParentGroups) break;
             }
             return true;
         }
@@ -161,9 +135,8 @@ namespace UnityEngine.UI
         }
 
         public bool isOn { get => _isOn; set => Set(value, true); }
-        public void SetIsOnWithoutNotify(bool value) => Set(value, false);
 
-        void Set(bool value, bool sendCallback)
+        internal void Set(bool value, bool sendCallback)
         {
             if (_isOn == value) return;
             _isOn = value;
@@ -176,7 +149,12 @@ namespace UnityEngine.UI
             if (sendCallback) onValueChanged.Invoke(_isOn);
         }
 
-        void OnEnable() { if (_group != null) _group.Register(this); }
+        void OnEnable()
+        {
+            if (_group == null) return;
+            _group.Register(this);
+            if (_isOn && _group.isActiveAndEnabled) _group.NotifyToggleOn(this);
+        }
         void OnDisable() { if (_group != null) _group.Unregister(this); }
 
         public virtual void OnPointerClick(PointerEventData eventData)
@@ -200,21 +178,11 @@ namespace UnityEngine.UI
                 if (t != toggle)
                 {
                     if (sendCallback) t.isOn = false;
-                    else t.SetIsOnWithoutNotify(false);
+                    else t.Set(false, false);
                 }
         }
 
         public bool AnyTogglesOn() => _toggles.Any(t => t.isOn);
-        public IEnumerable<Toggle> ActiveToggles() => _toggles.Where(t => t.isOn);
-        public void SetAllTogglesOff(bool sendCallback = true)
-        {
-            bool old = allowSwitchOff;
-            allowSwitchOff = true;
-            foreach (var t in _toggles.ToArray())
-                if (sendCallback) t.isOn = false;
-                else t.SetIsOnWithoutNotify(false);
-            allowSwitchOff = old;
-        }
     }
 
     public class Slider : Selectable
@@ -222,29 +190,23 @@ namespace UnityEngine.UI
         [Serializable] public class SliderEvent : UnityEvent<float> { }
 
         float _value, _min, _max = 1f;
-        bool _whole;
 
         public SliderEvent onValueChanged { get; set; } = new SliderEvent();
         public RectTransform fillRect { get; set; }
-        public RectTransform handleRect { get; set; }
-        public float minValue { get => _min; set { _min = value; Set(_value, true); } }
-        public float maxValue { get => _max; set { _max = value; Set(_value, true); } }
-        public bool wholeNumbers { get => _whole; set { _whole = value; Set(_value, true); } }
-        public float value { get => _value; set => Set(value, true); }
+        public float minValue { get => _min; set { _min = value; Set(_value); } }
+        public float maxValue { get => _max; set { _max = value; Set(_value); } }
+        public float value { get => _value; set => Set(value); }
         public float normalizedValue
         {
             get => Mathf.Approximately(_min, _max) ? 0f : Mathf.InverseLerp(_min, _max, _value);
             set => this.value = Mathf.Lerp(_min, _max, value);
         }
-        public void SetValueWithoutNotify(float input) => Set(input, false);
-
-        void Set(float input, bool sendCallback)
+        void Set(float input)
         {
             var v = Mathf.Clamp(input, _min, _max);
-            if (_whole) v = Mathf.Round(v);
             if (_value == v) return;
             _value = v;
-            if (sendCallback) onValueChanged.Invoke(v);
+            onValueChanged.Invoke(v);
         }
     }
 
@@ -255,7 +217,6 @@ namespace UnityEngine.UI
         float _value;
 
         public ScrollEvent onValueChanged { get; set; } = new ScrollEvent();
-        public float size { get; set; } = 0.2f;
         public float value
         {
             get => _value;
@@ -275,9 +236,6 @@ namespace UnityEngine.UI
 
         public RectTransform content { get; set; }
         public RectTransform viewport { get; set; }
-        public bool horizontal { get; set; } = true;
-        public bool vertical { get; set; } = true;
-        public Vector2 velocity { get; set; }
         public ScrollRectEvent onValueChanged { get; set; } = new ScrollRectEvent();
 
         RectTransform View => viewport != null ? viewport : (RectTransform)transform;
@@ -289,8 +247,6 @@ namespace UnityEngine.UI
             get => new Vector2(Get(0), Get(1));
             set { Set(0, value.x); Set(1, value.y); }
         }
-
-        public void StopMovement() => velocity = Vector2.zero;
 
         // Content and view edges in the view's space (the content is a child of the view).
         float ContentMin(int axis) => content.localPosition[axis] + content.rect.min[axis];
@@ -318,7 +274,6 @@ namespace UnityEngine.UI
 
     public class InputField : Selectable
     {
-        public enum ContentType { Standard, Autocorrected, IntegerNumber, DecimalNumber, Alphanumeric, Name, EmailAddress, Password, Pin, Custom }
         [Serializable] public class OnChangeEvent : UnityEvent<string> { }
         [Serializable] public class SubmitEvent : UnityEvent<string> { }
 
@@ -328,9 +283,6 @@ namespace UnityEngine.UI
         public SubmitEvent onEndEdit { get; set; } = new SubmitEvent();
         public Text textComponent { get; set; }
         public Graphic placeholder { get; set; }
-        public int characterLimit { get; set; }
-        public ContentType contentType { get; set; }
-        public bool isFocused { get; private set; }
         public bool wasCanceled { get; private set; }
 
         public string text
@@ -339,28 +291,17 @@ namespace UnityEngine.UI
             set
             {
                 var v = value ?? "";
-                if (characterLimit > 0 && v.Length > characterLimit) v = v.Substring(0, characterLimit);
                 if (v == _text) return;
                 _text = v;
-                if (textComponent != null) textComponent.text = contentType == ContentType.Password || contentType == ContentType.Pin ? new string('*', v.Length) : v;
+                if (textComponent != null) textComponent.text = v;
                 if (placeholder != null) placeholder.enabled = v.Length == 0;
                 onValueChanged.Invoke(v);
             }
-        }
-
-        public void ActivateInputField() => isFocused = true;
-
-        public void DeactivateInputField()
-        {
-            if (!isFocused) return;
-            isFocused = false;
-            onEndEdit.Invoke(_text);
         }
     }
 
     public abstract class LayoutGroup : UIBehaviour
     {
-        public RectOffset padding { get; set; } = new RectOffset();
         public TextAnchor childAlignment { get; set; }
     }
 
@@ -380,12 +321,6 @@ namespace UnityEngine.UI
 
     public class LayoutElement : UIBehaviour
     {
-        public float preferredWidth { get; set; } = -1f;
         public float preferredHeight { get; set; } = -1f;
-    }
-
-    public class Mask : UIBehaviour
-    {
-        public bool showMaskGraphic { get; set; } = true;
     }
 }
