@@ -168,7 +168,7 @@ namespace UnityEngine
         static readonly HttpClient _http = new HttpClient();
         readonly Task<byte[]> _task;
 
-        public WWW(string url) { this.url = url; _task = _http.GetByteArrayAsync(url); }
+        public WWW(string url) { this.url = url; _task = Task.Run(() => _http.GetByteArrayAsync(url)); }
 
         public string url { get; }
         public bool isDone => _task.IsCompleted;

@@ -121,6 +121,7 @@ namespace UnityEngine
         static bool Serializable(Type t)
         {
             if (t.IsPrimitive || t.IsEnum || t == typeof(string) || t == typeof(decimal) || typeof(Object).IsAssignableFrom(t)) return true;
+            if (t.IsValueType && t.Assembly == typeof(Object).Assembly) return true;
             if (t.IsArray) return t.GetArrayRank() == 1 && !t.GetElementType().IsArray && Serializable(t.GetElementType());
             if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return Serializable(t.GetGenericArguments()[0]);
             return t.IsDefined(typeof(SerializableAttribute), false) && !t.IsAbstract && !t.IsInterface

@@ -57,7 +57,7 @@ namespace UnityEngine
         }
 
         public static IEnumerable<Text> ActiveTexts() =>
-            World.LiveObjects(false).SelectMany(g => g._components).OfType<Text>().ToList();
+            World.LiveObjects(false).SelectMany(g => g._components).OfType<Text>().Where(t => t.enabled).ToList();
 
         public static string LastOpenedUrl => Application.LastUrl;
         public static bool QuitRequested => Application.QuitRequested;
@@ -141,7 +141,7 @@ namespace UnityEngine
         static void Apply(Component c)
         {
             var g = c._gameObject;
-            if (c._destroyed || g._asset) return;
+            if (c._destroyed || g._isAsset) return;
             if (g._live && !c._awoken && c is MonoBehaviour)
             {
                 c._awoken = true;

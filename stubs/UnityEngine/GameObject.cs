@@ -11,7 +11,7 @@ namespace UnityEngine
     {
         internal readonly List<Component> _components = new List<Component>();
         internal bool _activeSelf = true;
-        internal bool _asset;
+        internal bool _asset; // on a root: the tree is a prefab asset, outside the live world
         internal Scene _scene;
         readonly RectTransform _transform;
 
@@ -36,7 +36,8 @@ namespace UnityEngine
         public Scene scene => _transform.root.gameObject._scene;
         public bool activeSelf => _activeSelf;
         public bool activeInHierarchy => _activeSelf && (_transform._parent == null || _transform._parent._gameObject.activeInHierarchy);
-        internal bool _live => !_asset && !_destroyed && activeInHierarchy;
+        internal bool _isAsset => _transform.root._gameObject._asset;
+        internal bool _live => !_destroyed && activeInHierarchy && !_isAsset;
 
         public void SetActive(bool value)
         {

@@ -103,8 +103,6 @@ namespace UnityEngine
 
     public struct RaycastHit
     {
-        public Vector3 point { get; set; }
-        public float distance { get; set; }
         public Collider collider { get; set; }
         public Transform transform => collider != null ? collider.transform : null;
     }
@@ -204,16 +202,12 @@ namespace UnityEngine
 
     public sealed class AudioSource : Behaviour
     {
-        public AudioClip clip { get; set; }
         public float volume { get; set; } = 1f;
         public float pitch { get; set; } = 1f;
-        public bool loop { get; set; }
-        public bool mute { get; set; }
         public bool isPlaying { get; private set; }
         public float time { get; set; }
         public void Play() => isPlaying = true;
         public void Stop() => isPlaying = false;
-        public void PlayOneShot(AudioClip clip) { }
         public void PlayOneShot(AudioClip clip, float volumeScale) { }
     }
 
@@ -298,8 +292,6 @@ namespace UnityEngine
 
         public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
 
-        public int length => keys.Length;
-
         // Linear between keys, clamped at the ends.
         public float Evaluate(float time)
         {
@@ -350,7 +342,7 @@ namespace UnityEngine
 
     public static class QualitySettings
     {
-        public static int level { get; private set; } = 2;
-        public static void SetQualityLevel(int index) => level = index;
+        static int _level = 2;
+        public static void SetQualityLevel(int index) => _level = index;
     }
 }

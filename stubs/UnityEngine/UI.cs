@@ -21,10 +21,8 @@ namespace UnityEngine.UI
 {
     public abstract class Graphic : UIBehaviour
     {
-        Color _color = Color.white;
-
-        public virtual Color color { get => _color; set => _color = value; }
-        public virtual Material material { get; set; }
+        public Color color { get; set; } = Color.white;
+        public Material material { get; set; }
         public RectTransform rectTransform => (RectTransform)transform;
     }
 
@@ -32,7 +30,7 @@ namespace UnityEngine.UI
 
     public class Text : MaskableGraphic
     {
-        public virtual string text { get; set; } = "";
+        public string text { get; set; } = "";
         public int fontSize { get; set; } = 14;
         public FontStyle fontStyle { get; set; }
         public TextAnchor alignment { get; set; }
@@ -74,9 +72,7 @@ namespace UnityEngine.UI
     {
         public enum Transition { None, ColorTint, SpriteSwap, Animation }
 
-        bool _interactable = true;
-
-        public bool interactable { get => _interactable; set => _interactable = value; }
+        public bool interactable { get; set; } = true;
         public ColorBlock colors { get; set; } = ColorBlock.defaultColorBlock;
         public Transition transition { get; set; } = Transition.ColorTint;
         public Graphic targetGraphic { get; set; }
@@ -85,7 +81,7 @@ namespace UnityEngine.UI
         // Interactable unless a CanvasGroup up the hierarchy says no.
         public virtual bool IsInteractable()
         {
-            if (!_interactable) return false;
+            if (!interactable) return false;
             for (var t = transform; t != null; t = t.parent)
             {
                 var g = t.GetComponent<CanvasGroup>();
@@ -165,7 +161,7 @@ namespace UnityEngine.UI
 
     public class ToggleGroup : UIBehaviour
     {
-        [NonSerialized] readonly List<Toggle> _toggles = new List<Toggle>();
+        readonly List<Toggle> _toggles = new List<Toggle>();
 
         public bool allowSwitchOff { get; set; }
 
@@ -201,6 +197,7 @@ namespace UnityEngine.UI
             get => Mathf.Approximately(_min, _max) ? 0f : Mathf.InverseLerp(_min, _max, _value);
             set => this.value = Mathf.Lerp(_min, _max, value);
         }
+
         void Set(float input)
         {
             var v = Mathf.Clamp(input, _min, _max);
