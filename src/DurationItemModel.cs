@@ -1,6 +1,6 @@
 using drataVio;
 using drataVio.models;
-using drataVio.models.Constants;
+using static drataVio.models.Constants;
 using UnityEngine;
 
 /// <summary>

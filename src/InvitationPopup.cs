@@ -5,7 +5,6 @@ using Facebook.Unity;
 using drataVio;
 using drataVio.models;
 using Newtonsoft.Json.Linq;
-using drataVio.core.Promise;
 
 /// <summary>
 /// Popup offering invitations by Facebook or mail.

@@ -1,6 +1,4 @@
-using drataVio.audio;
 using drataVio.core;
-using drataVio.scene.announcer;
 using drataVio.town;
 
 namespace battle

@@ -3,7 +3,6 @@ using RSG;
 using UnityEngine;
 using UnityEngine.AI;
 using drataVio.models;
-using drataVio.models.Constants;
 using drataVio.core;
 using scene;
 
@@ -357,14 +356,14 @@ namespace battle
 		}
 
 		public void EnableVfx () {
-			var vfx = transform.FindChild ("vfx");
+			var vfx = transform.Find ("vfx");
 			if (vfx) {
 				vfx.SetActive (true);
 			}
 		}
 
 		public void DisableVfx () {
-			var vfx = transform.FindChild ("vfx");
+			var vfx = transform.Find ("vfx");
 			if (vfx) {
 				vfx.SetActive (false);
 			}

@@ -5,7 +5,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using drataVio.core;
 using drataVio.models;
-using drataVio.models.Constants;
 
 namespace battle
 {

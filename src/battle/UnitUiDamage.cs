@@ -1,6 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
-using drataVio.models.Constants;
+using static drataVio.models.Constants;
 
 namespace battle
 {

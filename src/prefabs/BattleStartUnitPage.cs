@@ -7,7 +7,7 @@ using drataVio.models;
 using scene.audio;
 using scene.transitions;
 using System.Linq;
-using drataVio.models.Constants;
+using static drataVio.models.Constants;
 
 namespace prefabs {
 

@@ -49,7 +49,7 @@ namespace prefabs {
     	_messages.Clear();
     	// Asks for at most as many messages as there are bubbles, so ModelToDisplay cannot index
     	// past them.
-    	List<Message> initialMessages = Chat.GetChannelMessages(_currentChannel, messages.Length);
+    	IEnumerable<Message> initialMessages = Chat.GetChannelMessages(_currentChannel, messages.Length);
     	foreach(Message msg in initialMessages) {
     		_messages.Enqueue(msg);
     	}

@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using System;
 using System.Linq;
-using System.Text.RegularExpressions;
 
 using drataVio.core;
 using drataVio.models;

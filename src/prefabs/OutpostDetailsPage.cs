@@ -1,5 +1,6 @@
 using drataVio.core;
 using drataVio.models;
+using drataVio.models.types;
 using drataVio.models.profiles;
 using scene;
 using System.Linq;

@@ -3,7 +3,7 @@ using drataVio;
 using drataVio.core;
 using drataVio.core.actions;
 using drataVio.models;
-using drataVio.models.Wares;
+using static drataVio.models.Wares;
 using scene;
 using scene.audio;
 using UnityEngine;

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using drataVio;
 using drataVio.core;
 using drataVio.core.actions;
-using drataVio.models.Constants;
+using static drataVio.models.Constants;
 using UnityEngine;
 using UnityEngine.UI;
 using scene.ui;

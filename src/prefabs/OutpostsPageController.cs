@@ -82,7 +82,7 @@ namespace prefabs
             transportAndSell.SetActive(false);
             buildings.Disable();
             lockedPane.Disable();
-            reports.Prepare();
+            reports.Prepare(_currentType);
         }
 
         private void PrepareOutpostHeader()

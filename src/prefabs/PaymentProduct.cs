@@ -3,7 +3,6 @@ using drataVio.models;
 using scene.ui;
 using UnityEngine;
 using UnityEngine.UI;
-using scene.payment;
 
 namespace prefabs
 {

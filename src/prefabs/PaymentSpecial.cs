@@ -21,12 +21,12 @@ namespace prefabs
 
         private void OnEnable()
         {
-            Models.payment.Changed += OnPaymentChanged;
+            Payment.Changed += OnPaymentChanged;
         }
 
         private void OnDisable()
         {
-            Models.payment.Changed -= OnPaymentChanged;
+            Payment.Changed -= OnPaymentChanged;
             if (_timer != null)
             {
                 TimerController.DeregisterTimer(_timer);

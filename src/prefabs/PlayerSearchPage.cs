@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using scene.audio;
 using drataVio.models.profiles;
 using drataVio.core;
-using drataVio.core.Promise;
 using drataVio.core.actions;
 using drataVio.models;
 

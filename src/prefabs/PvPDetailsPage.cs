@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using drataVio.core;
 using drataVio.core.actions;
 using drataVio.models;
+using drataVio.models.types;
 using drataVio.models.profiles;
 using scene;
 using scene.audio;

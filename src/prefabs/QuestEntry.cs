@@ -2,9 +2,8 @@ using drataVio;
 using drataVio.core;
 using drataVio.core.actions;
 using drataVio.models;
-using drataVio.models.Constants;
 using drataVio.models.types;
-using drataVio.models.User;
+using static drataVio.models.User;
 using System;
 using UnityEngine;
 using UnityEngine.UI;
@@ -29,7 +28,7 @@ namespace prefabs
 		public Button trackingButton;
 
 		private UserQuest _quest;
-		private Quest _questCon;
+		private Constants.Quest _questCon;
 		private static readonly Color _normalBg = new Color32(0, 0, 0, 96);
 		private static readonly Color _trackedBg = new Color32(0, 170, 61, 32);
 		private TimerController.Timer _timer;

@@ -1,5 +1,5 @@
 using drataVio.core;
-using drataVio.models.User;
+using static drataVio.models.User;
 using UnityEngine;
 using UnityEngine.UI;
 

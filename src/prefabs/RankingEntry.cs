@@ -2,7 +2,6 @@ using System;
 using drataVio.attribute;
 using drataVio.core;
 using drataVio.core.actions;
-using drataVio.model;
 using drataVio.models;
 using drataVio.models.profiles;
 using scene;

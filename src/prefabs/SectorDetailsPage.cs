@@ -1,6 +1,7 @@
 using drataVio.core;
 using drataVio.core.actions;
 using drataVio.models;
+using drataVio.models.types;
 using drataVio.models.profiles;
 using UnityEngine;
 using UnityEngine.UI;

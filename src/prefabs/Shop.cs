@@ -4,7 +4,6 @@ using drataVio.models;
 using drataVio.core.actions;
 using UnityEngine;
 using UnityEngine.UI;
-using drataVio.models.Constants;
 using drataVio.models.types;
 
 namespace prefabs {

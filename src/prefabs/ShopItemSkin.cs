@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using drataVio.core;
 using drataVio.core.actions;
-using drataVio.core.localization;
 using drataVio.models;
 using UnityEngine;
 using UnityEngine.UI;

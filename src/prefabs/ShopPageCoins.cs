@@ -3,7 +3,6 @@ using drataVio.core;
 using drataVio.models;
 using drataVio.models.payment;
 using scene;
-using scene.gc;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -102,7 +102,7 @@ namespace prefabs
 
         private void SetDate()
         {
-            dt.text = _data.dt.ToLocalTime().GetNaturalTime();
+            dt.text = Utilities.GetNaturalTime(_data.dt.ToLocalTime());
         }
 
         private void SetWareIcon()

@@ -19,12 +19,12 @@ namespace prefabs
 
         private void OnEnable()
         {
-            Models.user.Changed += OnUserChanged;
+            User.Changed += OnUserChanged;
         }
 
         private void OnDisable()
         {
-            Models.user.Changed -= OnUserChanged;
+            User.Changed -= OnUserChanged;
         }
 
         private void OnUserChanged()

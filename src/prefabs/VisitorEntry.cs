@@ -3,7 +3,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using drataVio.core;
 using drataVio.core.actions;
-using drataVio.core.imageManager;
 using drataVio.models;
 using TownDecoration = drataVio.models.Constants.TownDecoration;
 using drataVio.models.profiles;

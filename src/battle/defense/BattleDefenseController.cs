@@ -1,14 +1,12 @@
 using System;
 using System.Linq;
-using battle.prefabs;
+using prefabs;
 using UnityEngine;
 using UnityEngine.UI;
 using drataVio.core;
 using drataVio.core.actions;
 using drataVio.models;
-using drataVio.models.Constants;
 using scene.audio;
-using prefabs = battle.prefabs;
 
 namespace battle.defense
 {

@@ -6,7 +6,6 @@ using drataVio.core;
 using drataVio.core.actions;
 using drataVio.core.serverEvent;
 using drataVio.models;
-using drataVio.models.Constants;
 using drataVio.models.profiles;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,7 +1,7 @@
 using System;
 
 namespace drataVio.attribute {
-    [AttributeUsage(AttributeTargets.Property, Inherited = true)]
+    [AttributeUsage(AttributeTargets.Field | AttributeTargets.Property, Inherited = true)]
     public class IgnoreOnCheck : Attribute {
     }
 }

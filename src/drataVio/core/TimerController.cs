@@ -40,10 +40,10 @@ namespace drataVio.core {
 			return RegisterTimer(end, tickDelegate, interval, null);
 		}
 
-		public static Timer RegisterTimer(DateTime end, Timer.TickDelegate tickDelegate, int interval, Timer.DoneDelegate doneDelegate) {
+		public static Timer RegisterTimer(DateTime end, Timer.TickDelegate tickDelegate, int interval = 1, Timer.DoneDelegate done = null) {
 			var instance = Instance();
 
-			var timer = new Timer(end, tickDelegate, interval, doneDelegate);
+			var timer = new Timer(end, tickDelegate, interval, done);
 			instance._timers.Add(timer);
 
 			instance.HandleCoroutine();

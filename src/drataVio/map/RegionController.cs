@@ -1,5 +1,4 @@
 using System;
-using collections;
 using drataVio.core;
 using drataVio.models;
 using scene;

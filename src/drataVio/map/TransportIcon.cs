@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using drataVio.models;
 using System.Linq;
-using collections;
 using prefabs;
 using scene.ui;
 

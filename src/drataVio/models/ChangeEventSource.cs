@@ -45,7 +45,7 @@ namespace drataVio.models {
             }
             // A snapshot passed in must not already be pending; the same object should not be
             // handed in twice.
-            Debug.Assert(!now.updated);
+            UnityEngine.Debug.Assert(!now.updated);
             if ((object)ChangeEventSource<T>.instance == null) {
                 ChangeEventSource<T>.instance = now;
                 ChangeEventSource<T>.instance.updated = true;

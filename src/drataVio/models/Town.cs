@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 using Newtonsoft.Json;
 using drataVio.models.types;
-using drataVio.prefabs;
+using prefabs;
 
 namespace drataVio.models {
 	public sealed class Town: ChangeEventSource<Town> {

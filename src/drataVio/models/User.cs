@@ -1,5 +1,5 @@
 using drataVio.models.profiles;
-using drataVio.prefabs;
+using prefabs;
 using System;
 using System.Collections.Generic;
 using System.Linq;

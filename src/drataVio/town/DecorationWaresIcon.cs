@@ -1,7 +1,7 @@
 using drataVio.core;
 using drataVio.core.actions;
 using drataVio.models;
-using drataVio.models.Wares;
+using static drataVio.models.Wares;
 using scene.audio;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,4 +1,3 @@
-using drataVio.utils;
 using scene;
 using UnityEngine;
 using UnityStandardAssets.ImageEffects;

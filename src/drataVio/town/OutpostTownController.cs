@@ -1,27 +1,10 @@
 using battle;
 using Facebook.Unity;
 using drataVio.animations;
-using drataVio.audio;
-using drataVio.client;
 using drataVio.core;
 using drataVio.core.actions;
-using drataVio.core.enums;
-using drataVio.core.model;
-using drataVio.scene.npcconvoy;
-using drataVio.store;
-using drataVio.store.purchases;
-using drataVio.utils;
 using scene;
-using scene.background;
-using scene.battle;
-using scene.login;
 using scene.ui;
-using scene.ui.community;
-using scene.ui.confirmation;
-using scene.ui.customize;
-using scene.ui.mediator;
-using scene.ui.rune;
-using scene.ui.store;
 using UnityEngine;
 
 namespace drataVio.town

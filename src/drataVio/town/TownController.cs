@@ -7,7 +7,6 @@ using drataVio.core;
 using drataVio.core.actions;
 using drataVio.models;
 using drataVio.models.profiles;
-using drataVio.town.popovers;
 using prefabs;
 using scene;
 using scene.ui;

@@ -3,7 +3,7 @@ using System.Linq;
 using drataVio.core;
 using drataVio.models;
 using drataVio.models.profiles;
-using drataVio.models.Wares;
+using static drataVio.models.Wares;
 using prefabs;
 using UnityEngine;
 

@@ -3,7 +3,7 @@ using UnityEngine.UI;
 using drataVio.core;
 using drataVio.core.actions;
 using drataVio.models;
-using drataVio.models.Wares;
+using static drataVio.models.Wares;
 using RSG;
 using scene.audio;
 

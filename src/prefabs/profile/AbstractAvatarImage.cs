@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using drataVio.core;
 using drataVio.models;
-using drataVio.models.Constants;
 using scene;
 using UnityEngine;
 using UnityEngine.UI;

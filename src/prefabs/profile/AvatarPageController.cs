@@ -4,7 +4,7 @@ using System.Linq;
 using drataVio.core;
 using drataVio.core.actions;
 using drataVio.models;
-using drataVio.models.Constants;
+using static drataVio.models.Constants;
 using drataVio.tutorial;
 using scene.audio;
 using UnityEngine;

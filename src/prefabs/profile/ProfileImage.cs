@@ -1,4 +1,3 @@
-using drataVio.models.Constants;
 using drataVio.models.profiles;
 using scene;
 using drataVio.models;

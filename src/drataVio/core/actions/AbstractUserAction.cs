@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using drataVio.prefabs;
+using prefabs;
 using SocketIO;
 using UnityEngine.UI;
 

@@ -1,4 +1,4 @@
-using drataVio.prefabs;
+using prefabs;
 using SocketIO;
 using UnityEngine.UI;
 

@@ -1,6 +1,6 @@
 using drataVio.models.profiles;
 using System;
-using drataVio.models.Constants;
+using static drataVio.models.Constants;
 
 namespace drataVio.core.actions
 {

@@ -2,12 +2,11 @@ using Newtonsoft.Json;
 
 namespace drataVio.core.actions {
     /// <summary>
-    /// Sends the action name "markAchievementsRead", so it calls the same server action as
-    /// MarkAchievementsRead.
+    /// Marks all group applications as read on the server.
     /// </summary>
     public sealed class MarkApplicationsRead : AbstractAction<DefaultResult> {
         public MarkApplicationsRead() :
-            base("markAchievementsRead") {
+            base("markApplicationsRead") {
         }
     }
 }

@@ -1,6 +1,5 @@
 using drataVio.core.actions;
 using drataVio.models;
-using drataVio.models.outpost;
 
 namespace drataVio.core.serverEvent
 {

@@ -1,5 +1,5 @@
 using drataVio.core.actions;
-using drataVio.prefabs;
+using prefabs;
 using System.Linq;
 
 namespace drataVio.models.profiles

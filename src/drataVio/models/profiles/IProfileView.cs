@@ -1,6 +1,6 @@
 namespace drataVio.models.profiles{
 	/// <summary>
-	/// Each profile kind calls the overload matching its own type.
+	/// Adding a new profile type needs a new Visit overload here and in every view.
 	/// </summary>
 	public interface IProfileView{
 		void Visit(IUserProfile profile);

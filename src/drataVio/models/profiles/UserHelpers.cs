@@ -1,7 +1,7 @@
 using drataVio.core.actions;
-using drataVio.prefabs;
+using prefabs;
 using UnityEngine;
-using drataVio.prefabs.profile;
+using prefabs.profile;
 
 namespace drataVio.models.profiles
 {

@@ -6,7 +6,7 @@ using Facebook.Unity;
 using drataVio;
 using drataVio.core;
 using drataVio.models;
-using drataVio.models.Constants;
+using static drataVio.models.Constants;
 using drataVio.models.payment;
 using RSG;
 using scene;

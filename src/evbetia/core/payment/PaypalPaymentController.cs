@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 using drataVio.core;
 using drataVio.models;
-using drataVio.models.Constants;
+using static drataVio.models.Constants;
 using drataVio.models.payment;
 using RSG;
 using scene;
