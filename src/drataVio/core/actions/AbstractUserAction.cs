@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using drataVio.prefabs;
+using prefabs;
 using UnityEngine.UI;
 
 namespace drataVio.core.actions {
