@@ -194,6 +194,9 @@ namespace UnityEngine
         internal static void DestroyAtEndOfFrame(Object obj) => _destroyAtEnd.Add(obj);
         internal static void DestroyAt(Object obj, float time) => _destroyLater.Add((obj, time));
 
+        static readonly List<(float time, Action action)> _timed = new List<(float, Action)>();
+        internal static void After(float delay, Action action) => _timed.Add((Time.time + delay, action));
+
         internal static void DestroyNow(Object obj)
         {
             if (obj._destroyed) return;
@@ -284,6 +287,10 @@ namespace UnityEngine
             Coroutines.Tick(false);
             foreach (var b in live) if (b._enabledState) Call(b, "LateUpdate");
             Coroutines.Tick(true);
+
+            var timed = _timed.Where(d => d.time <= Time.time).ToList();
+            _timed.RemoveAll(d => d.time <= Time.time);
+            foreach (var d in timed) Run(d.action);
 
             var due = _destroyLater.Where(d => d.time <= Time.time).ToList();
             _destroyLater.RemoveAll(d => d.time <= Time.time);

@@ -222,7 +222,9 @@ namespace UnityEngine
 
     public class AnimationClip : Object
     {
+        internal readonly List<AnimationEvent> _events = new List<AnimationEvent>();
         public float length { get; set; }
+        public void AddEvent(AnimationEvent evt) => _events.Add(evt);
     }
 
     public class RuntimeAnimatorController : Object
@@ -232,6 +234,8 @@ namespace UnityEngine
 
     public sealed class AnimationEvent
     {
+        public string functionName { get; set; }
+        public float time { get; set; }
         public AnimatorStateInfo animatorStateInfo { get; set; }
     }
 
@@ -246,7 +250,8 @@ namespace UnityEngine
         public bool IsName(string name) => Animator.StringToHash(name) == shortNameHash;
     }
 
-    // Keeps parameters and the state last played; no state machine runs.
+    // Keeps parameters and the state last played; no state machine runs. Playing a state whose clip (a clip of the
+    // controller named like the state) has events sends them, at their time, to the behaviours on the animator's object.
     public sealed class Animator : Behaviour
     {
         readonly Dictionary<int, object> _params = new Dictionary<int, object>();
@@ -271,7 +276,18 @@ namespace UnityEngine
         public void SetFloat(int id, float value) => _params[id] = value;
         public void SetTrigger(string name) => _params[StringToHash(name)] = true;
         public void SetTrigger(int id) => _params[id] = true;
-        public void Play(string stateName) => _state = StringToHash(stateName);
+        public void Play(string stateName)
+        {
+            _state = StringToHash(stateName);
+            var clip = runtimeAnimatorController?.animationClips.FirstOrDefault(c => c.name == stateName);
+            if (clip == null) return;
+            foreach (var e in clip._events)
+                World.After(e.time, () => {
+                    if (this == null) return;
+                    e.animatorStateInfo = new AnimatorStateInfo { shortNameHash = StringToHash(stateName) };
+                    foreach (var b in gameObject.GetComponents<MonoBehaviour>()) World.Call(b, e.functionName, e);
+                });
+        }
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo { shortNameHash = _state };
     }
 
