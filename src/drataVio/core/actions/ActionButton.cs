@@ -1,4 +1,4 @@
-using drataVio.prefabs;
+using prefabs;
 using UnityEngine.UI;
 
 namespace drataVio.core.actions {
