@@ -1,10 +1,15 @@
-// Stands in for the Facebook SDK (Facebook.Unity), plainly: no one is logged in and there is no
-// access token, so dialogs answer at once with a "not logged in" error.
+// Stands in for the Facebook SDK (Facebook.Unity), plainly: the SDK initializes, but no one is
+// logged in and there is no access token, so logins, Graph calls and dialogs answer at once with a
+// "not logged in" error.
 using System.Collections.Generic;
 
 namespace Facebook.Unity
 {
+    public delegate void InitDelegate();
+
     public delegate void FacebookDelegate<T>(T result) where T : IResult;
+
+    public enum HttpMethod { GET, POST, DELETE }
 
     public interface IResult
     {
@@ -12,6 +17,13 @@ namespace Facebook.Unity
         bool Cancelled { get; }
         string RawResult { get; }
     }
+
+    public interface ILoginResult : IResult
+    {
+        AccessToken AccessToken { get; }
+    }
+
+    public interface IGraphResult : IResult { }
 
     public interface IAppRequestResult : IResult { }
 
@@ -22,19 +34,39 @@ namespace Facebook.Unity
         public static AccessToken CurrentAccessToken { get { return null; } }
 
         public string TokenString { get; private set; }
-        public string UserId { get; private set; }
     }
 
-    internal sealed class NotLoggedInResult : IAppRequestResult, IPayResult
+    internal sealed class NotLoggedInResult : ILoginResult, IGraphResult, IAppRequestResult, IPayResult
     {
         public string Error { get { return "not logged in"; } }
         public bool Cancelled { get { return false; } }
         public string RawResult { get { return "{\"error\":\"not logged in\"}"; } }
+        public AccessToken AccessToken { get { return null; } }
     }
 
     public static class FB
     {
+        public static bool IsInitialized { get; private set; }
+
         public static bool IsLoggedIn { get { return false; } }
+
+        public static void Init(InitDelegate onInitComplete)
+        {
+            IsInitialized = true;
+            if (onInitComplete != null) onInitComplete();
+        }
+
+        public static void ActivateApp() { }
+
+        public static void LogInWithReadPermissions(IEnumerable<string> permissions, FacebookDelegate<ILoginResult> callback)
+        {
+            if (callback != null) callback(new NotLoggedInResult());
+        }
+
+        public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback)
+        {
+            if (callback != null) callback(new NotLoggedInResult());
+        }
 
         public static void AppRequest(string message, IEnumerable<string> to, IEnumerable<object> filters, IEnumerable<string> excludeIds,
             int? maxRecipients, string data, string title, FacebookDelegate<IAppRequestResult> callback)
