@@ -15,8 +15,6 @@ namespace RSG
         IPromise WaitFor(float seconds);
         IPromise WaitUntil(Func<TimeData, bool> predicate);
         IPromise WaitWhile(Func<TimeData, bool> predicate);
-        Func<IPromise> WaitForFunc(float seconds);
-        Func<IPromise> WaitUntilFunc(Func<TimeData, bool> predicate);
         bool Cancel(IPromise promise);
         void Update(float deltaTime);
     }
@@ -49,16 +47,6 @@ namespace RSG
             var wait = new Wait { startTime = _curTime, predicate = predicate, promise = new Promise() };
             _waits.Add(wait);
             return wait.promise;
-        }
-
-        public Func<IPromise> WaitForFunc(float seconds)
-        {
-            return () => WaitFor(seconds);
-        }
-
-        public Func<IPromise> WaitUntilFunc(Func<TimeData, bool> predicate)
-        {
-            return () => WaitUntil(predicate);
         }
 
         // Rejects a wait of this timer with PromiseCancelledException; false if the promise is not one.
