@@ -57,7 +57,7 @@ namespace UnityEngine
         }
 
         public static IEnumerable<Text> ActiveTexts() =>
-            World.LiveObjects(false).SelectMany(g => g._components).OfType<Text>().ToList();
+            World.LiveObjects(false).SelectMany(g => g._components).OfType<Text>().Where(t => t.enabled).ToList();
 
         public static string LastOpenedUrl => Application.LastUrl;
         public static bool QuitRequested => Application.QuitRequested;
@@ -95,7 +95,6 @@ namespace UnityEngine
         }
 
         internal static void RemoveRoot(GameObject go) => _roots.Remove(go);
-        internal static int RootIndex(GameObject go) => _roots.Where(r => r._scene == go._scene).ToList().IndexOf(go);
         internal static IEnumerable<GameObject> LiveRoots() => _roots.Where(r => !r._asset && !r._destroyed);
         internal static IEnumerable<GameObject> AllRoots() => _roots.Where(r => !r._destroyed);
         internal static IEnumerable<GameObject> LiveObjects(bool includeInactive) =>
@@ -142,7 +141,7 @@ namespace UnityEngine
         static void Apply(Component c)
         {
             var g = c._gameObject;
-            if (c._destroyed || g._asset) return;
+            if (c._destroyed || g._isAsset) return;
             if (g._live && !c._awoken && c is MonoBehaviour)
             {
                 c._awoken = true;
@@ -194,6 +193,9 @@ namespace UnityEngine
 
         internal static void DestroyAtEndOfFrame(Object obj) => _destroyAtEnd.Add(obj);
         internal static void DestroyAt(Object obj, float time) => _destroyLater.Add((obj, time));
+
+        static readonly List<(float time, Action action)> _timed = new List<(float, Action)>();
+        internal static void After(float delay, Action action) => _timed.Add((Time.time + delay, action));
 
         internal static void DestroyNow(Object obj)
         {
@@ -285,6 +287,10 @@ namespace UnityEngine
             Coroutines.Tick(false);
             foreach (var b in live) if (b._enabledState) Call(b, "LateUpdate");
             Coroutines.Tick(true);
+
+            var timed = _timed.Where(d => d.time <= Time.time).ToList();
+            _timed.RemoveAll(d => d.time <= Time.time);
+            foreach (var d in timed) Run(d.action);
 
             var due = _destroyLater.Where(d => d.time <= Time.time).ToList();
             _destroyLater.RemoveAll(d => d.time <= Time.time);

@@ -13,12 +13,8 @@ namespace UnityEngine
 
     public class Material : Object
     {
-        public Material(Shader shader) { this.shader = shader; }
-        public Material(Material source) { shader = source.shader; color = source.color; }
-        public Shader shader { get; set; }
         public Color color { get; set; } = Color.white;
         public void SetTextureOffset(string name, Vector2 value) => _offsets[name] = value;
-        public Vector2 GetTextureOffset(string name) => _offsets.TryGetValue(name, out var v) ? v : Vector2.zero;
         readonly Dictionary<string, Vector2> _offsets = new Dictionary<string, Vector2>();
     }
 
@@ -27,8 +23,7 @@ namespace UnityEngine
         Material[] _materials = new Material[0];
 
         public bool enabled { get; set; } = true;
-        public Material sharedMaterial { get => _materials.FirstOrDefault(); set => _materials = new[] { value }; }
-        public Material material { get => sharedMaterial; set => sharedMaterial = value; }
+        public Material material { get => _materials.FirstOrDefault(); set => _materials = new[] { value }; }
         public Material[] sharedMaterials { get => _materials; set => _materials = value; }
         public Material[] materials { get => _materials; set => _materials = value; }
 
@@ -61,13 +56,16 @@ namespace UnityEngine
     public sealed class MeshFilter : Component
     {
         public Mesh mesh { get; set; }
-        public Mesh sharedMesh { get => mesh; set => mesh = value; }
     }
 
     public sealed class Camera : Behaviour
     {
-        public static Camera main =>
-            World.LiveObjects(false).Where(g => g.tag == "MainCamera").Select(g => g.GetComponent<Camera>()).FirstOrDefault(c => c != null && c.enabled);
+        static readonly List<Camera> _active = new List<Camera>();
+
+        public static Camera main => _active.FirstOrDefault(c => c.CompareTag("MainCamera"));
+
+        void OnEnable() => _active.Add(this);
+        void OnDisable() => _active.Remove(this);
 
         public float fieldOfView { get; set; } = 60f;
         public int cullingMask { get; set; } = -1;
@@ -105,8 +103,6 @@ namespace UnityEngine
 
     public struct RaycastHit
     {
-        public Vector3 point { get; set; }
-        public float distance { get; set; }
         public Collider collider { get; set; }
         public Transform transform => collider != null ? collider.transform : null;
     }
@@ -202,35 +198,23 @@ namespace UnityEngine
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask) { hitInfo = default; return false; }
     }
 
-    public sealed class Light : Behaviour
-    {
-        public Color color { get; set; } = Color.white;
-        public float intensity { get; set; } = 1f;
-    }
-
-    public sealed class AudioClip : Object
-    {
-        public float length { get; set; }
-    }
+    public sealed class AudioClip : Object { }
 
     public sealed class AudioSource : Behaviour
     {
-        public AudioClip clip { get; set; }
         public float volume { get; set; } = 1f;
         public float pitch { get; set; } = 1f;
-        public bool loop { get; set; }
-        public bool mute { get; set; }
         public bool isPlaying { get; private set; }
         public float time { get; set; }
         public void Play() => isPlaying = true;
         public void Stop() => isPlaying = false;
-        public void PlayOneShot(AudioClip clip) { }
         public void PlayOneShot(AudioClip clip, float volumeScale) { }
     }
 
     public sealed class ParticleSystem : Component
     {
         public Color startColor { get; set; } = Color.white;
+        public float time { get; set; }
         public bool isPlaying { get; private set; }
         public void Play() => isPlaying = true;
         public void Stop() => isPlaying = false;
@@ -238,7 +222,9 @@ namespace UnityEngine
 
     public class AnimationClip : Object
     {
+        internal readonly List<AnimationEvent> _events = new List<AnimationEvent>();
         public float length { get; set; }
+        public void AddEvent(AnimationEvent evt) => _events.Add(evt);
     }
 
     public class RuntimeAnimatorController : Object
@@ -248,6 +234,8 @@ namespace UnityEngine
 
     public sealed class AnimationEvent
     {
+        public string functionName { get; set; }
+        public float time { get; set; }
         public AnimatorStateInfo animatorStateInfo { get; set; }
     }
 
@@ -258,21 +246,18 @@ namespace UnityEngine
 
     public struct AnimatorStateInfo
     {
-        public int fullPathHash { get; set; }
         public int shortNameHash { get; set; }
-        public float normalizedTime { get; set; }
-        public float length { get; set; }
-        public bool IsName(string name) => Animator.StringToHash(name) == shortNameHash || Animator.StringToHash(name) == fullPathHash;
+        public bool IsName(string name) => Animator.StringToHash(name) == shortNameHash;
     }
 
-    // Keeps parameters and the state last played; no state machine runs.
+    // Keeps parameters and the state last played; no state machine runs. Playing a state whose clip (a clip of the
+    // controller named like the state) has events sends them, at their time, to the behaviours on the animator's object.
     public sealed class Animator : Behaviour
     {
         readonly Dictionary<int, object> _params = new Dictionary<int, object>();
         int _state;
 
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }
-        public float speed { get; set; } = 1f;
 
         public static int StringToHash(string name)
         {
@@ -289,15 +274,21 @@ namespace UnityEngine
         public bool GetBool(string name) => _params.TryGetValue(StringToHash(name), out var v) && (bool)v;
         public void SetFloat(string name, float value) => _params[StringToHash(name)] = value;
         public void SetFloat(int id, float value) => _params[id] = value;
-        public float GetFloat(string name) => _params.TryGetValue(StringToHash(name), out var v) ? (float)v : 0f;
-        public void SetInteger(string name, int value) => _params[StringToHash(name)] = value;
         public void SetTrigger(string name) => _params[StringToHash(name)] = true;
         public void SetTrigger(int id) => _params[id] = true;
-        public void ResetTrigger(string name) => _params.Remove(StringToHash(name));
-        public void Play(string stateName) => _state = StringToHash(stateName);
-        public void Play(int stateNameHash) => _state = stateNameHash;
-        public void Play(string stateName, int layer, float normalizedTime) => _state = StringToHash(stateName);
-        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo { shortNameHash = _state, fullPathHash = _state, length = 1f };
+        public void Play(string stateName)
+        {
+            _state = StringToHash(stateName);
+            var clip = runtimeAnimatorController?.animationClips.FirstOrDefault(c => c.name == stateName);
+            if (clip == null) return;
+            foreach (var e in clip._events)
+                World.After(e.time, () => {
+                    if (this == null) return;
+                    e.animatorStateInfo = new AnimatorStateInfo { shortNameHash = StringToHash(stateName) };
+                    foreach (var b in gameObject.GetComponents<MonoBehaviour>()) World.Call(b, e.functionName, e);
+                });
+        }
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo { shortNameHash = _state };
     }
 
     public struct Keyframe
@@ -316,8 +307,6 @@ namespace UnityEngine
         public Keyframe[] keys;
 
         public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
-
-        public int length => keys.Length;
 
         // Linear between keys, clamped at the ends.
         public float Evaluate(float time)
@@ -339,7 +328,6 @@ namespace UnityEngine
 
     public struct Touch
     {
-        public int fingerId { get; set; }
         public Vector2 position { get; set; }
         public Vector2 deltaPosition { get; set; }
         public int tapCount { get; set; }
@@ -362,12 +350,15 @@ namespace UnityEngine
         public static int systemMemorySize => 4096;
         public static string operatingSystem => "Android OS 10 / API-29";
         public static string deviceModel => "Stand-in Device";
+        // Stable per machine, as a device's id is.
+        public static string deviceUniqueIdentifier =>
+            new Guid(System.Security.Cryptography.MD5.HashData(System.Text.Encoding.UTF8.GetBytes(Environment.MachineName))).ToString("N");
         public static bool SupportsTextureFormat(TextureFormat format) => true;
     }
 
     public static class QualitySettings
     {
-        public static int level { get; private set; } = 2;
-        public static void SetQualityLevel(int index) => level = index;
+        static int _level = 2;
+        public static void SetQualityLevel(int index) => _level = index;
     }
 }
