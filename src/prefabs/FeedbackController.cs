@@ -126,7 +126,7 @@ public class FeedbackController : MonoBehaviour {
     /// Drops the queued report of a battle the player has already seen.
     /// </summary>
     public void DiscardBattleReport(int battleID) {
-        _queue.RemoveAll(i => i.key is int && (int)i.key == battleID);
+        _queue.RemoveAll(i => i.key is int id && id == battleID);
     }
 
     /// <summary>

@@ -15,8 +15,8 @@ public abstract class InfiniteScroller : MonoBehaviour {
 }
 
 /// <summary>
-/// OnEod runs every frame while the end of the list is reached, so subclasses that load pages must
-/// guard against running requests and the end of the data.
+/// OnEod runs when the end of the list is reached: once each time the end comes into view, and
+/// again after the data has changed while it stays there, so a loaded page leads to the next.
 /// </summary>
 public abstract class InfiniteScroller<T> : InfiniteScroller {
     public abstract class Entry : MonoBehaviour {
@@ -42,12 +42,14 @@ public abstract class InfiniteScroller<T> : InfiniteScroller {
     protected T[] data = new T[0];
 
     private GOPool<Entry> _entries;
+    private bool _endReached;
 
     /// <summary>
     /// Keeps the scroll position unless scrollToTop is set, e.g. for a new search.
     /// </summary>
     public void SetData(T[] data, bool scrollToTop = false) {
         this.data = data;
+        _endReached = false;
         if(_entries == null) {
             _entries = GOPool.Create(prefab);
         }
@@ -64,6 +66,7 @@ public abstract class InfiniteScroller<T> : InfiniteScroller {
     public void AddData(T[] data) {
         int start = this.data.Length;
         this.data = this.data.Concat(data).ToArray();
+        _endReached = false;
         AddEntries(start);
     }
 
@@ -79,7 +82,9 @@ public abstract class InfiniteScroller<T> : InfiniteScroller {
     }
 
     void Update() {
-        if(data.Length > 0 && IsEndReached()) {
+        bool wasReached = _endReached;
+        _endReached = data.Length > 0 && IsEndReached();
+        if(_endReached && !wasReached) {
             OnEod();
         }
     }
