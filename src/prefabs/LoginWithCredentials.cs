@@ -46,7 +46,7 @@ namespace prefabs
         /// </summary>
         public override void OnCloseClick()
         {
-            Sound.BUTTON.Play();
+            Sound.WINDOW_CLOSE.Play();
             Fullscreen.Show("nameOrLogin");
         }
     }
