@@ -1,4 +1,5 @@
 using System;
+using drataVio;
 using drataVio.attribute;
 using drataVio.core;
 using drataVio.core.actions;
