@@ -16,7 +16,7 @@ namespace example
 
         public ServerStandIn()
         {
-            var script = Path.Combine(FindRoot(), "stubs", "server", "server.js");
+            var script = Path.Combine(Root, "stubs", "server", "server.js");
             var info = new ProcessStartInfo("node", "\"" + script + "\"") {
                 RedirectStandardOutput = true,
                 UseShellExecute = false
@@ -28,8 +28,10 @@ namespace example
             if (line == null) throw new InvalidOperationException("server stand-in did not start");
             port = int.Parse(line.Substring("listening on ".Length));
             // the request log goes on to our console
-            _process.OutputDataReceived += (s, e) => { if (e.Data != null) Console.WriteLine("[server] " + e.Data); };
-            _process.BeginOutputReadLine();
+            new System.Threading.Thread(() => {
+                string l;
+                while ((l = _process.StandardOutput.ReadLine()) != null) Console.WriteLine("[server] " + l);
+            }) { IsBackground = true }.Start();
             http = new HttpClient { BaseAddress = new Uri("http://127.0.0.1:" + port + "/") };
             Environment.SetEnvironmentVariable("GAME_SERVER_URL", "http://127.0.0.1:" + port + "/");
         }
@@ -41,6 +43,8 @@ namespace example
             http.PostAsync(path, new StringContent(json, Encoding.UTF8, "application/json")).Result.EnsureSuccessStatusCode();
 
         public void Delete(string path) => http.DeleteAsync(path).Result.EnsureSuccessStatusCode();
+
+        public static readonly string Root = FindRoot();
 
         private static string FindRoot()
         {

@@ -15,6 +15,10 @@ namespace example
         private const int MAX_DEPTH = 6;
         private static readonly List<Component> _shared = new List<Component>();
 
+        // The scenes' conventions: which referenced objects are prefabs, and which objects start hidden.
+        public static Func<FieldInfo, bool> IsPrefab = f => f.Name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0;
+        public static Func<Type, bool> StartsHidden = t => false;
+
         // Declares a scene object that other objects' fields of its type point at.
         public static T Share<T>(T component) where T : Component
         {
@@ -47,11 +51,13 @@ namespace example
             EngineHost.Prefab(name ?? typeof(T).Name, go => {
                 component = go.AddComponent<T>();
                 Wire(component, 1, true, new List<Type> { typeof(T) });
+                go.SetActive(!StartsHidden(typeof(T)));
             });
             return component;
         }
 
-        // Fills the component's empty object references (public fields and [SerializeField] ones).
+        // Fills the component's empty serialized fields (public and [SerializeField] ones) as the engine's scene
+        // loading leaves them: object references as said above, arrays, lists, strings and serializable classes empty.
         public static void Wire(Component component) => Wire(component, 0, false, new List<Type> { component.GetType() });
 
         private static void Wire(Component component, int depth, bool inPrefab, List<Type> path)
@@ -63,18 +69,24 @@ namespace example
                 object value = null;
                 if (type == typeof(GameObject)) {
                     value = Child(component.gameObject, field.Name);
-                } else if (type.IsArray && (typeof(Component).IsAssignableFrom(type.GetElementType()) || type.GetElementType() == typeof(GameObject))) {
+                } else if (type.IsArray) {
                     value = Array.CreateInstance(type.GetElementType(), 0);
+                } else if (type == typeof(string)) {
+                    value = "";
+                } else if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)
+                    || !typeof(UnityEngine.Object).IsAssignableFrom(type) && type.IsDefined(typeof(SerializableAttribute), false)
+                    && type.IsClass && type.GetConstructor(Type.EmptyTypes) != null) {
+                    value = Activator.CreateInstance(type);
                 } else if (typeof(Component).IsAssignableFrom(type)) {
-                    value = Reference(type, field.Name, component, depth, inPrefab, path);
-                } else if (typeof(Sprite) == type) {
-                    value = Sprite.Create(null, new Rect(0, 0, 1, 1), Vector2.zero);
+                    value = Reference(type, field.Name, IsPrefab(field), component, depth, inPrefab, path);
+                } else if (typeof(UnityEngine.Object).IsAssignableFrom(type)) {
+                    value = Asset(type, field.Name);
                 }
                 if (value != null) field.SetValue(component, value);
             }
         }
 
-        private static object Reference(Type type, string name, Component owner, int depth, bool inPrefab, List<Type> path)
+        private static object Reference(Type type, string name, bool isPrefab, Component owner, int depth, bool inPrefab, List<Type> path)
         {
             var shared = inPrefab ? null : _shared.LastOrDefault(c => type.IsInstanceOfType(c) && c);
             if (shared != null) return shared;
@@ -85,19 +97,29 @@ namespace example
                     if (t.GetComponent(type) is Component up) return up;
                 return null;
             }
-            bool isPrefab = name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0;
             if (isPrefab) {
                 Component made = null;
                 EngineHost.Prefab(name, p => {
                     made = p.AddComponent(type);
                     Wire(made, depth + 1, true, new List<Type>(path) { type });
+                    p.SetActive(!StartsHidden(type));
                 });
                 return made;
             }
-            var go = Child(owner.gameObject, name);
+            var go = Child(owner.gameObject, name, !StartsHidden(type));
             var component = type == typeof(Transform) || type == typeof(RectTransform) ? go.transform : go.AddComponent(type);
             Wire(component, depth + 1, inPrefab, new List<Type>(path) { type });
             return component;
+        }
+
+        // A blank asset (art, sound, material ...) in place of the one the scene names.
+        public static UnityEngine.Object Asset(Type type, string name)
+        {
+            var asset = type == typeof(Sprite) ? Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero)
+                : type.IsAbstract || type.GetConstructor(Type.EmptyTypes) == null ? null
+                : (UnityEngine.Object)Activator.CreateInstance(type);
+            if (asset != null) asset.name = name;
+            return asset;
         }
 
         private static IEnumerable<FieldInfo> Fields(Type type)

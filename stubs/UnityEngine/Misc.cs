@@ -20,7 +20,8 @@ namespace UnityEngine
 
     public class Renderer : Component
     {
-        Material[] _materials = new Material[0];
+        // A renderer starts with one material of its own, as a renderer in a scene has.
+        Material[] _materials = { new Material() };
 
         public bool enabled { get; set; } = true;
         public Material material { get => _materials.FirstOrDefault(); set => _materials = new[] { value }; }

@@ -1,0 +1,215 @@
+// The host's part: the two scenes of the game as the engine's scene files would hold them, the boot scene
+// with drataVio.App and the "Game" scene with the game's controllers, views, HUD, overlays and pages.
+// Objects the scripts only read their references from are wired by Wiring.
+using System;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using drataVio;
+using drataVio.map;
+using drataVio.town;
+using prefabs;
+using scene;
+using scene.audio;
+using scene.ui;
+using static example.Wiring;
+
+namespace example
+{
+    public static class Scenes
+    {
+        public const string BOOT = "Boot";
+        public const string GAME = "Game";
+
+        // Buildings of the town scene, named and tagged by building type.
+        public static readonly string[] BUILDINGS = {
+            "main", "windmill", "saloon", "bank", "barracks", "defense", "shootingrange", "telegraph",
+            "cattle", "cattleProduction", "cattleDepot", "cattleTransport", "gold", "goldProduction", "goldDepot", "goldTransport",
+            "fur", "furProduction", "furDepot", "furTransport", "wood", "woodProduction", "woodDepot", "woodTransport"
+        };
+
+        // Pages of the shared Window and of the Fullscreen overlay, by tag.
+        public static readonly (string tag, Type type)[] WINDOW_PAGES = {
+            ("barracks", typeof(Barracks)), ("chat", typeof(ChatPage)), ("buildingUpgrade", typeof(BuildingUpgradePage)),
+            ("battleDefenseUnit", typeof(BattleDefenseUnitPage)), ("battleBooster", typeof(BattleBoosterPage)),
+            ("battleStartUnit", typeof(BattleStartUnitPage)), ("happeningWarmup", typeof(HappeningWarmupPage)),
+            ("happeningRanking", typeof(HappeningRankingPage)), ("groupWarRegistration", typeof(GroupWarRegistrationPage)),
+            ("groupWarSectorDetails", typeof(GroupWarSectorDetailsPage)), ("outpostDetails", typeof(OutpostDetailsPage)),
+            ("transportDetails", typeof(TransportDetailsPage)), ("sectorDetails", typeof(SectorDetailsPage)),
+            ("visitDecoration", typeof(VisitDecorationPage)), ("visitors", typeof(VisitorsPage)),
+            ("revengeDetails", typeof(RevengeDetailsPage)), ("pvpDetails", typeof(PvPDetailsPage)),
+            ("ranks", typeof(RanksPage)), ("menu", typeof(MenuPage)), ("money", typeof(MoneyPage)),
+            ("nextList", typeof(NextListPage)), ("settings", typeof(SettingsPage)),
+            ("xmasEvent", typeof(XmasEventPage)), ("halloweenEvent", typeof(HalloweenEventPage)),
+            ("halloweenBoss", typeof(HalloweenBossPage)),
+        };
+
+        public static readonly (string tag, Type type)[] FULLSCREEN_PAGES = {
+            ("news", typeof(NewsPageController)), ("nameOrLogin", typeof(NameOrLogin)), ("verifyEmail", typeof(VerifyEmail)),
+            ("enterPin", typeof(EnterPin)), ("loginWithCredentials", typeof(LoginWithCredentials)),
+            ("addCredentials", typeof(AddCredentialsPage)), ("quests", typeof(Quests)), ("training", typeof(Training)),
+            ("group", typeof(GroupPagesController)), ("profile", typeof(prefabs.profile.ProfilePagesController)),
+            ("outpost", typeof(OutpostsPageController)), ("challenge", typeof(Challenge)), ("shop", typeof(Shop)),
+            ("paymentSpecial", typeof(PaymentSpecial)), ("battleReport", typeof(BattleReport)),
+            ("groupWarResult", typeof(GroupWarResult)), ("sectorLiberation", typeof(SectorLiberation)),
+        };
+
+        public static Window window;
+        public static Fullscreen fullscreen;
+
+        public static void Register()
+        {
+            // Popups are prefabs the feedback queue instantiates; pages and popups wait hidden until shown.
+            var isPrefab = IsPrefab;
+            IsPrefab = f => isPrefab(f) || typeof(AbstractFeedback).IsAssignableFrom(f.FieldType);
+            StartsHidden = t => typeof(AbstractFeedback).IsAssignableFrom(t) || typeof(FullscreenWindow).IsAssignableFrom(t)
+                || typeof(Page).IsAssignableFrom(t) || t == typeof(Build) || t == typeof(battle.play.BattlePlayController)
+                || t == typeof(battle.start.BattleStartController) || t == typeof(battle.defense.BattleDefenseController);
+            EngineHost.RegisterScene(BOOT, BuildBoot);
+            EngineHost.RegisterScene(GAME, BuildGame);
+        }
+
+        // The game is up: the game scene started and the loading screen is gone.
+        public static bool TownShown() =>
+            GameController.instance != null && GameController.instance.town.isActiveAndEnabled
+            && !App.instance.sceneController.loadingScreen.gameObject.activeSelf;
+
+        private static void BuildBoot()
+        {
+            Child(null, "EventSystem").AddComponent<EventSystem>();
+            var cameraObject = Child(null, "BaseCamera");
+            cameraObject.tag = "MainCamera";
+            var ui = Child(null, "BaseUI");
+
+            var appObject = Child(null, "App");
+            var app = appObject.AddComponent<App>();
+            app.baseUI = ui;
+            app.baseCamera = cameraObject.AddComponent<Camera>();
+            app.sceneController = appObject.AddComponent<SceneController>();
+            app.sceneController.loadingScreen = Add<LoadingScreen>(ui, "LoadingScreen");
+            app.request = appObject.AddComponent<Request>();
+            app.dialog = Dialog(ui);
+            app.feedback = Add<FeedbackController>(ui, "Feedback");
+            app.updateWarning = Add<UpdateWarning>(ui, "UpdateWarning", false);
+            app.userBlocked = Add<UserBlocked>(ui, "UserBlocked", false);
+            app.lowMemoryWarning = Child(ui, "LowMemoryWarning", false);
+            Add<NetworkStatus>(ui, "NetworkStatus");
+            Wire(app);
+        }
+
+        // The dialog hides itself when its fade-out animation ends (an animation event).
+        private static Dialog Dialog(GameObject ui)
+        {
+            var go = Child(ui, "Dialog", false);
+            var bg = go.AddComponent<Animator>();
+            var fadeOut = new AnimationClip { name = "DialogFadeOut", length = 0.3f };
+            fadeOut.AddEvent(new AnimationEvent { functionName = "MaybeHide", time = 0.3f });
+            bg.runtimeAnimatorController = new RuntimeAnimatorController { animationClips = new[] { fadeOut } };
+            var dialog = go.AddComponent<Dialog>();
+            dialog.bgAnimator = bg;
+            Wire(dialog);
+            return dialog;
+        }
+
+        private static void BuildGame()
+        {
+            var root = Child(null, "Game", false);
+            var game = Share(root.AddComponent<GameController>());
+            Art(Share(root.AddComponent<ResourceHolder>()));
+            Share(Sound(root));
+
+            var uiObject = Child(root, "UI");
+            var ui = Share(uiObject.AddComponent<UiController>());
+            ui._content = Share(Add<ContentController>(uiObject, "Content"));
+            window = ui._content.window = Share(Pages<Window, Page>(ui._content.gameObject, "Window", WINDOW_PAGES, (w, p) => w.pages = p));
+            ui._overlay = Share(Add<OverlayController>(uiObject, "Overlay"));
+            fullscreen = ui._overlay.fullscreenWindow = Share(Pages<Fullscreen, FullscreenWindow>(ui._overlay.gameObject, "Fullscreen", FULLSCREEN_PAGES, (f, p) => f.pages = p));
+            ui._overlay.battleReport = fullscreen.pages.OfType<BattleReport>().First();
+            ui._overlay.groupWarResult = fullscreen.pages.OfType<GroupWarResult>().First();
+            ui._overlay.sectorLiberation = fullscreen.pages.OfType<SectorLiberation>().First();
+            game.infoOverlay = Share(Add<InfoOverlay>(uiObject, "InfoOverlay"));
+            ui._headUpDisplay = Share(Add<HeadUpDisplayController>(uiObject, "HUD"));
+
+            var views = Child(root, "Views");
+            game.town = Share(Town(views));
+            game.map = Share(Add<MapController>(views, "Map", false));
+            game.npc = Share(Add<NpcTownController>(views, "Npc", false));
+            game.challenge = Share(Add<ChallengeTownController>(views, "Challenge", false));
+            game.groupWar = Share(Add<GroupWarTownController>(views, "GroupWar", false));
+            game.transport = Share(Add<TransportTownController>(views, "Transport", false));
+            game.outpost = Share(Add<OutpostTownController>(views, "Outpost", false));
+            game.views = new AView[] { game.town, game.map, game.npc, game.challenge, game.groupWar, game.transport, game.outpost };
+            Wire(game);
+            Wire(ui);
+        }
+
+        // The game's art: a blank sprite under each name the game looks up: the numbered ones, and the names of
+        // the world the server stand-in serves (stubs/server/data/con.json) where the game walks a whole set.
+        private static void Art(ResourceHolder holder)
+        {
+            var con = Newtonsoft.Json.Linq.JObject.Parse(System.IO.File.ReadAllText(System.IO.Path.Combine(ServerStandIn.Root, "stubs", "server", "data", "con.json")));
+            string[] Keys(string model) => ((Newtonsoft.Json.Linq.JObject)con[model]).Properties().Select(p => p.Name).ToArray();
+            var buildings = Keys("buildings");
+            var resources = con["buildings"].Children<Newtonsoft.Json.Linq.JProperty>().Select(b => (string)b.Value["resource"])
+                .Where(r => !string.IsNullOrEmpty(r)).Distinct().ToArray();
+            var sets = new System.Collections.Generic.Dictionary<string, string[]> {
+                { "buildings", buildings }, { "buildingIcons", buildings },
+                { "resources", buildings.Concat(resources).Concat(resources.Select(r => r + "Depot")).Distinct().ToArray() },
+                { "units", Keys("units") }, { "unitIconsGreen", Keys("units") }, { "unitIconsRed", Keys("units") },
+                { "unitIcons", new[] { "trooper", "engineer", "support", "assault", "recon", "specops" } },
+                { "boosterIcons", Keys("boosterItems") }, { "premiumIcons", Keys("premiumItems") },
+                { "durationIcons", Keys("durationItems") }, { "skinImages", Keys("skinItems") }, { "skinIcons", Keys("skinItems") },
+                { "groupMemberStatus", new[] { "online", "offline", "applicant" } },
+            };
+            var numbers = Enumerable.Range(0, 100).Select(i => i.ToString()).ToArray();
+            foreach (var field in typeof(ResourceHolder).GetFields().Where(f => f.FieldType == typeof(Sprite[])))
+            {
+                var byNumber = typeof(ResourceHolder).GetField(field.Name + "Named").FieldType.GetGenericArguments()[0] == typeof(int);
+                var set = byNumber ? numbers : sets.TryGetValue(field.Name, out var named) ? named : new string[0];
+                field.SetValue(holder, set.Select(n => (Sprite)Asset(typeof(Sprite), n)).ToArray());
+            }
+            Wire(holder);
+        }
+
+        // An audio source for each sound, ambience and music the game names.
+        private static SoundController Sound(GameObject root)
+        {
+            var sound = Add<SoundController>(root, "Sound");
+            AudioSource[] Sources<T>() => typeof(T).GetFields(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static)
+                .Where(f => f.FieldType == typeof(T)).Select(f => (string)typeof(T).GetField("name").GetValue(f.GetValue(null)))
+                .Select(n => Child(sound.gameObject, n).AddComponent<AudioSource>()).ToArray();
+            sound.soundSources = Sources<scene.audio.Sound>();
+            sound.ambientSources = Sources<AmbientSound>();
+            sound.musicSources = Sources<MusicTrack>();
+            return sound;
+        }
+
+        private static TownController Town(GameObject views)
+        {
+            var go = Child(views, "Town");
+            var town = go.AddComponent<TownController>();
+            town.buildingList = BUILDINGS.Select(type => {
+                var building = Add<WareBuildingController>(go, type);
+                building.tag = type;
+                building.waresIcon.buildingType = type;
+                return (BuildingController)building;
+            }).ToArray();
+            Wire(town);
+            return town;
+        }
+
+        // A Window or the Fullscreen overlay with its pages, each inactive under its tag.
+        private static TOwner Pages<TOwner, TPage>(GameObject parent, string name, (string tag, Type type)[] pages, Action<TOwner, TPage[]> set)
+            where TOwner : Component where TPage : Component
+        {
+            var owner = Add<TOwner>(parent, name);
+            set(owner, pages.Select(p => {
+                var page = (TPage)Add(p.type, owner.gameObject, p.tag, false);
+                page.tag = p.tag;
+                return page;
+            }).ToArray());
+            return owner;
+        }
+    }
+}
