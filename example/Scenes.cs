@@ -6,6 +6,9 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
+using battle;
+using battle.play;
+using battle.start;
 using drataVio;
 using drataVio.map;
 using drataVio.town;
@@ -42,7 +45,7 @@ namespace example
             ("ranks", typeof(RanksPage)), ("menu", typeof(MenuPage)), ("money", typeof(MoneyPage)),
             ("nextList", typeof(NextListPage)), ("settings", typeof(SettingsPage)),
             ("xmasEvent", typeof(XmasEventPage)), ("halloweenEvent", typeof(HalloweenEventPage)),
-            ("halloweenBoss", typeof(HalloweenBossPage)),
+            ("halloweenBoss", typeof(HalloweenBossPage)), ("battleReports", typeof(BattleReportPages)),
         };
 
         public static readonly (string tag, Type type)[] FULLSCREEN_PAGES = {
@@ -140,6 +143,9 @@ namespace example
             game.transport = Share(Add<TransportTownController>(views, "Transport", false));
             game.outpost = Share(Add<OutpostTownController>(views, "Outpost", false));
             game.views = new AView[] { game.town, game.map, game.npc, game.challenge, game.groupWar, game.transport, game.outpost };
+            Map(game.map);
+            Battles(game, root);
+            BattlePages();
             Wire(game);
             Wire(ui);
         }
@@ -161,6 +167,7 @@ namespace example
                 { "boosterIcons", Keys("boosterItems") }, { "premiumIcons", Keys("premiumItems") },
                 { "durationIcons", Keys("durationItems") }, { "skinImages", Keys("skinItems") }, { "skinIcons", Keys("skinItems") },
                 { "groupMemberStatus", new[] { "online", "offline", "applicant" } },
+                { "rewardImages", resources.Concat(new[] { "coin" }).ToArray() },
             };
             var numbers = Enumerable.Range(0, 100).Select(i => i.ToString()).ToArray();
             foreach (var field in typeof(ResourceHolder).GetFields().Where(f => f.FieldType == typeof(Sprite[])))
@@ -198,6 +205,150 @@ namespace example
             Wire(town);
             return town;
         }
+
+        // The map of the server's world (stubs/server/data): region 2, the user's iteration, with the six sectors of map.json,
+        // region 3 ahead, outposts 1 (unlocked) and 4 (locked), the group war region's sectors, a transport icon for each
+        // ware type and a path with its display for each outpost (named by outpost id).
+        private static void Map(MapController map)
+        {
+            Sector[] Sectors(Component region, int count) => Enumerable.Range(0, count).Select(i => Add<Sector>(region.gameObject, "sector" + i, false)).ToArray();
+            RegionController Region<T>(int id, int sectors) where T : RegionController
+            {
+                var region = Add<T>(map.gameObject, "region" + id);
+                region.regionID = id;
+                region.sectors = Sectors(region, sectors);
+                return region;
+            }
+            map.regions = new[] { Region<OutpostRegionController>(1, 0), Region<RegionController>(2, 6), Region<RegionController>(3, 6), Region<OutpostRegionController>(4, 0) };
+            map.groupWarRegion.sectors = Sectors(map.groupWarRegion, 6);
+            map.transportIcons = new[] { "cattle", "gold", "fur", "wood" }.Select(type => {
+                var icon = Add<TransportIcon>(map.transportContainer, type);
+                icon.type = type;
+                return icon;
+            }).ToArray();
+            var outposts = new[] { "1", "2", "3", "4" };
+            map.transportPaths = outposts.Select(id => {
+                var path = Add<vTween>(map.gameObject, id);
+                path.nodes = new[] { Child(path.gameObject, "from").transform, Child(path.gameObject, "to").transform };
+                path.nodes[1].position = new Vector3(10, 0, 10);
+                return path;
+            }).ToArray();
+            map.transportPathDisplay = outposts.Select(id => Child(map.transportContainer, id)).ToArray();
+        }
+
+        // The views' cameras (the main camera while their view is shown, the screen fader hidden until a fade), their
+        // battle grounds and the battle controller that knows them all.
+        private static void Battles(GameController game, GameObject root)
+        {
+            foreach (var camera in game.views.Select(v => v.GetCamera()))
+            {
+                camera.camera.tag = "MainCamera";
+                camera.camera.gameObject.AddComponent<CameraShaker>();
+                camera.screenFader.gameObject.SetActive(false);
+            }
+            var unit = EngineHost.Prefab("unit", go => {
+                var controller = go.AddComponent<UnitController>();
+                controller.navMeshAgent = go.AddComponent<UnityEngine.AI.NavMeshAgent>();
+                controller.animator = go.AddComponent<Animator>();
+                controller.animator.runtimeAnimatorController = new RuntimeAnimatorController { animationClips = new[] { new AnimationClip { name = "Shoot", length = 0.5f } } };
+                Wire(controller);
+            });
+            var damage = EngineHost.Prefab("damage", go => {
+                go.AddComponent<CanvasGroup>();
+                Wire(go.AddComponent<UnitUiDamage>());
+            });
+            var battles = game.battle = Child(root, "Battle").AddComponent<BattleController>();
+            var grounds = new (AView, ABattleController)[] {
+                (game.town, battles.townBattle = game.town.battleController), (game.npc, battles.npcBattle = game.npc.battleController),
+                (game.challenge, battles.challengeBattle = game.challenge.battleController), (game.groupWar, battles.groupWarBattle = game.groupWar.battleController),
+                (game.transport, battles.transportBattle = game.transport.battleController), (game.outpost, battles.outpostBattle = game.outpost.battleController),
+            };
+            foreach (var (view, ground) in grounds) Battle(view, ground, unit, damage);
+        }
+
+        // A view's battle ground: spawn points, a unit prefab for each of con's battle and defense units, start and play
+        // positions matching con's battlePositions / defensePositions (three stages each in the play), a button for each
+        // booster item, the damage label of the units' displays, the booster icons of the name plates.
+        private static void Battle(AView view, ABattleController ground, GameObject unit, GameObject damage)
+        {
+            var count = CON["battlePositions"].Count();
+            ground.view = view;
+            ground.battleSpawnPoint.transform.position = new Vector3(0, 0, -10);
+            ground.defenseSpawnPoint.transform.position = new Vector3(0, 0, 20);
+            ground.unitPrefabs = ground.unitDefenderPrefabs = ground.unitNpcPrefabs = Enumerable.Repeat(unit, count).ToArray();
+            T[] Positions<T>(Component parent, string name, float z) where T : PositionController => Enumerable.Range(0, count).Select(i => {
+                var position = Add<T>(parent.gameObject, name + i);
+                position.transform.position = new Vector3(2 * i - 5, 0, z);
+                return position;
+            }).ToArray();
+            foreach (var start in ground.GetComponentsInChildren<BattleStartController>(true))
+            {
+                start.battleController = ground;
+                start.unitUiAttackerPrefab.damagePrefab = start.unitUiDefenderPrefab.damagePrefab = damage;
+                start.positions = Positions<StartPositionController>(start, "position", 0);
+                start.opponentPositions = Positions<PositionController>(start, "opponentPosition", 10);
+                start.booster.boosterButtons = ((Newtonsoft.Json.Linq.JObject)CON["boosterItems"]).Properties()
+                    .Select(b => Add<BoosterButtonController>(start.booster.gameObject, b.Name)).ToArray();
+            }
+            foreach (var play in ground.GetComponentsInChildren<BattlePlayController>(true))
+            {
+                play.battleController = ground;
+                play.unitUiAttackerPrefab.damagePrefab = play.unitUiDefenderPrefab.damagePrefab = damage;
+                foreach (var plate in new[] { play.ownNamePlate, play.opponentNamePlate })
+                    for (var i = 0; i < 4; i++) Child(plate.boosterContainer.gameObject, "booster" + i).AddComponent<Image>();
+                BattlePlayController.StagePositions[] Stages(string name, float z, float step)
+                {
+                    var stages = Enumerable.Range(0, 3).Select(s => Positions<PositionController>(play, name + s + "_", z + step * s)).ToArray();
+                    return Enumerable.Range(0, count).Select(i => new BattlePlayController.StagePositions { stages = stages.Select(s => s[i]).ToArray() }).ToArray();
+                }
+                play.battlePositions = Stages("position", 0, 2);
+                play.defensePositions = Stages("opponentPosition", 10, -2);
+            }
+        }
+
+        // The battle pages' content: a unit image for each defense unit on the target pages, a selector for each battle
+        // unit on the unit page, the battle reports' tabs (battles and revenges) with their list entries.
+        private static void BattlePages()
+        {
+            string[] Units(string clazz) => CON["units"].Children<Newtonsoft.Json.Linq.JProperty>().Where(u => (string)u.Value["clazz"] == clazz).Select(u => u.Name).ToArray();
+            UnitImage[] Images(Component page) => Units("defense").Select(type => {
+                var image = Add<UnitImage>(page.gameObject, type);
+                image.type = type;
+                return image;
+            }).ToArray();
+            T Page<T>() => window.pages.OfType<T>().First();
+            var sector = Page<SectorDetailsPage>();
+            sector.unitImages = Images(sector);
+            var pvp = Page<PvPDetailsPage>();
+            pvp.unitImages = Images(pvp);
+            var revenge = Page<RevengeDetailsPage>();
+            revenge.unitImages = Images(revenge);
+            var unitPage = Page<BattleStartUnitPage>();
+            unitPage.buttons = Units("battle").Select(type => Add<UnitSelector>(unitPage.gameObject, type)).ToArray();
+            var reports = Page<BattleReportPages>();
+            UnityEngine.Object.DestroyImmediate(reports.tabContainerPrefab);
+            reports.tabContainerPrefab = EngineHost.Prefab("battleReportsTabs", go => { });
+            var tab = EngineHost.Prefab("tab", go => {
+                go.AddComponent<CanvasGroup>();
+                go.AddComponent<Button>();
+                Wire(go.AddComponent<TabButton>());
+            });
+            T Tab<T>(string tag) where T : TabPage
+            {
+                var page = Add<T>(reports.gameObject, tag, false);
+                page.tag = tag;
+                page.tabPrefab = tab;
+                return page;
+            }
+            var battles = Tab<BattleReportsPage>("battleReports");
+            battles.stateSprites = Enumerable.Range(0, 12).Select(i => (Sprite)Asset(typeof(Sprite), "state" + i)).ToArray();
+            battles.reportScroller.prefab = Prefab<BattleEntry>();
+            ((BattleEntry)battles.reportScroller.prefab)._page = battles;
+            Tab<RevengesPage>("battleReports.revenges").revengeScroller.prefab = Prefab<RevengeEntry>();
+        }
+
+        private static readonly Newtonsoft.Json.Linq.JObject CON = Newtonsoft.Json.Linq.JObject.Parse(
+            System.IO.File.ReadAllText(System.IO.Path.Combine(ServerStandIn.Root, "stubs", "server", "data", "con.json")));
 
         // A Window or the Fullscreen overlay with its pages, each inactive under its tag.
         private static TOwner Pages<TOwner, TPage>(GameObject parent, string name, (string tag, Type type)[] pages, Action<TOwner, TPage[]> set)

@@ -43,9 +43,11 @@ namespace UnityEngine.AI
                 if (!a.hasPath) continue;
                 var pos = a.transform.position;
                 var to = a.destination - pos;
-                float step = Mathf.Min(a.speed * Time.deltaTime, Mathf.Max(0f, to.magnitude - a.stoppingDistance));
+                float rest = to.magnitude - a.stoppingDistance;
+                float step = Mathf.Min(a.speed * Time.deltaTime, Mathf.Max(0f, rest));
                 if (step <= 0f) continue;
-                a.transform.position = pos + to.normalized * step;
+                // within a millimetre of its stop the agent stands on it
+                a.transform.position = rest - step < 1e-3f ? a.destination - to.normalized * a.stoppingDistance : pos + to.normalized * step;
                 a.transform.rotation = Quaternion.LookRotation(new Vector3(to.x, 0f, to.z));
             }
         }
