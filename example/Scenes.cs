@@ -342,9 +342,15 @@ namespace example
             }
             var battles = Tab<BattleReportsPage>("battleReports");
             battles.stateSprites = Enumerable.Range(0, 12).Select(i => (Sprite)Asset(typeof(Sprite), "state" + i)).ToArray();
-            battles.reportScroller.prefab = Prefab<BattleEntry>();
-            ((BattleEntry)battles.reportScroller.prefab)._page = battles;
-            Tab<RevengesPage>("battleReports.revenges").revengeScroller.prefab = Prefab<RevengeEntry>();
+            ((BattleEntry)List(battles.reportScroller, Prefab<BattleEntry>()))._page = battles;
+            List(Tab<RevengesPage>("battleReports.revenges").revengeScroller, Prefab<RevengeEntry>());
+        }
+
+        // A list as its page's scene holds it: the scroll content and the entry prefab.
+        private static InfiniteScroller<T>.Entry List<T>(InfiniteScroller<T> scroller, InfiniteScroller<T>.Entry prefab)
+        {
+            scroller.scrollRect.content = (RectTransform)Child(scroller.scrollRect.gameObject, "content").transform;
+            return scroller.prefab = prefab;
         }
 
         private static readonly Newtonsoft.Json.Linq.JObject CON = Newtonsoft.Json.Linq.JObject.Parse(

@@ -6,6 +6,7 @@ using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
 using battle;
+using battle.start;
 using drataVio;
 using drataVio.core.actions;
 using drataVio.map;
@@ -21,11 +22,13 @@ namespace Game.Tests
     // Jobs 10 and 11: the map with its regions and sectors, the NPC battle from its start to its play and report, and
     // the battle reports.
     [Collection("game")]
-    public class MapAndBattleTests
+    public class MapAndBattleTests : IDisposable
     {
         private readonly GameFixture _game;
 
-        public MapAndBattleTests(GameFixture game) { _game = game; }
+        public MapAndBattleTests(GameFixture game) { _game = game; var w = new StreamWriter("/tmp/j11/log.txt") { AutoFlush = true }; Console.SetOut(w); Console.SetError(w); }
+
+        public void Dispose() => BackToTown();
 
         private static Dialog dialog => App.instance.dialog;
 
@@ -136,6 +139,98 @@ namespace Game.Tests
             BackToTown();
             Assert.Empty(Controllers.npc.battleController.defenseUnits);
             SetModels(_game, new JObject { ["map"] = new JObject { ["sectors"] = world["sectors"] } }.ToString());
+        }
+
+        // The NPC battle of sector 2 set up in the NPC town as the sector page starts it.
+        private static BattleStartController StartNpcBattle()
+        {
+            Controllers.map.ShowSectorDetails(2);
+            GameFixture.Page<SectorDetailsPage>("sectorDetails").OnStartBattleClick();
+            var start = Controllers.npc.battleController.battleStart;
+            Assert.True(GameFixture.Until(() => Settled() && start.isActiveAndEnabled));
+            return start;
+        }
+
+        // A tap on a start position, a unit type and amount chosen on the unit page.
+        private static void Assign(BattleStartController start, int position, string type, int amount)
+        {
+            start.positions[position].OnClick();
+            var page = GameFixture.Page<BattleStartUnitPage>("battleStartUnit");
+            Assert.True(page.isActiveAndEnabled);
+            page.OnUnitButtonClick(type);
+            page.input.text = amount.ToString();
+            page.OnInputChange();
+            page.OnSubmitClick();
+            Assert.False(Window.IsVisible());
+        }
+
+        [Fact]
+        public void NpcBattleStartsWithUnitsAndBoostersAndPlaysToItsReport()
+        {
+            var start = StartNpcBattle();
+            var ground = Controllers.npc.battleController;
+            Assign(start, 0, "engineer", 6);
+            Assign(start, 1, "trooper", 12);
+            Assert.Equal("18", start.ownNamePlate.losses.text);
+            Assert.True(start.startButton.interactable);
+            start.booster.boosterButtons.First(b => b.name == "powerOffensive").OnClick();
+            // the units run to their positions
+            Assert.True(Play(() => ground.battleUnits.All(u => u.IsOnTargetPosition())));
+            Assert.Equal(start.positions[1], ground.battleUnits.First(u => u.model.type == "trooper").position);
+
+            _game.ClearRequests();
+            start.OnStartBattleClick();
+            var sent = JObject.Parse((string)_game.AwaitRequest("startBattle")["params"]);
+            Assert.Equal(2, (int)sent["_sectorID"]);
+            Assert.Equal(new JObject { ["engineer"] = 6, ["trooper"] = 12 }, sent["_units"]);
+            Assert.Equal(new JObject { ["engineer"] = 0, ["trooper"] = 1 }, sent["_positions"]);
+            Assert.Equal(new JArray("powerOffensive"), sent["_boosters"]);
+
+            // the answer's battle plays in the NPC town: shots bring the units down to the survivors
+            var play = ground.battlePlay;
+            Assert.True(GameFixture.Until(() => play.isActiveAndEnabled));
+            var report = GameFixture.Page<BattleReport>("battleReport");
+            Assert.True(Play(() => report.isActiveAndEnabled));
+            Assert.Equal(new[] { 3, 9 }, ground.battleUnits.OrderBy(u => u.model.type).Select(u => u.model.amount));
+            Assert.True(ground.defenseUnits.Single(u => u.model.type == "support2").dead);
+            Assert.Equal("Victory", report.resultText.text);
+            Assert.Equal("150", report.money.value.text);
+            Assert.True(GameFixture.Shows("9/12"));
+
+            // closing the report leaves the battle for the town
+            report.OnCloseClick();
+            Assert.True(GameFixture.Until(() => Settled() && Scenes.TownShown()));
+            Assert.False(play.isActiveAndEnabled);
+            Assert.Empty(ground.battleUnits);
+        }
+
+        [Fact]
+        public void BattleReportsListTheBattlesMarkThemReadAndReplayOne()
+        {
+            var unread = Models.user.numUnreadBattles;
+            SetModels(_game, "{\"user\": {\"numUnreadBattles\": 2}}");
+            _game.ClearRequests();
+            Window.Show("battleReports");
+            var page = GameFixture.Page<BattleReportsPage>("battleReports");
+            Assert.True(GameFixture.Until(() => page.reportScroller.isActiveAndEnabled));
+            Assert.NotEmpty(_game.Requests("getBattles"));
+            Assert.NotEmpty(_game.Requests("markBattlesRead"));
+            var entries = page.reportScroller.GetComponentsInChildren<BattleEntry>();
+            Assert.Equal(new[] { 9001, 9002 }, entries.Select(e => e.battleID));
+            Assert.Equal(new[] { "Won", "Lost" }, entries.Select(e => e.stateButtonText.text));
+            Assert.Equal(new[] { "Wild Bunch Gang", "Rattler" }, entries.Select(e => e.opponentName.text));
+
+            // the won battle against the NPCs replays in the NPC town, then its report shows
+            page.OnBattleClicked(entries[0]);
+            Assert.Equal(9001, (int)_game.AwaitRequest("getBattleInfo")["battleID"]);
+            var play = Controllers.npc.battleController.battlePlay;
+            Assert.True(GameFixture.Until(() => play.isActiveAndEnabled && !Window.IsVisible()));
+            var report = GameFixture.Page<BattleReport>("battleReport");
+            Assert.True(Play(() => report.isActiveAndEnabled));
+            Assert.Equal("Victory", report.resultText.text);
+            report.OnCloseClick();
+            Assert.True(GameFixture.Until(() => Settled() && Scenes.TownShown()));
+            SetModels(_game, "{\"user\": {\"numUnreadBattles\": " + unread + "}}");
         }
     }
 }
