@@ -232,5 +232,141 @@ namespace Game.Tests
             Assert.True(GameFixture.Until(() => Settled() && Scenes.TownShown()));
             SetModels(_game, "{\"user\": {\"numUnreadBattles\": " + unread + "}}");
         }
+
+        [Fact]
+        public void PvpDetailsShowTheDuelChangeTheOpponentWithATokenAndStartTheDuelInTheTown()
+        {
+            GameController.instance.ShowPvPDetails();
+            _game.AwaitRequest("getDuelOpponent");
+            var page = GameFixture.Page<PvPDetailsPage>("pvpDetails");
+            Assert.True(GameFixture.Until(() => page.isActiveAndEnabled));
+            Assert.Equal("Belle", page._txtOpponentName.text);
+            Assert.Equal("Dust Lords", page._txtOpponentGroupName.text);
+            Assert.Equal("18", page._txtUnitNum.text);
+            Assert.Equal("350", page.money.value.text);
+
+            // the user holds a token: the change is free, after a yes
+            page.OnChangeOpponentClick();
+            Assert.True(GameFixture.Until(() => dialog.gameObject.activeSelf));
+            Assert.Equal("Find a new opponent with a free token? Tokens left: 1", dialog.message.text);
+            Confirm();
+            _game.AwaitRequest("changeDuelOpponentWithToken");
+            Assert.True(GameFixture.Until(() => page._txtOpponentName.text == "Clem"));
+            Assert.False(page._txtOpponentGroupName.gameObject.activeSelf);
+            Assert.Equal("11", page._txtUnitNum.text);
+
+            // the duel is fought in the town, the opponent's army on its positions
+            page.OnStartBattleClick();
+            var start = Controllers.town.battleController.battleStart;
+            Assert.True(GameFixture.Until(() => Settled() && start.isActiveAndEnabled && !Window.IsVisible()));
+            Assert.Equal("Clem", start.opponentNamePlate.username.text);
+            Assert.Equal(new[] { "gunner", "trooper2" }, Controllers.town.battleController.defenseUnits.Select(u => u.model.type).OrderBy(t => t));
+        }
+
+        [Fact]
+        public void RevengesListTheLostBattlesAndTheRevengeIsFoughtInTheTown()
+        {
+            Window.Show("battleReports.revenges");
+            var page = GameFixture.Page<RevengesPage>("battleReports.revenges");
+            Assert.True(GameFixture.Until(() => page.revengeScroller.isActiveAndEnabled));
+            _game.AwaitRequest("getPossibleRevenges");
+            var entry = page.revengeScroller.GetComponentInChildren<RevengeEntry>();
+            Assert.Equal("Rattler", entry.opponentName.text);
+            Assert.StartsWith("22h ", entry.timeText.text);
+
+            entry.OnButtonClick();
+            Assert.Equal(9002, (int)_game.AwaitRequest("getRevengeOpponent")["battleID"]);
+            var details = GameFixture.Page<RevengeDetailsPage>("revengeDetails");
+            Assert.True(GameFixture.Until(() => details.isActiveAndEnabled));
+            Assert.Equal("Rattler", details.txtOpponentName.text);
+            Assert.Equal("18", details.txtUnitNum.text);
+            Assert.Equal("400", details.money.value.text);
+
+            // the revenge names the opponent and the battle it answers
+            details.OnStartBattleClick();
+            var start = Controllers.town.battleController.battleStart;
+            Assert.True(GameFixture.Until(() => Settled() && start.isActiveAndEnabled));
+            Assign(start, 0, "trooper", 10);
+            start.OnStartBattleClick();
+            var sent = JObject.Parse((string)_game.AwaitRequest("startBattle")["params"]);
+            Assert.Equal(501, (int)sent["_sectorID"]);
+            Assert.Equal(2001, (int)sent["_defenderUserID"]);
+            Assert.Equal(9002, (int)sent["_originalBattleID"]);
+        }
+
+        [Fact]
+        public void DuelOpponentChangeCostsCoinsWithoutTokensAndOpensTheShopWhenCoinsAreShort()
+        {
+            var user = Models.user;
+            var restore = new JObject { ["user"] = new JObject { ["changeOpponentToken"] = user.changeOpponentToken, ["coin"] = user.coin } }.ToString();
+            SetModels(_game, "{\"user\": {\"changeOpponentToken\": 0, \"coin\": 2}}");
+            GameController.instance.ShowPvPDetails();
+            var page = GameFixture.Page<PvPDetailsPage>("pvpDetails");
+            Assert.True(GameFixture.Until(() => page.isActiveAndEnabled));
+            _game.ClearRequests();
+
+            page.OnChangeOpponentClick();
+            Assert.True(GameFixture.Until(() => dialog.gameObject.activeSelf));
+            Assert.Equal("Find a new opponent for 3 coins?", dialog.message.text);
+            Confirm();
+            Assert.True(GameFixture.Until(() => GameFixture.Page<Shop>("shop").isActiveAndEnabled));
+            Assert.Empty(_game.Requests("changeDuelOpponent"));
+            Fullscreen.Hide();
+
+            SetModels(_game, "{\"user\": {\"coin\": 3}}");
+            page.OnChangeOpponentClick();
+            Confirm();
+            _game.AwaitRequest("changeDuelOpponent");
+            Assert.True(GameFixture.Until(() => page._txtOpponentName.text == "Clem"));
+            SetModels(_game, restore);
+        }
+
+        [Fact]
+        public void BattleStartPlacesOnlyTheUnitsThereAreAndStaysOnAServerError()
+        {
+            var start = StartNpcBattle();
+            var ground = Controllers.npc.battleController;
+            var unitPage = GameFixture.Page<BattleStartUnitPage>("battleStartUnit");
+            Assign(start, 0, "trooper", 20);
+            Assign(start, 1, "engineer", 15);
+            // the slider stops at the units left: 35 in town, 20 placed
+            Assert.Equal(15, ground.battleUnits.Single(u => u.model.type == "engineer").model.amount);
+            // a type placed elsewhere cannot be taken again
+            Assign(start, 1, "trooper", 10);
+            Assert.Equal(new[] { "engineer", "trooper" }, ground.battleUnits.Select(u => u.model.type).OrderBy(t => t));
+            Assert.Equal(10, ground.battleUnits.Single(u => u.model.type == "engineer").model.amount);
+            // all units placed: a free position opens no page
+            Assign(start, 1, "engineer", 15);
+            start.positions[2].OnClick();
+            Assert.False(Window.IsVisible());
+
+            // none left on a position clears it; with no units the battle does not start
+            Assign(start, 0, "trooper", 0);
+            Assign(start, 1, "engineer", 0);
+            Assert.Empty(ground.battleUnits);
+            Assert.True(start.positions[0].bonusPlate.activeSelf);
+            Assert.False(start.startButton.interactable);
+            _game.ClearRequests();
+            start.OnStartBattleClick();
+            GameFixture.Frames(0.3f);
+            Assert.Empty(_game.Requests("startBattle"));
+
+            // a server error keeps the battle start
+            Assign(start, 0, "support", 5);
+            _game.server.Post("next", "{\"action\": \"startBattle\", \"statusCode\": 2}");
+            start.OnStartBattleClick();
+            _game.AwaitRequest("startBattle");
+            Confirm();
+            Assert.True(start.isActiveAndEnabled);
+
+            // without units in town the position tells so
+            var units = new JObject { ["town"] = new JObject { ["battleUnits"] = JObject.FromObject(Models.town.battleUnits) } }.ToString();
+            SetModels(_game, "{\"town\": {\"battleUnits\": {\"trooper\": 0, \"engineer\": 0, \"support\": 0}}}");
+            start.positions[3].OnClick();
+            Assert.True(GameFixture.Until(() => dialog.gameObject.activeSelf));
+            Assert.Equal("You have no offense units.", dialog.message.text);
+            Confirm();
+            SetModels(_game, units);
+        }
     }
 }
