@@ -287,11 +287,17 @@ namespace Game.Tests
             var start = Controllers.town.battleController.battleStart;
             Assert.True(GameFixture.Until(() => Settled() && start.isActiveAndEnabled));
             Assign(start, 0, "trooper", 10);
+            var revenge = Data("results/startBattle");
+            revenge["sectorID"] = 501;
+            revenge["defender"] = Data("results/getRevengeOpponent")["revenge"]["opponent"];
+            _game.server.Post("next", new JObject { ["action"] = "startBattle", ["result"] = revenge }.ToString());
             start.OnStartBattleClick();
             var sent = JObject.Parse((string)_game.AwaitRequest("startBattle")["params"]);
             Assert.Equal(501, (int)sent["_sectorID"]);
             Assert.Equal(2001, (int)sent["_defenderUserID"]);
             Assert.Equal(9002, (int)sent["_originalBattleID"]);
+            // the revenge plays in the town
+            Assert.True(GameFixture.Until(() => Settled() && Controllers.town.battleController.battlePlay.isActiveAndEnabled));
         }
 
         [Fact]
