@@ -167,7 +167,7 @@ namespace example
                 { "boosterIcons", Keys("boosterItems") }, { "premiumIcons", Keys("premiumItems") },
                 { "durationIcons", Keys("durationItems") }, { "skinImages", Keys("skinItems") }, { "skinIcons", Keys("skinItems") },
                 { "groupMemberStatus", new[] { "online", "offline", "applicant" } },
-                { "rewardImages", resources.Concat(new[] { "coin" }).ToArray() },
+                { "rewardImages", resources.Concat(new[] { "coin", "exp" }).ToArray() },
             };
             var numbers = Enumerable.Range(0, 100).Select(i => i.ToString()).ToArray();
             foreach (var field in typeof(ResourceHolder).GetFields().Where(f => f.FieldType == typeof(Sprite[])))
@@ -307,7 +307,8 @@ namespace example
         }
 
         // The battle pages' content: a unit image for each defense unit on the target pages, a selector for each battle
-        // unit on the unit page, the battle reports' tabs (battles and revenges) with their list entries.
+        // unit on the unit page, the battle reports' tabs (battles and revenges) with their list entries, the challenge's
+        // rankings, units and level slider.
         private static void BattlePages()
         {
             string[] Units(string clazz) => CON["units"].Children<Newtonsoft.Json.Linq.JProperty>().Where(u => (string)u.Value["clazz"] == clazz).Select(u => u.Name).ToArray();
@@ -344,6 +345,16 @@ namespace example
             battles.stateSprites = Enumerable.Range(0, 12).Select(i => (Sprite)Asset(typeof(Sprite), "state" + i)).ToArray();
             ((BattleEntry)List(battles.reportScroller, Prefab<BattleEntry>()))._page = battles;
             List(Tab<RevengesPage>("battleReports.revenges").revengeScroller, Prefab<RevengeEntry>());
+            var challenge = fullscreen.pages.OfType<Challenge>().First();
+            RankingChallengeEntry[] Ranking(string name) => Enumerable.Range(0, 3).Select(i => {
+                var entry = Add<RankingChallengeEntry>(challenge.gameObject, name + i);
+                entry.positionSprites = Enumerable.Range(0, 4).Select(n => (Sprite)Asset(typeof(Sprite), "position" + n)).ToArray();
+                return entry;
+            }).ToArray();
+            challenge.rankingTopThree = Ranking("top");
+            challenge.rankingMyRange = Ranking("myRange");
+            challenge.units = Units("defense").Select(type => Add<ChallengeUnit>(challenge.gameObject, type)).ToArray();
+            challenge.levelSlider.onValueChanged.AddListener(v => challenge.OnSliderChanged());
         }
 
         // A list as its page's scene holds it: the scroll content and the entry prefab.

@@ -251,7 +251,7 @@ namespace Game.Tests
             Assert.Equal("Find a new opponent with a free token? Tokens left: 1", dialog.message.text);
             Confirm();
             _game.AwaitRequest("changeDuelOpponentWithToken");
-            Assert.True(GameFixture.Until(() => page._txtOpponentName.text == "Clem"));
+            Assert.True(GameFixture.Until(() => page._txtOpponentName.text == "Jesse"));
             Assert.False(page._txtOpponentGroupName.gameObject.activeSelf);
             Assert.Equal("11", page._txtUnitNum.text);
 
@@ -259,7 +259,7 @@ namespace Game.Tests
             page.OnStartBattleClick();
             var start = Controllers.town.battleController.battleStart;
             Assert.True(GameFixture.Until(() => Settled() && start.isActiveAndEnabled && !Window.IsVisible()));
-            Assert.Equal("Clem", start.opponentNamePlate.username.text);
+            Assert.Equal("Jesse", start.opponentNamePlate.username.text);
             Assert.Equal(new[] { "gunner", "trooper2" }, Controllers.town.battleController.defenseUnits.Select(u => u.model.type).OrderBy(t => t));
         }
 
@@ -323,7 +323,7 @@ namespace Game.Tests
             page.OnChangeOpponentClick();
             Confirm();
             _game.AwaitRequest("changeDuelOpponent");
-            Assert.True(GameFixture.Until(() => page._txtOpponentName.text == "Clem"));
+            Assert.True(GameFixture.Until(() => page._txtOpponentName.text == "Jesse"));
             SetModels(_game, restore);
         }
 
@@ -373,6 +373,45 @@ namespace Game.Tests
             Assert.Equal("You have no offense units.", dialog.message.text);
             Confirm();
             SetModels(_game, units);
+        }
+
+        [Fact]
+        public void ChallengeShowsItsLevelsAndRankingAndItsBattlePlaysInTheChallengeTown()
+        {
+            Controllers.map.challengeRegion.HandleClick();
+            var page = GameFixture.Page<Challenge>("challenge");
+            Assert.True(GameFixture.Until(() => page.isActiveAndEnabled && page.rankingContainer.activeSelf));
+            _game.AwaitRequest("getChallengeOverview");
+            Assert.Equal("Rattler", page.rankingTopThree[0].textTop.text);
+            Assert.Equal(new[] { "Mabel", "Dusty", "Clem" }, page.rankingMyRange.Select(e => e.textTop.text));
+            // level 2 reached: level 3 is open, its army and full awards shown
+            Assert.Equal("Level 3", page.levelText.text);
+            Assert.Equal(new[] { "12", "8", "4", "2", "0", "0" }, page.units.Select(u => u.unitNumText.text));
+            Assert.Equal(new[] { "30", "400", "2" }, page.awardContainer.GetComponentsInChildren<ChallengeAwardEntry>().Select(a => a.amountText.text));
+            // a level done before keeps its money award secret
+            page.levelSlider.value = 1;
+            Assert.Equal("Level 1", page.levelText.text);
+            Assert.Equal(new[] { "10", "?" }, page.awardContainer.GetComponentsInChildren<ChallengeAwardEntry>().Select(a => a.amountText.text));
+
+            // the level's army takes the strongest positions
+            page.OnStartButtonClick();
+            var ground = Controllers.challenge.battleController;
+            var start = ground.battleStart;
+            Assert.True(GameFixture.Until(() => Settled() && start.isActiveAndEnabled && !page.isActiveAndEnabled));
+            Assert.Equal(new[] { 5, 3 }, ground.defenseUnits.Select(u => u.model.amount));
+            Assign(start, 0, "trooper", 10);
+            var result = Data("results/startBattle");
+            result["sectorID"] = 1001;
+            _game.server.Post("next", new JObject { ["action"] = "startBattle", ["result"] = result }.ToString());
+            start.OnStartBattleClick();
+            Assert.Equal(1001, (int)JObject.Parse((string)_game.AwaitRequest("startBattle")["params"])["_sectorID"]);
+            Assert.True(GameFixture.Until(() => Settled() && ground.battlePlay.isActiveAndEnabled));
+
+            // after the report the town shows the challenge again
+            var report = GameFixture.Page<BattleReport>("battleReport");
+            Assert.True(Play(() => report.isActiveAndEnabled));
+            report.OnCloseClick();
+            Assert.True(GameFixture.Until(() => Settled() && Scenes.TownShown() && page.isActiveAndEnabled));
         }
     }
 }
