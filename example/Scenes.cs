@@ -146,6 +146,7 @@ namespace example
             Map(game.map);
             Battles(game, root);
             BattlePages();
+            Outposts();
             Wire(game);
             Wire(ui);
         }
@@ -324,6 +325,10 @@ namespace example
             pvp.unitImages = Images(pvp);
             var revenge = Page<RevengeDetailsPage>();
             revenge.unitImages = Images(revenge);
+            var outpost = Page<OutpostDetailsPage>();
+            outpost.unitImages = Images(outpost);
+            var transport = Page<TransportDetailsPage>();
+            transport.unitImages = Images(transport);
             var unitPage = Page<BattleStartUnitPage>();
             unitPage.buttons = Units("battle").Select(type => Add<UnitSelector>(unitPage.gameObject, type)).ToArray();
             var reports = Page<BattleReportPages>();
@@ -355,6 +360,24 @@ namespace example
             challenge.rankingMyRange = Ranking("myRange");
             challenge.units = Units("defense").Select(type => Add<ChallengeUnit>(challenge.gameObject, type)).ToArray();
             challenge.levelSlider.onValueChanged.AddListener(v => challenge.OnSliderChanged());
+        }
+
+        // The outposts page: a navigation item for each ware type and the reports (tagged so), the ware icons of the sell
+        // section, the transport list, the image of the transport button and the fill of the buildings' sliders.
+        private static void Outposts()
+        {
+            var page = fullscreen.pages.OfType<OutpostsPageController>().First();
+            var wares = new[] { "cattle", "gold", "fur", "wood" };
+            page.navItems = wares.Concat(new[] { "reports" }).Select(type => {
+                var item = Add<OutpostNavItem>(page.gameObject, type);
+                item.tag = type;
+                return item;
+            }).ToArray();
+            page.sell.resources = wares.Select(type => (Sprite)Asset(typeof(Sprite), type)).ToArray();
+            List(page.reports.transportScroller, Prefab<TransportEntry>());
+            page.transport.button.gameObject.AddComponent<Image>();
+            foreach (var building in page.buildings.GetComponentsInChildren<OutpostBuilding>(true))
+                building.additional.fillRect = (RectTransform)Child(building.additional.gameObject, "fill").AddComponent<Image>().transform;
         }
 
         // A list as its page's scene holds it: the scroll content and the entry prefab.

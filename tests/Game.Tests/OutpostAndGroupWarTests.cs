@@ -1,0 +1,192 @@
+using System;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+using Xunit;
+using drataVio;
+using drataVio.models;
+using prefabs;
+using scene;
+using scene.ui;
+using static Game.Tests.MapAndBattleTests;
+
+namespace Game.Tests
+{
+    // Jobs 15 and 17: outposts and their transports, group wars.
+    [Collection("game")]
+    public class OutpostAndGroupWarTests : IDisposable
+    {
+        private readonly GameFixture _game;
+
+        public OutpostAndGroupWarTests(GameFixture game) { _game = game; var w = new System.IO.StreamWriter("/tmp/j11/log.txt") { AutoFlush = true }; Console.SetOut(w); Console.SetError(w); }
+
+        public void Dispose() => BackToTown();
+
+        private static string At(int seconds) => App.ServerNow.AddSeconds(seconds).ToString("o");
+
+        private static JObject Cattle(string status, int amount, int? started = null, int? ends = null) => JObject.FromObject(new {
+            outpostID = 1, wareType = "cattle", status, amount,
+            dtStart = started.HasValue ? At(started.Value) : null, dtEnd = ends.HasValue ? At(ends.Value) : null
+        });
+
+        // The map with the next answer: the cattle transport of outpost 1 as given.
+        private void NextTransport(JObject cattle) =>
+            _game.server.Post("models", new JObject { ["map"] = new JObject { ["transports"] = new JObject { ["cattle"] = cattle } } }.ToString());
+
+        [Fact]
+        public void TransportRunsFromTheOutpostPageThroughItsTravelToUnloading()
+        {
+            var map = Controllers.map;
+            GameController.instance.ToggleMap();
+            Assert.True(GameFixture.Until(() => Settled() && map.isActiveAndEnabled));
+            // the cattle wagon of outpost 1 loads in town: not on the map yet
+            var icon = map.transportIcons.Single(i => i.type == "cattle");
+            Assert.True(GameFixture.Until(() => !icon.gameObject.activeSelf));
+            icon.OnClick();
+            var page = GameFixture.Page<OutpostsPageController>("outpost");
+            var transport = page.transport;
+            Assert.True(GameFixture.Until(() => page.isActiveAndEnabled && transport.isActiveAndEnabled));
+            Assert.Contains("Dead Man's Flats", page.header.text);
+            Assert.Equal("Start transport", transport.buttonCaption.text);
+            Assert.True(transport.button.interactable);
+
+            // started, the wagon travels to the outpost: on its path on the map, done early for coins
+            NextTransport(Cattle("active", 15, -60, 1740));
+            transport.OnButtonClick();
+            Assert.Equal("cattle", (string)_game.AwaitRequest("startTransport")["wareType"]);
+            Assert.True(GameFixture.Until(() => transport.buttonCaption.text.StartsWith("Complete for") && transport.toDistrict.activeSelf));
+            Assert.True(GameFixture.Until(() => icon.gameObject.activeSelf));
+            Assert.Equal(icon.transporting, icon.icon.sprite);
+            var path = map.transportPaths.Single(p => p.name == "1").nodes;
+            Assert.InRange(Vector3.Distance(path[0].position, icon.transform.position), 0.1f, 1f);
+
+            NextTransport(Cattle("unloading", 15));
+            transport.OnButtonClick();
+            Confirm();
+            _game.AwaitRequest("finishTransport");
+            Assert.True(GameFixture.Until(() => transport.buttonCaption.text == "Unload"));
+
+            // a full cattle storage takes nothing
+            var wares = new JObject { ["town"] = new JObject { ["wares"] = JObject.FromObject(Models.town.wares) } }.ToString();
+            SetModels(_game, "{\"town\": {\"wares\": {\"cattle\": 200}}}");
+            transport.OnButtonClick();
+            Assert.True(GameFixture.Until(() => App.instance.dialog.gameObject.activeSelf));
+            Assert.Equal("Your Cattle storage is full.", App.instance.dialog.message.text);
+            Confirm();
+            SetModels(_game, wares);
+
+            // unloaded, the wagon loads again
+            NextTransport(Cattle("loading", 0));
+            transport.OnButtonClick();
+            Assert.Equal("cattle", (string)_game.AwaitRequest("unloadTransport")["wareType"]);
+            Assert.True(GameFixture.Until(() => transport.buttonCaption.text == "Start transport"));
+            SetModels(_game, new JObject { ["map"] = new JObject { ["transports"] = Data("map")["transports"] } }.ToString());
+        }
+
+        [Fact]
+        public void OutpostPageSellsTheWaresListsTheTransportsAndAssignsTheNextOutpost()
+        {
+            UiController.headUpDisplay.GetComponentInChildren<drataVio.scene.ui.MainHudTopRightController>(true).OnOpenOutpostPageClick("cattle");
+            var page = GameFixture.Page<OutpostsPageController>("outpost");
+            var sell = page.sell;
+            Assert.True(GameFixture.Until(() => page.isActiveAndEnabled && sell.isActiveAndEnabled));
+            // 40 cattle at 12 each
+            Assert.Equal("40", sell.stored.text);
+            Assert.Equal("480", sell.total.text);
+            var town = new JObject { ["town"] = new JObject { ["wares"] = JObject.FromObject(Models.town.wares) } }.ToString();
+
+            // the money storage must take the price
+            SetModels(_game, "{\"town\": {\"wares\": {\"money\": 4995}}}");
+            sell.OnSellButtonClick();
+            Assert.True(GameFixture.Until(() => App.instance.dialog.gameObject.activeSelf));
+            Assert.Equal("Storage full", App.instance.dialog.title.text);
+            Confirm();
+            Assert.Empty(_game.Requests("sellTradeWare"));
+            SetModels(_game, town);
+
+            _game.server.Post("models", "{\"town\": {\"wares\": {\"money\": 1680, \"cattle\": 0}}}");
+            sell.OnSellButtonClick();
+            Assert.Equal("cattle", (string)_game.AwaitRequest("sellTradeWare")["wareType"]);
+            Assert.True(GameFixture.Until(() => sell.stored.text == "0"));
+            Assert.False(sell.btnSell.interactable);
+            SetModels(_game, town);
+
+            // the reports list the transports
+            page.OnNavItemClick("reports");
+            Assert.True(GameFixture.Until(() => page.reports.transportScroller.isActiveAndEnabled));
+            _game.AwaitRequest("getTransports");
+            var entries = page.reports.transportScroller.GetComponentsInChildren<TransportEntry>();
+            Assert.Equal(new[] { "Unloaded", "Arrived at the outpost", "Robbed" }, entries.Select(e => e.resultText.text));
+            Assert.Equal("-5", entries[2].amount.text);
+
+            // gold has no outpost yet: the next one (2) opens once region 2 is liberated
+            page.OnNavItemClick("gold");
+            var hint = page.lockedPane;
+            Assert.True(hint.isActiveAndEnabled);
+            Assert.False(page.transportAndSell.activeSelf);
+            Assert.Equal("Liberate more regions first.", hint.hintText.text);
+            Assert.False(hint.btnStart.interactable);
+            SetModels(_game, "{\"user\": {\"iteration\": 3}}");
+            Assert.True(GameFixture.Until(() => hint.btnStart.interactable));
+            hint.OnStartButtonClick();
+            var assign = _game.AwaitRequest("assignOutpost");
+            Assert.Equal("gold", (string)assign["wareType"]);
+            Assert.Equal(2, (int)assign["outpostID"]);
+            SetModels(_game, "{\"user\": {\"iteration\": 2}}");
+        }
+
+        [Fact]
+        public void RobbedOutpostAndBlockedTransportOpenTheirSectorsAndTheirBattles()
+        {
+            var army = new JObject { ["trooper2"] = 4, ["gunner"] = 2 };
+            var positions = new JObject { ["trooper2"] = 0, ["gunner"] = 1 };
+            var blocked = Cattle("active", 15, -600, 1200);
+            blocked["dtBlocked"] = At(-300);
+            SetModels(_game, new JObject { ["map"] = new JObject {
+                ["transports"] = new JObject { ["cattle"] = blocked },
+                ["outpostSectors"] = new JArray(new JObject { ["sectorID"] = 701, ["units"] = army, ["positions"] = positions, ["dtEnd"] = At(3600) }),
+                ["transportSectors"] = new JArray(new JObject { ["sectorID"] = 601, ["units"] = army, ["positions"] = positions }),
+            } }.ToString());
+
+            // the map shows the robbery's countdown over outpost 1 and the blocked wagon
+            var map = Controllers.map;
+            GameController.instance.ToggleMap();
+            var outpost = map.regions.OfType<drataVio.map.OutpostRegionController>().Single(r => r.regionID == 1);
+            var icon = map.transportIcons.Single(i => i.type == "cattle");
+            Assert.True(GameFixture.Until(() => Settled() && outpost.outpostIcon.gameObject.activeSelf && icon.icon.sprite == icon.blocked));
+            Assert.True(icon.gameObject.activeSelf);
+            Assert.StartsWith("59m", outpost.outpostIcon.countdown.text);
+
+            // the outposts page sends the robbery to its sector and battle
+            UiController.headUpDisplay.GetComponentInChildren<drataVio.scene.ui.MainHudTopRightController>(true).OnOpenOutpostPageClick("cattle");
+            var page = GameFixture.Page<OutpostsPageController>("outpost");
+            Assert.True(GameFixture.Until(() => page.isActiveAndEnabled && page.transport.robberyOverlay.activeSelf));
+            Assert.False(page.transport.button.interactable);
+            page.transport.OnRobberyIconClick();
+            var details = GameFixture.Page<OutpostDetailsPage>("outpostDetails");
+            Assert.True(GameFixture.Until(() => details.isActiveAndEnabled && !page.isActiveAndEnabled));
+            Assert.Equal("6", details._txtUnitNum.text);
+            Assert.StartsWith("59m", details.countdown.text);
+            details.OnStartBattleClick();
+            var robbers = Controllers.outpost.battleController;
+            Assert.True(GameFixture.Until(() => Settled() && robbers.battleStart.isActiveAndEnabled));
+            Assert.Equal(2, robbers.defenseUnits.Count);
+            GameController.instance.ViewBackInstant();
+            Assert.True(GameFixture.Until(() => Settled() && map.isActiveAndEnabled));
+
+            // the blocked wagon leads to its roadblock
+            icon.OnClick();
+            var roadblock = GameFixture.Page<TransportDetailsPage>("transportDetails");
+            Assert.True(GameFixture.Until(() => roadblock.isActiveAndEnabled));
+            Assert.Equal("6", roadblock._txtUnitNum.text);
+            Assert.Equal("90", roadblock.money.value.text);
+            roadblock.OnStartBattleClick();
+            Assert.True(GameFixture.Until(() => Settled() && Controllers.transport.battleController.battleStart.isActiveAndEnabled));
+
+            BackToTown();
+            var world = Data("map");
+            SetModels(_game, new JObject { ["map"] = new JObject {
+                ["transports"] = world["transports"], ["outpostSectors"] = world["outpostSectors"], ["transportSectors"] = world["transportSectors"] } }.ToString());
+        }
+    }
+}
