@@ -147,6 +147,7 @@ namespace example
             Battles(game, root);
             BattlePages();
             Outposts();
+            GroupWars();
             Wire(game);
             Wire(ui);
         }
@@ -329,6 +330,8 @@ namespace example
             outpost.unitImages = Images(outpost);
             var transport = Page<TransportDetailsPage>();
             transport.unitImages = Images(transport);
+            var groupWarSector = Page<GroupWarSectorDetailsPage>();
+            groupWarSector.unitImages = Images(groupWarSector);
             var unitPage = Page<BattleStartUnitPage>();
             unitPage.buttons = Units("battle").Select(type => Add<UnitSelector>(unitPage.gameObject, type)).ToArray();
             var reports = Page<BattleReportPages>();
@@ -378,6 +381,20 @@ namespace example
             page.transport.button.gameObject.AddComponent<Image>();
             foreach (var building in page.buildings.GetComponentsInChildren<OutpostBuilding>(true))
                 building.additional.fillRect = (RectTransform)Child(building.additional.gameObject, "fill").AddComponent<Image>().transform;
+        }
+
+        // The group war pages: the registration text in its box, the sector's fading start button, the list of
+        // the group's wars with the coloured result buttons of its entries (the group page opens on the user's group, the
+        // search results hidden).
+        private static void GroupWars()
+        {
+            var registration = window.pages.OfType<GroupWarRegistrationPage>().First();
+            registration.regText.transform.SetParent(Child(registration.gameObject, "registration").transform, false);
+            window.pages.OfType<GroupWarSectorDetailsPage>().First().startBattle.gameObject.AddComponent<CanvasGroup>();
+            var group = fullscreen.pages.OfType<GroupPagesController>().First();
+            group.searchPage.result.gameObject.SetActive(false);
+            var wars = group.myGroupPage.gwPage;
+            ((GroupWarListEntry)List(wars.listScroller, Prefab<GroupWarListEntry>())).result.gameObject.AddComponent<Image>();
         }
 
         // A list as its page's scene holds it: the scroll content and the entry prefab.

@@ -49,7 +49,7 @@ namespace prefabs
 				
 				// On the same day only the end's clock time is added, e.g. "today 14:00 - 16:30";
 				// otherwise both ends get the full natural time.
-				if(_data.dtStart.Date == _data.dtEnd.Value.Date) {
+				if(_data.dtStart.ToLocalTime().Date == _data.dtEnd.Value.ToLocalTime().Date) {
 					time.text = Utilities.GetNaturalTime(_data.dtStart.ToLocalTime())  + 
 						" - " + _data.dtEnd.Value.ToLocalTime().ToString("t");
 				}

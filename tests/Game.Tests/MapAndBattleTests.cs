@@ -76,6 +76,9 @@ namespace Game.Tests
                 return history.Peek() is TownController.DefaultState && history.Last() is MapController.DefaultState && Scenes.TownShown();
             }));
             GameFixture.Frames(0.1f);
+            // states entered on the way back may have opened their pages again
+            Window.HideSilently();
+            Fullscreen.Hide();
         }
 
         // The view transitions have ended: no camera pans or screen fades.

@@ -1,12 +1,15 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
 using drataVio;
+using drataVio.map;
 using drataVio.models;
 using prefabs;
 using scene;
+using scene.transitions;
 using scene.ui;
 using static Game.Tests.MapAndBattleTests;
 
@@ -187,6 +190,153 @@ namespace Game.Tests
             var world = Data("map");
             SetModels(_game, new JObject { ["map"] = new JObject {
                 ["transports"] = world["transports"], ["outpostSectors"] = world["outpostSectors"], ["transportSectors"] = world["transportSectors"] } }.ToString());
+        }
+
+        private const string DUSTY = "{\"$type\": \"user\", \"userID\": 1001, \"name\": \"Dusty\", \"image\": \"0.1.2.3.4.5.0.0.0\", \"rank\": 3}";
+
+        [Fact]
+        public void GroupWarCountdownLeadsToTheRegistrationAndTheGroupRegistersAndUnregisters()
+        {
+            var countdown = GameController.instance.groupWarCountdown;
+            Assert.True(countdown.isActiveAndEnabled);
+            Assert.StartsWith("01h ", countdown.countdown.text);
+            Assert.False(countdown.logo.gameObject.activeSelf);
+
+            countdown.OnClick();
+            var page = GameFixture.Page<GroupWarRegistrationPage>("groupWarRegistration");
+            Assert.True(GameFixture.Until(() => Settled() && page.isActiveAndEnabled && Controllers.map.isActiveAndEnabled));
+            Assert.True(page.registerButton.gameObject.activeSelf);
+            Assert.False(page.unregisterButton.gameObject.activeSelf);
+
+            _game.server.Post("models", "{\"group\": {\"groupWarRegistration\": {\"member\": " + DUSTY + ", \"dt\": \"" + At(-60) + "\"}}}");
+            page.OnRegisterClick();
+            _game.AwaitRequest("registerForGroupWar");
+            Assert.True(GameFixture.Until(() => page.unregisterButton.gameObject.activeSelf));
+            Assert.False(page.registerButton.gameObject.activeSelf);
+            Assert.Contains("Dusty", page.regText.text);
+            Assert.True(page.regText.gameObject.activeInHierarchy);
+            Assert.True(countdown.logo.gameObject.activeSelf);
+
+            _game.server.Post("models", "{\"group\": {\"groupWarRegistration\": null}}");
+            page.OnUnregisterClick();
+            _game.AwaitRequest("unregisterFromGroupWar");
+            Assert.True(GameFixture.Until(() => page.registerButton.gameObject.activeSelf));
+            Assert.False(page.regText.gameObject.activeInHierarchy);
+        }
+
+        private static JObject Member(int userID, string name, JObject group) => new JObject {
+            ["$type"] = "user", ["userID"] = userID, ["name"] = name, ["image"] = "0.1.2.3.4.5.0.0.0", ["rank"] = 3, ["group"] = group, ["groupRank"] = 2 };
+
+        private static JObject Group(int groupID, string name, string tag) => new JObject {
+            ["$type"] = "group", ["groupID"] = groupID, ["name"] = name, ["tag"] = tag, ["image"] = "1.2.3", ["bossName"] = "", ["numMembers"] = 3 };
+
+        [Fact]
+        public void RunningGroupWarShowsStandingsSectorsByOwnerAndItsSectorBattle()
+        {
+            var riders = Group(501, "Iron Riders", "IRR");
+            var lords = Group(502, "Dust Lords", "DLT");
+            var owners = new JToken[] { Member(1001, "Dusty", riders), Member(1002, "Mabel", riders), Member(2001, "Rattler", lords), Member(2001, "Rattler", lords) }
+                .Concat(Enumerable.Repeat(new JObject { ["$type"] = "npc", ["faction"] = "wildBunchGang" }, 6)).ToArray();
+            var sectors = new JArray(owners.Select((owner, i) => new JObject {
+                ["sectorID"] = 200 + i, ["owner"] = owner, ["skin"] = "default", ["points"] = 10 * i, ["dtConquer"] = At(-900),
+                ["units"] = new JObject { ["trooper2"] = 6, ["gunner"] = 4 }, ["positions"] = new JObject { ["trooper2"] = 0, ["gunner"] = 1 },
+                ["dtBattleEnd"] = i == 3 ? At(300) : null }));
+            SetModels(_game, new JObject {
+                ["group"] = new JObject { ["groupWar"] = new JObject {
+                    ["warID"] = 32, ["dtStart"] = At(-1800), ["opponent"] = lords, ["points"] = 120, ["opponentPoints"] = 90, ["sectors"] = sectors } },
+                ["map"] = new JObject { ["activeBattles"] = new JObject { ["203"] = new JObject { ["sectorID"] = 203, ["battleID"] = 9005, ["dtEnd"] = At(300) } } },
+            }.ToString());
+
+            // the standings replace the countdown; they open the war's details while it runs
+            var standings = GameController.instance.groupWarStandings;
+            Assert.True(standings.isActiveAndEnabled);
+            Assert.False(GameController.instance.groupWarCountdown.isActiveAndEnabled);
+            Assert.Equal(new[] { "[IRR]", "120", "[DLT]", "90" }, new[] { standings.myName, standings.myPoints, standings.opponentName, standings.opponentPoints }.Select(t => t.text));
+            var info = Data("results/getGroupWarInfo");
+            info["warInfo"]["warID"] = 32;
+            info["warInfo"]["dtEnd"] = null;
+            _game.server.Post("next", new JObject { ["action"] = "getGroupWarInfo", ["result"] = info }.ToString());
+            standings.OnClick();
+            Assert.Equal(32, (int)_game.AwaitRequest("getGroupWarInfo")["warID"]);
+            var result = GameFixture.Page<GroupWarResult>("groupWarResult");
+            Assert.True(GameFixture.Until(() => result.isActiveAndEnabled && result.details.isActiveAndEnabled));
+            Assert.False(result.overviewTab.gameObject.activeSelf);
+            Fullscreen.Hide();
+
+            // the group war region shows the sectors by owner
+            var map = Controllers.map;
+            GameController.instance.ToggleMap();
+            Assert.True(GameFixture.Until(() => Settled() && map.isActiveAndEnabled));
+            Transitions.PanReplace(new MapController.GroupWarState());
+            var region = map.groupWarRegion;
+            Assert.True(GameFixture.Until(() => Settled() && region.sectors[0].gameObject.activeSelf));
+            Assert.Equal(new[] { MapColors.conqueredByMe, MapColors.conqueredByGroup, MapColors.conqueredByOpponent, MapColors.battledSector, MapColors.freeSector },
+                region.sectors.Take(5).Select(sector => sector.mesh.materials[0].color));
+
+            // a sector under attack by another tells so; a free one opens its details and battle
+            var tap = typeof(MapController).GetMethod("ShowGroupWarSectorDetails", BindingFlags.NonPublic | BindingFlags.Instance, null, new[] { typeof(int) }, null);
+            tap.Invoke(map, new object[] { 3 });
+            Assert.True(GameFixture.Until(() => App.instance.dialog.gameObject.activeSelf));
+            Assert.Equal("This sector is under attack.", App.instance.dialog.message.text);
+            Confirm();
+            tap.Invoke(map, new object[] { 2 });
+            var details = GameFixture.Page<GroupWarSectorDetailsPage>("groupWarSectorDetails");
+            Assert.True(GameFixture.Until(() => details.isActiveAndEnabled));
+            Assert.Equal("Rattler", details.owner.text);
+            Assert.Equal("10", details.unitCount.text);
+            Assert.True(details.startBattle.gameObject.activeSelf);
+            details.OnStartBattleClick();
+            var ground = Controllers.groupWar.battleController;
+            Assert.True(GameFixture.Until(() => Settled() && ground.battleStart.isActiveAndEnabled));
+            Assert.Equal("Rattler", ground.battleStart.opponentNamePlate.username.text);
+
+            BackToTown();
+            SetModels(_game, "{\"group\": {\"groupWar\": null}, \"map\": {\"activeBattles\": {}}}");
+            Assert.True(GameController.instance.groupWarCountdown.isActiveAndEnabled);
+        }
+
+        [Fact]
+        public void GroupWarHistoryListsTheWarsByLocalDayAndOpensTheirResult()
+        {
+            // in a zone 9 hours ahead of UTC a war from 8 to 10 in the morning starts the day before in UTC
+            Environment.SetEnvironmentVariable("TZ", "Asia/Tokyo");
+            TimeZoneInfo.ClearCachedData();
+            try
+            {
+                var start = DateTime.Today.AddDays(-3).AddHours(8);
+                var end = start.AddHours(2);
+                var wars = Data("results/getGroupWars");
+                wars["groupWars"][0]["dtStart"] = start.ToUniversalTime().ToString("o");
+                wars["groupWars"][0]["dtEnd"] = end.ToUniversalTime().ToString("o");
+                _game.server.Post("next", new JObject { ["action"] = "getGroupWars", ["result"] = wars }.ToString());
+
+                Fullscreen.Show("group");
+                var group = GameFixture.Page<GroupPagesController>("group");
+                Assert.True(GameFixture.Until(() => group.myGroupPage.isActiveAndEnabled));
+                group.myGroupPage.OnShowWarsClick();
+                var page = group.myGroupPage.gwPage;
+                Assert.True(GameFixture.Until(() => page.listScroller.isActiveAndEnabled));
+                _game.AwaitRequest("getGroupWars");
+                Assert.Equal(new[] { "4", "3", "1" }, new[] { page.gwTotal, page.gwWon, page.gwLost }.Select(t => t.text));
+                var entries = page.listScroller.GetComponentsInChildren<GroupWarListEntry>();
+                Assert.Equal(new[] { "Dust Lords", "Gold Diggers" }, entries.Select(e => e.opponentName.text));
+                Assert.Equal(new[] { "620 : 380", "200 : 450" }, entries.Select(e => e.score.text));
+                Assert.Equal(new[] { "Victory", "Defeat" }, entries.Select(e => e.resultText.text));
+                Assert.Equal(drataVio.core.Utilities.GetNaturalTime(start) + " - " + end.ToString("t"), entries[0].time.text);
+
+                entries[0].OnClick();
+                Assert.Equal(31, (int)_game.AwaitRequest("getGroupWarInfo")["warID"]);
+                var result = GameFixture.Page<GroupWarResult>("groupWarResult");
+                Assert.True(GameFixture.Until(() => result.isActiveAndEnabled && result.overview.isActiveAndEnabled));
+                Assert.Equal("Dust Lords", result.overview.opponentName.text);
+                Assert.Equal("Dusty", result.overview.mostPoints.playerName.text);
+                Assert.Equal("Rattler", result.overview.mostOps.playerName.text);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("TZ", null);
+                TimeZoneInfo.ClearCachedData();
+            }
         }
     }
 }
