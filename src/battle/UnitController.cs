@@ -155,10 +155,9 @@ namespace battle
 
 				navMeshAgent.speed = entering ? ENTERING_AGENT_SPEED : RUNNING_AGENT_SPEED;
 
-				// Despite the name this is a square root, compared against a squared distance
-				// below; with stoppingDistance 0 it is sqrt(0.35) ≈ 0.59, so slowing starts within
-				// about 0.77 units.
-				var sqrSlowDownDistance = Mathf.Sqrt(navMeshAgent.stoppingDistance + STOP_RUNNING_DISTANCE);
+				// Slowing starts STOP_RUNNING_DISTANCE before the stopping distance, compared squared below.
+				var slowDownDistance = navMeshAgent.stoppingDistance + STOP_RUNNING_DISTANCE;
+				var sqrSlowDownDistance = slowDownDistance * slowDownDistance;
 				return _promiseTimer.WaitUntil (a => {
 
 					UpdateUiRotation ();

@@ -8,6 +8,7 @@ using Xunit;
 using battle;
 using battle.start;
 using drataVio;
+using drataVio.core;
 using drataVio.core.actions;
 using drataVio.map;
 using drataVio.models;
@@ -26,7 +27,7 @@ namespace Game.Tests
     {
         private readonly GameFixture _game;
 
-        public MapAndBattleTests(GameFixture game) { _game = game; var w = new StreamWriter("/tmp/j11/log.txt") { AutoFlush = true }; Console.SetOut(w); Console.SetError(w); }
+        public MapAndBattleTests(GameFixture game) { _game = game; }
 
         public void Dispose() => BackToTown();
 
@@ -415,6 +416,30 @@ namespace Game.Tests
             Assert.True(Play(() => report.isActiveAndEnabled));
             report.OnCloseClick();
             Assert.True(GameFixture.Until(() => Settled() && Scenes.TownShown() && page.isActiveAndEnabled));
+        }
+
+        [Fact]
+        public void UnitSlowsDownOnTheLastStepsBeforeItsStoppingDistanceAndArrives()
+        {
+            var ground = Controllers.town.battleController;
+            var unit = ground.unitsContainer.AddInstance<UnitController>(ground.unitPrefabs[0]);
+            unit.SetData(new UnitModel(BattlePartyType.OWN, "trooper", 5));
+            unit.navMeshAgent.stoppingDistance = 1.5f;
+            unit.WarpToPosition(Vector3.zero);
+            var arrived = false;
+            var slowed = false;
+            unit.RunToPosition(new Vector3(0, 0, 4)).Then(() => arrived = true);
+            for (var i = 0; i < 200 && !arrived; i++)
+            {
+                EngineHost.Frame(0.02f);
+                var speed = unit.navMeshAgent.speed;
+                slowed |= unit.running && speed > 0 && speed < UnitController.ENTERING_AGENT_SPEED;
+            }
+            Assert.True(arrived);
+            Assert.True(slowed);
+            Assert.False(unit.running);
+            Assert.Equal(2.5f, unit.transform.position.z, 3);
+            UnityEngine.Object.Destroy(unit.gameObject);
         }
     }
 }

@@ -21,7 +21,7 @@ namespace Game.Tests
     {
         private readonly GameFixture _game;
 
-        public OutpostAndGroupWarTests(GameFixture game) { _game = game; var w = new System.IO.StreamWriter("/tmp/j11/log.txt") { AutoFlush = true }; Console.SetOut(w); Console.SetError(w); }
+        public OutpostAndGroupWarTests(GameFixture game) { _game = game; }
 
         public void Dispose() => BackToTown();
 
@@ -207,6 +207,15 @@ namespace Game.Tests
             Assert.True(GameFixture.Until(() => Settled() && page.isActiveAndEnabled && Controllers.map.isActiveAndEnabled));
             Assert.True(page.registerButton.gameObject.activeSelf);
             Assert.False(page.unregisterButton.gameObject.activeSelf);
+
+            // a group of two cannot register
+            SetModels(_game, "{\"group\": {\"numMembers\": 2}}");
+            Assert.False(page.registerButton.gameObject.activeSelf);
+            page.OnRegisterClick();
+            Assert.True(GameFixture.Until(() => App.instance.dialog.gameObject.activeSelf));
+            Assert.Equal("A group war needs at least 3 members.", App.instance.dialog.message.text);
+            Confirm();
+            SetModels(_game, "{\"group\": {\"numMembers\": 3}}");
 
             _game.server.Post("models", "{\"group\": {\"groupWarRegistration\": {\"member\": " + DUSTY + ", \"dt\": \"" + At(-60) + "\"}}}");
             page.OnRegisterClick();
