@@ -142,6 +142,62 @@ namespace example
             game.views = new AView[] { game.town, game.map, game.npc, game.challenge, game.groupWar, game.transport, game.outpost };
             Wire(game);
             Wire(ui);
+            TownParts(ui, game.town);
+        }
+
+        // What the town's jobs need from the scene: button images, the build overlay's pages, barracks rows, training
+        // units, decorations and the defense set-up.
+        private static void TownParts(UiController ui, TownController town)
+        {
+            var menu = ui._headUpDisplay.buildingMenu;
+            menu._btnInfo.targetGraphic = menu._btnInfo.gameObject.AddComponent<Image>();
+            Add<TransferWaresAni>(ui._headUpDisplay.gameObject).gameObject.AddComponent<CanvasGroup>();
+
+            var build = ui._overlay.build;
+            build.tabs = new[] { "buildings", "decorations" }.Select(t => { var b = Add<Button>(build.gameObject, t); b.tag = t; return b; }).ToArray();
+            var items = Add<BuildPageItems>(build.gameObject, "buildings");
+            items.buildItems = BUILDINGS.Select(b => Add<BuildItem>(items.gameObject, b)).ToArray();
+            build.pages = new[] { items.gameObject, Add<DecorationPage>(build.gameObject, "decorations", false).gameObject };
+            foreach (var page in build.pages) page.tag = page.name;
+
+            var barracks = window.pages.OfType<Barracks>().First().gameObject;
+            Add<BarracksRecruit>(barracks, "battle");
+            Add<BarracksRecruit>(barracks, "defense").unitClass = "defense";
+
+            var training = fullscreen.pages.OfType<Training>().First();
+            training.skillManager.navigation = new[] { "trooper", "engineer", "support", "assault", "recon", "specops" }.Select(t => {
+                var unit = Child(training.skillManager.gameObject, t).AddComponent<TrainingUnit>();
+                unit.type = t;
+                unit.parent = training;
+                Wire(unit);
+                return unit;
+            }).ToArray();
+
+            var trough = Add<DecorationController>(town.gameObject, "trough");
+            trough.decorationID = 1;
+            var windmill = Add<VisitableDecorationController>(town.gameObject, "decoration2");
+            windmill.decorationID = 2;
+            var visitIcon = windmill.visitIcon.AddComponent<VisitIcon>();
+            visitIcon.decorationController = windmill;
+            Wire(visitIcon);
+            town.townDecorations = new DecorationController[] { trough, windmill };
+            // collected wares icons shrink away
+            foreach (var b in town.buildingList.OfType<WareBuildingController>()) b.waresIcon.disappearCurve = new AnimationCurve(new Keyframe(0, 1), new Keyframe(1, 0));
+            windmill.waresIcon.disappearCurve = new AnimationCurve(new Keyframe(0, 1), new Keyframe(1, 0));
+
+            var defense = town.battleController.battleDefense;
+            defense.battleController = town.battleController;
+            defense.positions = Enumerable.Range(0, 6).Select(i => Add<battle.defense.DefensePositionController>(defense.gameObject, "position" + i)).ToArray();
+            var defenseUnits = new[] { "trooper2", "gunner", "support2", "assault2", "sniper", "response" };
+            town.battleController.unitDefenderPrefabs = defenseUnits.Select(t => Prefab<battle.UnitController>(t).gameObject).ToArray();
+            defense.booster.boosterButtons = new[] { "powerDefensive", "healthDefensive" }.Select(t => Add<BoosterButtonController>(defense.booster.gameObject, t)).ToArray();
+            var unitPage = window.pages.OfType<BattleDefenseUnitPage>().First();
+            unitPage.buttons = defenseUnits.Select(t => Add<UnitSelector>(unitPage.gameObject, t)).ToArray();
+            unitPage.damageMatrix.icons = new[] { "trooper", "engineer", "support", "assault", "recon", "specops" }.Select(t => {
+                var icon = Add<DamageMatrixIcon>(unitPage.damageMatrix.gameObject, t);
+                icon.unitType = t;
+                return icon;
+            }).ToArray();
         }
 
         // The game's art: a blank sprite under each name the game looks up: the numbered ones, and the names of

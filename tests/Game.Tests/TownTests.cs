@@ -1,0 +1,179 @@
+using System;
+using System.IO;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+using Xunit;
+using drataVio;
+using drataVio.core.actions;
+using drataVio.models;
+using drataVio.town;
+using example;
+using prefabs;
+using scene;
+using scene.ui;
+
+namespace Game.Tests
+{
+    // Jobs 6, 7, 8, 9 and 12: the town's buildings, barracks, training, decorations and visits, defense and boosters.
+    [Collection("game")]
+    public class TownTests
+    {
+        private readonly GameFixture _game;
+
+        public TownTests(GameFixture game) { _game = game; }
+
+        // A model as the server's data holds it, changed. At version 0 it stands on the client only until its next
+        // request, whose answer brings the server's model back.
+        private static JObject Model(string name, Action<JObject> change)
+        {
+            var model = JObject.Parse(File.ReadAllText(Path.Combine(ServerStandIn.Root, "stubs", "server", "data", name + ".json")));
+            model["version"] = 0;
+            change(model);
+            return model;
+        }
+
+        // The server pushes models; returns once the client shows them.
+        private void Push(Func<bool> shown, params (string name, JObject model)[] models)
+        {
+            var e = new JObject { ["$type"] = "modelsEvent" };
+            foreach (var m in models) e[m.name] = m.model;
+            _game.server.Post("push", new JArray(e).ToString());
+            Assert.True(GameFixture.Until(shown));
+        }
+
+        // The next answer to the action carries these models.
+        private void Answer(string action, params (string name, JObject model)[] models)
+        {
+            var carried = new JObject();
+            foreach (var m in models) carried[m.name] = m.model;
+            _game.server.Post("next", new JObject { ["action"] = action, ["models"] = carried }.ToString());
+        }
+
+        // Runs the handler and returns the fields of the request it sent.
+        private JObject Sent(string action, Action handler)
+        {
+            int before = _game.Requests(action).Count;
+            handler();
+            Assert.True(GameFixture.Until(() => _game.Requests(action).Count > before), action + " did not reach the server");
+            return _game.Requests(action).Last();
+        }
+
+        // The client takes the server's models again.
+        private static void Resync()
+        {
+            bool done = false;
+            new Refresh().Run(r => done = true);
+            Assert.True(GameFixture.Until(() => done));
+        }
+
+        private static void Confirm()
+        {
+            var dialog = App.instance.dialog;
+            Assert.True(dialog.gameObject.activeSelf);
+            dialog.btn1.onClick.Invoke();
+            Assert.True(GameFixture.Until(() => !dialog.gameObject.activeSelf));
+        }
+
+        private static JObject Next(int id, string clazz, string type, int num, int seconds) => JObject.FromObject(new {
+            nextID = id, clazz, type, num, total = num, completed = 0,
+            dtStart = DateTime.UtcNow, dtEnd = DateTime.UtcNow.AddSeconds(seconds)
+        });
+
+        [Fact]
+        public void BuildingMenuUpgradesABuildingAndFinishesItForCoins()
+        {
+            var hud = UiController.headUpDisplay;
+            hud.ShowBuildingMenu("saloon");
+            Assert.Equal("Saloon (Level 3)", hud.buildingMenu._textTitle.text);
+            hud.buildingMenu._btnInfo.onClick.Invoke();
+            var page = GameFixture.Page<BuildingUpgradePage>("buildingUpgrade");
+            Assert.True(page.isActiveAndEnabled);
+            Assert.Equal("Saloon", Scenes.window.titleText.text);
+            Assert.Equal(new[] { "800", "20m 00s", "Upgrade" }, new[] { page.money.value.text, page.time.value.text, page.btnUpgrade.label.text });
+
+            // the answer has the saloon upgrading for ten minutes: the page counts down and offers to finish it for coins
+            Answer("upgradeBuilding", ("town", Model("town", t => t["next"] = new JObject { ["7"] = Next(7, "building", "saloon", 4, 600) })));
+            Assert.Equal("saloon", (string)Sent("upgradeBuilding", page.OnUpgradeClick)["type"]);
+            Assert.True(GameFixture.Until(() => page.countdown.isActiveAndEnabled));
+            Assert.StartsWith("0", page.countdown.text);
+            Assert.Equal("Complete for 1 coins", page.btnUpgrade.label.text);
+
+            page.OnUpgradeClick();
+            Assert.Equal("1", App.instance.dialog.coinsNum.text);
+            Assert.Equal("7", (string)Sent("finishNext", Confirm)["nextID"]);
+            // its answer brings back the server's town, where nothing is upgrading
+            Assert.True(GameFixture.Until(() => page.btnUpgrade.label.text == "Upgrade" && !page.countdown.isActiveAndEnabled));
+
+            Window.Hide();
+            hud.HideBuildingMenu();
+        }
+
+        [Fact]
+        public void BuildOverlayBuysMissingWaresWithCoinsOrOpensTheCoinShopWhenCoinsAreShort()
+        {
+            Push(() => Models.user.coin == 2, ("town", Model("town", t => t["wares"]["money"] = 500)), ("user", Model("user", u => u["coin"] = 2)));
+            UiController.headUpDisplay.main.bottomLeft.OnShowBuildMenuClick();
+            var build = UiController.overlay.build;
+            Assert.True(build.isActiveAndEnabled);
+            var main = build.GetComponentsInChildren<BuildItem>().First(i => i.name == "main");
+            Assert.Equal(new[] { "Town hall", "Level 5", "1,200" }, new[] { main.titleText.text, main.levelText.text, main.money.value.text });
+            var gold = build.GetComponentsInChildren<BuildItem>().First(i => i.name == "goldDepot");
+            Assert.Equal("Gold exchange Level 1 missing", gold.requirementText.text);
+
+            // 700 money short: 3 coins for it, but the player has 2
+            main.OnUpgradeClick();
+            Assert.Equal("3", App.instance.dialog.coinsNum.text);
+            Assert.Equal(Models.i18n.Get("buyAndStart.building.title"), App.instance.dialog.title.text);
+            int sent = _game.Requests("buyAndStartBuilding").Count;
+            Confirm();
+            Assert.True(GameFixture.Page<Shop>("shop").isActiveAndEnabled);
+            Assert.Equal(sent, _game.Requests("buyAndStartBuilding").Count);
+            Fullscreen.Hide();
+
+            Push(() => Models.user.coin == 250, ("user", Model("user", u => { })));
+            main.OnUpgradeClick();
+            Assert.Equal("main", (string)Sent("buyAndStartBuilding", Confirm)["type"]);
+            build.OnCloseClick();
+            Resync();
+        }
+
+        [Fact]
+        public void TappedWaresIconsCollectWaresTransportsAndDecorationWares()
+        {
+            var buildings = Controllers.town.buildingList.OfType<WareBuildingController>().ToDictionary(b => b.tag);
+            var saloon = buildings["saloon"].waresIcon;
+            var amount = UiController.headUpDisplay.GetComponentInChildren<TransferWaresAni>(true).amount;
+            Assert.True(saloon.gameObject.activeSelf);
+
+            // a full money storage takes nothing
+            Push(() => Models.town.wares.money == 5000, ("town", Model("town", t => t["wares"]["money"] = 5000)));
+            int sent = _game.Requests("transferWares").Count;
+            saloon.OnClick(Vector2.zero);
+            Assert.Equal("Storage full", App.instance.dialog.title.text);
+            Confirm();
+            Assert.Equal(sent, _game.Requests("transferWares").Count);
+            Resync();
+
+            Answer("transferWares", ("town", Model("town", t => t["wares"]["money"] = 1320)));
+            Assert.Equal("saloon", (string)Sent("transferWares", () => saloon.OnClick(Vector2.zero))["type"]);
+            Assert.True(GameFixture.Until(() => amount.isActiveAndEnabled && amount.text == "+120"));
+
+            // a transport unloading at the cattle market
+            var cattle = buildings["cattle"].waresIcon;
+            Assert.False(cattle.gameObject.activeSelf);
+            Push(() => cattle.gameObject.activeSelf, ("map", Model("map", m => m["transports"]["cattle"]["status"] = "unloading")));
+            Answer("unloadTransport", ("town", Model("town", t => t["wares"]["cattle"] = 60)),
+                ("map", Model("map", m => m["transports"]["cattle"]["amount"] = 0)));
+            Assert.Equal("cattle", (string)Sent("unloadTransport", () => cattle.OnClick(Vector2.zero))["wareType"]);
+            Assert.True(GameFixture.Until(() => amount.text == "+20"));
+
+            var decoration = Controllers.town.townDecorations.OfType<VisitableDecorationController>().Single();
+            Assert.True(decoration.waresIcon.gameObject.activeSelf);
+            Answer("transferDecorationWares", ("town", Model("town", t => t["wares"]["money"] = 1203)));
+            Assert.Equal("2", (string)Sent("transferDecorationWares", () => decoration.waresIcon.OnClick(Vector2.zero))["decorationPosition"]);
+            Assert.True(GameFixture.Until(() => amount.text == "+3"));
+            Resync();
+        }
+    }
+}
