@@ -153,6 +153,10 @@ namespace example
             menu._btnInfo.targetGraphic = menu._btnInfo.gameObject.AddComponent<Image>();
             Add<TransferWaresAni>(ui._headUpDisplay.gameObject).gameObject.AddComponent<CanvasGroup>();
 
+            var nextList = window.pages.OfType<NextListPage>().First();
+            nextList.itemPrefab._nextListIcons = new[] { "building", "units" }.Select(n => (Sprite)Asset(typeof(Sprite), n)).ToArray();
+            nextList.itemContainer = Add<GridLayoutGroup>(nextList.gameObject, "itemContainer");
+
             var build = ui._overlay.build;
             build.tabs = new[] { "buildings", "decorations" }.Select(t => { var b = Add<Button>(build.gameObject, t); b.tag = t; return b; }).ToArray();
             var items = Add<BuildPageItems>(build.gameObject, "buildings");

@@ -90,7 +90,7 @@ public class MoneyPage : Page
     {
         var  money     = Models.town.wares.money;
         int  maxMoney  = Models.town.maxWares.money;
-        var  percent   = money / maxMoney;
+        var  percent   = (float)money / maxMoney;
         var  display   = percent;
         storageDisplay.fillAmount = display;
         storageText.text = money.ToString("N0") + " / " + maxMoney.ToString("N0");

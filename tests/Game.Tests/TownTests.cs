@@ -175,5 +175,48 @@ namespace Game.Tests
             Assert.True(GameFixture.Until(() => amount.text == "+3"));
             Resync();
         }
+
+        [Fact]
+        public void MoneyPageShowsProductionAndStorage()
+        {
+            UiController.headUpDisplay.main.bottomLeft.OnShowWindowClick("money");
+            var page = GameFixture.Page<MoneyPage>("money");
+            Assert.True(page.isActiveAndEnabled);
+            Assert.Equal("Money overview", Scenes.window.titleText.text);
+            Assert.Equal("300 per hour", page.productionText.text);
+            Assert.Equal("1,200 / 5,000", page.storageText.text);
+            Assert.Equal(0.24f.ToString("P0"), page.storagePercent.text);
+            Assert.Equal(0.24f, page.storageDisplay.fillAmount, 3);
+            var saloon = page.moneyInfoContainer.GetComponentsInChildren<MoneyInfoItem>().Single();
+            Assert.Equal(new[] { "Saloon", "3", "300 per hour", "120 / 600" },
+                new[] { saloon.buildingName.text, saloon.levelText.text, saloon.productionDisplay.text, saloon.storageText.text });
+            Window.Hide();
+        }
+
+        [Fact]
+        public void NextListFinishesAJobForCoinsAndClosesWhenNoneAreLeft()
+        {
+            Push(() => Models.town.next.Count == 2, ("town", Model("town", t => t["next"] = new JObject {
+                ["7"] = Next(7, "building", "saloon", 4, 600), ["8"] = Next(8, "unitBattle", "trooper", 5, 5400) })));
+            UiController.headUpDisplay.main.bottomLeft.OnShowWindowClick("nextList");
+            var rows = GameFixture.Page<NextListPage>("nextList").GetComponentsInChildren<NextListItem>();
+            Assert.Equal(new[] { "Building", "Saloon", "Level 4", "Complete for 1 coins" },
+                new[] { rows[0]._textClass.text, rows[0]._textType.text, rows[0]._textValue.text, rows[0]._textComplete.text });
+            Assert.Equal(new[] { "Offense units", "5 units", "Complete for 2 coins" },
+                new[] { rows[1]._textClass.text, rows[1]._textValue.text, rows[1]._textComplete.text });
+
+            // short of coins, the coin shop opens
+            Push(() => Models.user.coin == 1, ("user", Model("user", u => u["coin"] = 1)));
+            int sent = _game.Requests("finishNext").Count;
+            rows[1].Complete();
+            Assert.True(GameFixture.Page<Shop>("shop").isActiveAndEnabled);
+            Assert.Equal(sent, _game.Requests("finishNext").Count);
+            Fullscreen.Hide();
+
+            // the answer brings the server's town, where no job runs: the list closes
+            Assert.Equal("7", (string)Sent("finishNext", rows[0].Complete)["nextID"]);
+            Assert.True(GameFixture.Until(() => !Window.IsVisible()));
+            Assert.Empty(Models.town.next);
+        }
     }
 }
