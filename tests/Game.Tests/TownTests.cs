@@ -67,12 +67,14 @@ namespace Game.Tests
             Assert.True(GameFixture.Until(() => done));
         }
 
+        // Confirms the dialog; it closes or shows the next one.
         private static void Confirm()
         {
             var dialog = App.instance.dialog;
+            var message = dialog.message.text;
             Assert.True(dialog.gameObject.activeSelf);
             dialog.btn1.onClick.Invoke();
-            Assert.True(GameFixture.Until(() => !dialog.gameObject.activeSelf));
+            Assert.True(GameFixture.Until(() => !dialog.gameObject.activeSelf || dialog.message.text != message));
         }
 
         private static JObject Next(int id, string clazz, string type, int num, int seconds) => JObject.FromObject(new {
@@ -217,6 +219,57 @@ namespace Game.Tests
             Assert.Equal("7", (string)Sent("finishNext", rows[0].Complete)["nextID"]);
             Assert.True(GameFixture.Until(() => !Window.IsVisible()));
             Assert.Empty(Models.town.next);
+        }
+
+        [Fact]
+        public void BarracksRecruitUnits()
+        {
+            var menu = UiController.headUpDisplay.buildingMenu;
+            UiController.headUpDisplay.ShowBuildingMenu("barracks");
+            menu._btnBarracks.onClick.Invoke();
+            Assert.Equal("Barracks", Scenes.window.titleText.text);
+            var rows = GameFixture.Page<Barracks>("barracks").GetComponentsInChildren<BarracksRecruit>();
+            Assert.Equal(new[] { "Offense", "35 | 50", "0" }, new[] { rows[0].title.text, rows[0].unitCount.text, rows[0].nextCount.text });
+            Assert.Equal(new[] { "Defense", "27 | 37" }, new[] { rows[1].title.text, rows[1].unitCount.text });
+            Assert.False(rows[0].recruitButton.interactable);
+
+            rows[0].slider.value = 5;
+            rows[0].OnSliderChange();
+            Assert.Equal(new[] { "150", "05m 00s", "Recruit" }, new[] { rows[0].money.value.text, rows[0].time.value.text, rows[0].recruitButton.label.text });
+            // the answer: five troopers in training, ten more recruitable
+            Answer("recruitUnits", ("town", Model("town", t => {
+                t["next"] = new JObject { ["9"] = Next(9, "unitBattle", "trooper", 5, 300) };
+                t["recruitableUnits"]["battle"] = 10;
+            })));
+            var request = Sent("recruitUnits", rows[0].OnRecruitClick);
+            Assert.Equal(new[] { "battle", "5" }, new[] { (string)request["class"], (string)request["num"] });
+            Assert.True(GameFixture.Until(() => rows[0].nextCount.text == "5"));
+            Assert.Equal(new[] { "30 | 45", "0" }, new[] { rows[0].unitCount.text, rows[0].num.text });
+
+            Window.Hide();
+            UiController.headUpDisplay.HideBuildingMenu();
+            Resync();
+        }
+
+        [Fact]
+        public void BarracksPayMissingMoneyWithCoinsAndShowServerErrors()
+        {
+            Push(() => Models.town.wares.money == 100, ("town", Model("town", t => t["wares"]["money"] = 100)));
+            UiController.headUpDisplay.main.middleLeft.OnUnitsClick();
+            var defense = GameFixture.Page<Barracks>("barracks").GetComponentsInChildren<BarracksRecruit>()[1];
+            defense.slider.value = 5;
+            defense.OnSliderChange();
+            Assert.Equal("125", defense.money.value.text);
+            _game.server.Post("next", "{\"action\": \"buyAndStartUnits\", \"statusCode\": 4, \"msg\": \"The barracks are busy.\"}");
+            defense.OnRecruitClick();
+            Assert.Equal("Recruit now?", App.instance.dialog.title.text);
+            var request = Sent("buyAndStartUnits", Confirm);
+            Assert.Equal(new[] { "defense", "5" }, new[] { (string)request["class"], (string)request["num"] });
+            Assert.True(GameFixture.Until(() => App.instance.dialog.message.text == "The barracks are busy."));
+            Confirm();
+            Assert.True(defense.recruitButton.interactable);
+            Window.Hide();
+            Resync();
         }
     }
 }
