@@ -271,5 +271,51 @@ namespace Game.Tests
             Window.Hide();
             Resync();
         }
+
+        [Fact]
+        public void TrainingSpendsFreePointsAndSavesThem()
+        {
+            UiController.headUpDisplay.ShowBuildingMenu("shootingrange");
+            UiController.headUpDisplay.buildingMenu._btnTraining.onClick.Invoke();
+            var skills = GameFixture.Page<Training>("training").skillManager;
+            Assert.True(skills.isActiveAndEnabled);
+            Assert.Contains(">2<", skills.freePoints.text);
+            var trooper = skills.navigation[0];
+            Assert.Equal(new[] { "Trooper", "+2%", "+1%", "--" }, new[] { trooper.title.text, trooper.powerBonus.text, trooper.healthBonus.text, trooper.medEvacBonus.text });
+
+            trooper.OnClick();
+            skills.OnPowerUpClick();
+            Assert.Equal("+3%", skills.powerDisplay.text);
+            Assert.Contains(">1<", skills.freePoints.text);
+            Assert.True(skills.saveButton.interactable);
+            Answer("setTraining", ("town", Model("town", t => t["training"]["trooper"]["power"] = 3)));
+            var training = JObject.Parse((string)Sent("setTraining", skills.OnSaveButtonClick)["params"]);
+            Assert.Equal(3, (int)training["trooper"]["power"]);
+            Assert.Equal(6, training.Count);
+            Assert.True(GameFixture.Until(() => !skills.saveButton.interactable));
+            Assert.Equal("+3%", trooper.powerBonus.text);
+            Assert.Contains(">1<", skills.freePoints.text);
+
+            GameFixture.Page<Training>("training").OnCloseClick();
+            UiController.headUpDisplay.HideBuildingMenu();
+            Resync();
+        }
+
+        [Fact]
+        public void TrainingResetsAUnitForMoneyAndAllForCoinsWhenMoneyIsShort()
+        {
+            UiController.headUpDisplay.main.middleLeft.OnTrainingClick();
+            var skills = GameFixture.Page<Training>("training").skillManager;
+            skills.navigation[0].OnClick();
+            // an hour's income is 300: a unit's reset costs 4 hours, all 10
+            Assert.Equal(new[] { "1,200", "3,000" }, new[] { skills.resetUnitCosts.value.text, skills.resetAllCosts.value.text });
+            Assert.Equal("trooper", (string)Sent("buyTrainingReset", skills.OnResetUnitClick)["type"]);
+
+            skills.OnResetAllClick();
+            Assert.Equal("Reset now?", App.instance.dialog.title.text);
+            Assert.Equal("6", App.instance.dialog.coinsNum.text);
+            Assert.Equal("all", (string)Sent("buyAndStartTrainingReset", Confirm)["type"]);
+            GameFixture.Page<Training>("training").OnCloseClick();
+        }
     }
 }
