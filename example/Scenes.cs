@@ -66,6 +66,9 @@ namespace example
             StartsHidden = t => typeof(AbstractFeedback).IsAssignableFrom(t) || typeof(FullscreenWindow).IsAssignableFrom(t)
                 || typeof(Page).IsAssignableFrom(t) || t == typeof(Build) || t == typeof(battle.play.BattlePlayController)
                 || t == typeof(battle.start.BattleStartController) || t == typeof(battle.defense.BattleDefenseController);
+            // a screen fader shows only while it fades
+            var startsHidden = StartsHidden;
+            StartsHidden = t => startsHidden(t) || t == typeof(ScreenFader);
             EngineHost.RegisterScene(BOOT, BuildBoot);
             EngineHost.RegisterScene(GAME, BuildGame);
         }
@@ -179,15 +182,18 @@ namespace example
 
             var trough = Add<DecorationController>(town.gameObject, "trough");
             trough.decorationID = 1;
-            var windmill = Add<VisitableDecorationController>(town.gameObject, "decoration2");
-            windmill.decorationID = 2;
-            var visitIcon = windmill.visitIcon.AddComponent<VisitIcon>();
-            visitIcon.decorationController = windmill;
+            var tradingPost = Add<VisitableDecorationController>(town.gameObject, "tradingPost");
+            tradingPost.decorationID = 2;
+            var visitIcon = tradingPost.visitIcon.AddComponent<VisitIcon>();
+            visitIcon.decorationController = tradingPost;
             Wire(visitIcon);
-            town.townDecorations = new DecorationController[] { trough, windmill };
+            town.townDecorations = new DecorationController[] { trough, tradingPost };
+            var visitors = window.pages.OfType<VisitorsPage>().First().scroller;
+            visitors.prefab = Prefab<VisitorEntry>();
+            visitors.scrollRect.content = (RectTransform)Child(visitors.scrollRect.gameObject, "content").transform;
             // collected wares icons shrink away
             foreach (var b in town.buildingList.OfType<WareBuildingController>()) b.waresIcon.disappearCurve = new AnimationCurve(new Keyframe(0, 1), new Keyframe(1, 0));
-            windmill.waresIcon.disappearCurve = new AnimationCurve(new Keyframe(0, 1), new Keyframe(1, 0));
+            tradingPost.waresIcon.disappearCurve = new AnimationCurve(new Keyframe(0, 1), new Keyframe(1, 0));
 
             var defense = town.battleController.battleDefense;
             defense.battleController = town.battleController;

@@ -317,5 +317,74 @@ namespace Game.Tests
             Assert.Equal("all", (string)Sent("buyAndStartTrainingReset", Confirm)["type"]);
             GameFixture.Page<Training>("training").OnCloseClick();
         }
+
+        [Fact]
+        public void BuildOverlayBuysPutsUpAndTakesDownDecorations()
+        {
+            Push(() => !Models.user.townDecorationInventory.ContainsKey(1), ("user", Model("user", u => ((JObject)u["townDecorationInventory"]).Remove("1"))));
+            var trough = Controllers.town.townDecorations.Single(d => d.decorationID == 1);
+            Assert.False(trough.gameObject.activeSelf);
+            var build = UiController.overlay.build;
+            UiController.headUpDisplay.main.bottomLeft.OnShowBuildMenuClick();
+            build.OnTabClick("decorations");
+            var items = build.GetComponentsInChildren<DecorationItem>();
+            Assert.Equal(new[] { "Water trough", "Trading post" }, items.Select(i => i.titleText.text));
+            Assert.Equal("500", items[0].costs.value.text);
+            Assert.True(items[0].moneyIcon.gameObject.activeSelf);
+
+            // the answer brings the server's user, who owns the trough and has it up
+            Assert.Equal("1", (string)Sent("buyTownDecoration", items[0].OnClick)["id"]);
+            Assert.True(GameFixture.Until(() => items[0].btnActivate.gameObject.activeSelf && trough.gameObject.activeSelf));
+            Assert.Equal("Take down", items[0].btnActivateText.text);
+
+            Answer("deactivateTownDecoration", ("user", Model("user", u => u["townDecorationInventory"]["1"] = false)));
+            Assert.Equal("1", (string)Sent("deactivateTownDecoration", items[0].OnClick)["id"]);
+            Assert.True(GameFixture.Until(() => items[0].btnActivateText.text == "Put up"));
+            Assert.False(trough.gameObject.activeSelf);
+            Assert.Equal("1", (string)Sent("activateTownDecoration", items[0].OnClick)["id"]);
+            Assert.True(GameFixture.Until(() => trough.gameObject.activeSelf));
+
+            build.OnTabClick("buildings");
+            build.OnCloseClick();
+        }
+
+        [Fact]
+        public void VisitorsOfADecorationAreVisitedAndTheirDecorationWaresBought()
+        {
+            var decoration = Controllers.town.townDecorations.OfType<VisitableDecorationController>().Single();
+            decoration.OnClickShowVisitors();
+            var page = GameFixture.Page<VisitorsPage>("visitors");
+            Assert.Equal("Visitors of Trading post", Scenes.window.titleText.text);
+            Assert.True(GameFixture.Until(() => page.scroller.gameObject.activeSelf));
+            Assert.Equal("2", (string)_game.Requests("getVisitors").Last()["decorationID"]);
+            var entries = page.scroller.GetComponentsInChildren<VisitorEntry>();
+            Assert.Equal(new[] { "Mabel", "Clem" }, entries.Select(e => e.visitorName.text));
+
+            // a visit to Mabel's town, where the trading post offers its wares
+            entries[0].OnButtonClick();
+            var fader = Controllers.town.cameraController.screenFader.gameObject;
+            Assert.True(GameFixture.Until(() => UiController.headUpDisplay.exitTown.activeSelf && !fader.activeSelf));
+            Assert.Equal("Mabel", Controllers.town.GetOwner().name);
+            Assert.True(decoration.visitIcon.activeSelf);
+            decoration.visitIcon.GetComponent<VisitIcon>().OnClick();
+            var wares = GameFixture.Page<VisitDecorationPage>("visitDecoration").GetComponentsInChildren<VisitDecorationWare>();
+            Assert.Equal(new[] { "Buy cattle", "10" }, new[] { wares[0].headline.text, wares[0].price.text });
+            var request = Sent("buyDecorationWare", wares[0].OnBuyButtonClicked);
+            Assert.Equal(new[] { "1002", "2", "cattle" }, new[] { (string)request["userID"], (string)request["decorationID"], (string)request["wareType"] });
+            Assert.True(GameFixture.Until(() => wares[0].countdownContainer.activeSelf));
+            Assert.StartsWith("Ready in ", wares[0].countdownText.text);
+
+            // short of money, the rest is paid in coins
+            Push(() => Models.town.wares.money == 2, ("town", Model("town", t => t["wares"]["money"] = 2)), ("wares", Model("wares", w => { })));
+            wares[1].OnBuyButtonClicked();
+            Assert.Equal("Visit now?", App.instance.dialog.title.text);
+            Assert.Equal("gold", (string)Sent("buyAndStartDecorationWare", Confirm)["wareType"]);
+
+            // back home, the visitors list opens again
+            Window.Hide();
+            GameController.instance.OnLastViewInstantClick();
+            Assert.True(GameFixture.Until(() => !UiController.headUpDisplay.exitTown.activeSelf && page.isActiveAndEnabled));
+            Window.Hide();
+        }
     }
 }
