@@ -195,12 +195,19 @@ namespace example
             foreach (var b in town.buildingList.OfType<WareBuildingController>()) b.waresIcon.disappearCurve = new AnimationCurve(new Keyframe(0, 1), new Keyframe(1, 0));
             tradingPost.waresIcon.disappearCurve = new AnimationCurve(new Keyframe(0, 1), new Keyframe(1, 0));
 
+            // the town's camera is the main one, which units shake
+            town.cameraController.camera.tag = "MainCamera";
+            Wire(town.cameraController.camera.gameObject.AddComponent<CameraShaker>());
+            town.battleController.view = town;
             var defense = town.battleController.battleDefense;
             defense.battleController = town.battleController;
             defense.positions = Enumerable.Range(0, 6).Select(i => Add<battle.defense.DefensePositionController>(defense.gameObject, "position" + i)).ToArray();
             var defenseUnits = new[] { "trooper2", "gunner", "support2", "assault2", "sniper", "response" };
             town.battleController.unitDefenderPrefabs = defenseUnits.Select(t => Prefab<battle.UnitController>(t).gameObject).ToArray();
             defense.booster.boosterButtons = new[] { "powerDefensive", "healthDefensive" }.Select(t => Add<BoosterButtonController>(defense.booster.gameObject, t)).ToArray();
+            var boosterPage = window.pages.OfType<BattleBoosterPage>().First();
+            boosterPage.slider.minValue = 1;
+            boosterPage.slider.maxValue = 10;
             var unitPage = window.pages.OfType<BattleDefenseUnitPage>().First();
             unitPage.buttons = defenseUnits.Select(t => Add<UnitSelector>(unitPage.gameObject, t)).ToArray();
             unitPage.damageMatrix.icons = new[] { "trooper", "engineer", "support", "assault", "recon", "specops" }.Select(t => {

@@ -51,11 +51,12 @@ public class BattleDefenseUnitPage: Page {
         if(unitController) {
             ChangeUnit(unitController.model.type);
         } else {
-            // No break, so the last free unlocked type stays selected.
+            // The first free unlocked type is selected.
             foreach(UnitSelector btn in buttons) {
                 if(controller.IsTypeAssigned(btn.name)) continue;
                 if(!Models.con.units[btn.name].IsUnlocked()) continue;
                 ChangeUnit(btn.name);
+                break;
             }
         }
     }

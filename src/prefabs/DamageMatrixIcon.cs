@@ -10,8 +10,8 @@ public class DamageMatrixIcon: MonoBehaviour {
 
     public void SetRatio(float ratio, float min, float max) {
         if(ratio < 1) {
-            // Uses ratio minus min, not normalised, so low ratios stay close to red.
-            unitIcon.color = Color.Lerp(Color.red, Color.yellow, ratio - min);
+            // From red at the lowest ratio to yellow at even odds.
+            unitIcon.color = Color.Lerp(Color.red, Color.yellow, (ratio - min) / (1 - min));
             ratioText.text = "1 : " + (1f / ratio).ToString("N1");
         } else if(ratio > 1) {
             // Max equals 1 only when no ratio is above 1, and then this branch is never reached.

@@ -386,5 +386,122 @@ namespace Game.Tests
             Assert.True(GameFixture.Until(() => !UiController.headUpDisplay.exitTown.activeSelf && page.isActiveAndEnabled));
             Window.Hide();
         }
+
+        // Opens the town defense from the fort's menu; returns once the camera has panned.
+        private static battle.defense.BattleDefenseController OpenDefense()
+        {
+            UiController.headUpDisplay.ShowBuildingMenu("defense");
+            UiController.headUpDisplay.buildingMenu._btnDefense.onClick.Invoke();
+            var defense = Controllers.town.battleController.battleDefense;
+            Assert.True(GameFixture.Until(() => defense.isActiveAndEnabled && !Controllers.town.GetCamera().IsAnimating()));
+            return defense;
+        }
+
+        private static void CloseDefense()
+        {
+            GameController.instance.OnLastViewPanClick();
+            Assert.True(GameFixture.Until(() => !Controllers.town.battleController.battleDefense.gameObject.activeSelf
+                && !Controllers.town.GetCamera().IsAnimating()));
+        }
+
+        [Fact]
+        public void DefensePositionsAreFilledAndSaved()
+        {
+            var defense = OpenDefense();
+            Assert.Equal(new[] { "27", "0" }, new[] { defense.ownNamePlate.start.text, defense.ownNamePlate.current.text });
+            Assert.True(defense.saveStateImage.activeSelf);
+
+            // the gatling gunners leave position 2
+            defense.positions[1].OnClick();
+            var page = GameFixture.Page<BattleDefenseUnitPage>("battleDefenseUnit");
+            Assert.True(page.isActiveAndEnabled);
+            Assert.Equal(new[] { 0f, 8f, 8f }, new[] { page.slider.minValue, page.slider.maxValue, page.slider.value });
+            page.slider.value = 0;
+            page.OnSliderChange();
+            page.OnSaveSetupClick();
+            Assert.False(Window.IsVisible());
+            Assert.Equal("8", defense.ownNamePlate.current.text);
+            Assert.False(defense.saveStateImage.activeSelf);
+
+            // a free position offers the first free type, the gatling gunners, with their odds against each offense unit
+            defense.positions[4].OnClick();
+            Assert.Equal("+5%", page.positionEffectValue.text);
+            var icons = page.damageMatrix.icons.ToDictionary(i => i.unitType);
+            Assert.Equal(new[] { "1.1 : 1", "1 : 1.1", "1 : 1.8" }, new[] { icons["trooper"].ratioText.text, icons["engineer"].ratioText.text, icons["specops"].ratioText.text });
+            Assert.Equal(Color.green, icons["trooper"].unitIcon.color);
+            Assert.Equal(Color.red, icons["specops"].unitIcon.color);
+            // 16 : 17 lies 87 % of the way from the lowest odds, 11 : 20, to even
+            Assert.Equal(Color.Lerp(Color.red, Color.yellow, (16f / 17 - 0.55f) / 0.45f), icons["engineer"].unitIcon.color);
+            page.slider.value = 8;
+            page.OnSliderChange();
+            page.OnSaveSetupClick();
+
+            // the answer: the gunners and the sharpshooters' empty slot swapped places
+            Answer("setTownDefense", ("town", Model("town", t => { t["defensePositions"]["gunner"] = 4; t["defensePositions"]["sniper"] = 1; })));
+            var request = JObject.Parse((string)Sent("setTownDefense", defense.OnSaveDefenseClick)["params"]);
+            Assert.Equal(JObject.Parse("{'_units': {'trooper2': 15, 'support2': 4, 'gunner': 8}, '_positions': {'trooper2': 0, 'support2': 2, 'gunner': 4}, '_boosters': []}"), request, JToken.EqualityComparer);
+            Assert.True(GameFixture.Until(() => defense.saveStateImage.activeSelf));
+            CloseDefense();
+            Resync();
+        }
+
+        [Fact]
+        public void DefenseBoostersAreBoughtAndSaved()
+        {
+            var defense = OpenDefense();
+            var barricades = defense.booster.boosterButtons[0];
+            Assert.Equal("0", barricades.amount.text);
+
+            // none held: the buy page opens
+            barricades.OnClick();
+            var page = GameFixture.Page<BattleBoosterPage>("battleBooster");
+            Assert.True(page.isActiveAndEnabled);
+            Assert.Equal(new[] { "Barricades", "Barricades for one battle.", "10" }, new[] { Scenes.window.titleText.text, page.description.text, page.coinAmount.text });
+            page.slider.value = 3;
+            page.OnSliderChange();
+            Assert.Equal("30", page.coinAmount.text);
+
+            Answer("buyBoosterItem", ("user", Model("user", u => u["boosterItems"]["powerDefensive"] = 3)));
+            var request = Sent("buyBoosterItem", page.OnBuyBoosterClick);
+            Assert.Equal(new[] { "powerDefensive", "3" }, new[] { (string)request["type"], (string)request["charges"] });
+            Assert.True(GameFixture.Until(() => !Window.IsVisible() && barricades.amount.text == "3"));
+
+            barricades.OnClick();
+            Assert.True(barricades.activeMark.activeSelf);
+            Assert.False(defense.saveStateImage.activeSelf);
+            var saved = JObject.Parse((string)Sent("setTownDefense", defense.OnSaveDefenseClick)["params"]);
+            Assert.Equal(new[] { "powerDefensive" }, saved["_boosters"].Values<string>());
+            CloseDefense();
+            Resync();
+        }
+
+        [Fact]
+        public void DefenseAsksForUnitsAndCoinsItLacks()
+        {
+            // short of coins, the booster page opens the coin shop
+            Push(() => Models.user.coin == 20, ("user", Model("user", u => u["coin"] = 20)));
+            var defense = OpenDefense();
+            defense.booster.boosterButtons[1].OnClick();
+            var page = GameFixture.Page<BattleBoosterPage>("battleBooster");
+            page.slider.value = 3;
+            page.OnSliderChange();
+            int sent = _game.Requests("buyBoosterItem").Count;
+            page.OnBuyBoosterClick();
+            Assert.True(GameFixture.Page<Shop>("shop").isActiveAndEnabled);
+            Assert.Equal(sent, _game.Requests("buyBoosterItem").Count);
+            Fullscreen.Hide();
+            Window.Hide();
+
+            // without defense units no position opens
+            Push(() => UnitClass.DEFENSE.GetUnitCount() == 0, ("town", Model("town", t => {
+                foreach (var unit in ((JObject)t["defenseUnits"]).Properties()) unit.Value = 0;
+            })));
+            defense.positions[3].OnClick();
+            Assert.False(Window.IsVisible());
+            Assert.Equal("You have no defense units.", App.instance.dialog.message.text);
+            Confirm();
+            CloseDefense();
+            Resync();
+        }
     }
 }
