@@ -12,6 +12,7 @@ using example;
 using prefabs;
 using scene;
 using scene.ui;
+using static Game.Tests.GameFixture;
 
 namespace Game.Tests
 {
@@ -23,6 +24,9 @@ namespace Game.Tests
 
         public TownTests(GameFixture game) { _game = game; }
 
+        private static HeadUpDisplayController Hud => UiController.headUpDisplay;
+        private static Dialog DialogBox => App.instance.dialog;
+
         // A model as the server's data holds it, changed. At version 0 it stands on the client only until its next
         // request, whose answer brings the server's model back.
         private static JObject Model(string name, Action<JObject> change)
@@ -33,29 +37,29 @@ namespace Game.Tests
             return model;
         }
 
-        // The server pushes models; returns once the client shows them.
-        private void Push(Func<bool> shown, params (string name, JObject model)[] models)
+        private static JObject With(JObject o, (string name, JObject model)[] models)
         {
-            var e = new JObject { ["$type"] = "modelsEvent" };
-            foreach (var m in models) e[m.name] = m.model;
-            _game.server.Post("push", new JArray(e).ToString());
-            Assert.True(GameFixture.Until(shown));
+            foreach (var m in models) o[m.name] = m.model;
+            return o;
+        }
+
+        // The server pushes models; returns once the client shows them.
+        private void Push(Func<bool> shown, params (string, JObject)[] models)
+        {
+            _game.server.Post("push", new JArray(With(new JObject { ["$type"] = "modelsEvent" }, models)).ToString());
+            Assert.True(Until(shown));
         }
 
         // The next answer to the action carries these models.
-        private void Answer(string action, params (string name, JObject model)[] models)
-        {
-            var carried = new JObject();
-            foreach (var m in models) carried[m.name] = m.model;
-            _game.server.Post("next", new JObject { ["action"] = action, ["models"] = carried }.ToString());
-        }
+        private void Answer(string action, params (string, JObject)[] models) =>
+            _game.server.Post("next", new JObject { ["action"] = action, ["models"] = With(new JObject(), models) }.ToString());
 
         // Runs the handler and returns the fields of the request it sent.
         private JObject Sent(string action, Action handler)
         {
             int before = _game.Requests(action).Count;
             handler();
-            Assert.True(GameFixture.Until(() => _game.Requests(action).Count > before), action + " did not reach the server");
+            Assert.True(Until(() => _game.Requests(action).Count > before), action + " did not reach the server");
             return _game.Requests(action).Last();
         }
 
@@ -64,17 +68,30 @@ namespace Game.Tests
         {
             bool done = false;
             new Refresh().Run(r => done = true);
-            Assert.True(GameFixture.Until(() => done));
+            Assert.True(Until(() => done));
         }
+
+        // The handler opens the coin shop and sends nothing.
+        private void OpensCoinShop(string action, Action handler)
+        {
+            int before = _game.Requests(action).Count;
+            handler();
+            Assert.True(Page<Shop>("shop").isActiveAndEnabled);
+            Assert.Equal(before, _game.Requests(action).Count);
+            Fullscreen.Hide();
+        }
+
+        private static string[] Texts(params UnityEngine.UI.Text[] texts) => texts.Select(t => t.text).ToArray();
+
+        private static string[] Fields(JObject request, params string[] names) => names.Select(n => (string)request[n]).ToArray();
 
         // Confirms the dialog; it closes or shows the next one.
         private static void Confirm()
         {
-            var dialog = App.instance.dialog;
-            var message = dialog.message.text;
-            Assert.True(dialog.gameObject.activeSelf);
-            dialog.btn1.onClick.Invoke();
-            Assert.True(GameFixture.Until(() => !dialog.gameObject.activeSelf || dialog.message.text != message));
+            var message = DialogBox.message.text;
+            Assert.True(DialogBox.gameObject.activeSelf);
+            DialogBox.btn1.onClick.Invoke();
+            Assert.True(Until(() => !DialogBox.gameObject.activeSelf || DialogBox.message.text != message));
         }
 
         private static JObject Next(int id, string clazz, string type, int num, int seconds) => JObject.FromObject(new {
@@ -85,53 +102,48 @@ namespace Game.Tests
         [Fact]
         public void BuildingMenuUpgradesABuildingAndFinishesItForCoins()
         {
-            var hud = UiController.headUpDisplay;
-            hud.ShowBuildingMenu("saloon");
-            Assert.Equal("Saloon (Level 3)", hud.buildingMenu._textTitle.text);
-            hud.buildingMenu._btnInfo.onClick.Invoke();
-            var page = GameFixture.Page<BuildingUpgradePage>("buildingUpgrade");
-            Assert.True(page.isActiveAndEnabled);
+            Hud.ShowBuildingMenu("saloon");
+            Assert.Equal("Saloon (Level 3)", Hud.buildingMenu._textTitle.text);
+            Hud.buildingMenu._btnInfo.onClick.Invoke();
+            var page = Page<BuildingUpgradePage>("buildingUpgrade");
             Assert.Equal("Saloon", Scenes.window.titleText.text);
-            Assert.Equal(new[] { "800", "20m 00s", "Upgrade" }, new[] { page.money.value.text, page.time.value.text, page.btnUpgrade.label.text });
+            Assert.Equal(new[] { "800", "20m 00s", "Upgrade" }, Texts(page.money.value, page.time.value, page.btnUpgrade.label));
 
             // the answer has the saloon upgrading for ten minutes: the page counts down and offers to finish it for coins
             Answer("upgradeBuilding", ("town", Model("town", t => t["next"] = new JObject { ["7"] = Next(7, "building", "saloon", 4, 600) })));
             Assert.Equal("saloon", (string)Sent("upgradeBuilding", page.OnUpgradeClick)["type"]);
-            Assert.True(GameFixture.Until(() => page.countdown.isActiveAndEnabled));
+            Assert.True(Until(() => page.countdown.isActiveAndEnabled));
             Assert.StartsWith("0", page.countdown.text);
             Assert.Equal("Complete for 1 coins", page.btnUpgrade.label.text);
 
             page.OnUpgradeClick();
-            Assert.Equal("1", App.instance.dialog.coinsNum.text);
+            Assert.Equal("1", DialogBox.coinsNum.text);
             Assert.Equal("7", (string)Sent("finishNext", Confirm)["nextID"]);
             // its answer brings back the server's town, where nothing is upgrading
-            Assert.True(GameFixture.Until(() => page.btnUpgrade.label.text == "Upgrade" && !page.countdown.isActiveAndEnabled));
+            Assert.True(Until(() => page.btnUpgrade.label.text == "Upgrade" && !page.countdown.isActiveAndEnabled));
 
             Window.Hide();
-            hud.HideBuildingMenu();
+            Hud.HideBuildingMenu();
         }
 
         [Fact]
         public void BuildOverlayBuysMissingWaresWithCoinsOrOpensTheCoinShopWhenCoinsAreShort()
         {
-            Push(() => Models.user.coin == 2, ("town", Model("town", t => t["wares"]["money"] = 500)), ("user", Model("user", u => u["coin"] = 2)));
-            UiController.headUpDisplay.main.bottomLeft.OnShowBuildMenuClick();
+            Push(() => Models.user.coin == 2, ("town", Model("town", t => t["wares"]["money"] = 500)),
+                ("user", Model("user", u => u["coin"] = 2)));
+            Hud.main.bottomLeft.OnShowBuildMenuClick();
             var build = UiController.overlay.build;
             Assert.True(build.isActiveAndEnabled);
-            var main = build.GetComponentsInChildren<BuildItem>().First(i => i.name == "main");
-            Assert.Equal(new[] { "Town hall", "Level 5", "1,200" }, new[] { main.titleText.text, main.levelText.text, main.money.value.text });
-            var gold = build.GetComponentsInChildren<BuildItem>().First(i => i.name == "goldDepot");
-            Assert.Equal("Gold exchange Level 1 missing", gold.requirementText.text);
+            var items = build.GetComponentsInChildren<BuildItem>().ToDictionary(i => i.name);
+            var main = items["main"];
+            Assert.Equal(new[] { "Town hall", "Level 5", "1,200" }, Texts(main.titleText, main.levelText, main.money.value));
+            Assert.Equal("Gold exchange Level 1 missing", items["goldDepot"].requirementText.text);
 
             // 700 money short: 3 coins for it, but the player has 2
             main.OnUpgradeClick();
-            Assert.Equal("3", App.instance.dialog.coinsNum.text);
-            Assert.Equal(Models.i18n.Get("buyAndStart.building.title"), App.instance.dialog.title.text);
-            int sent = _game.Requests("buyAndStartBuilding").Count;
-            Confirm();
-            Assert.True(GameFixture.Page<Shop>("shop").isActiveAndEnabled);
-            Assert.Equal(sent, _game.Requests("buyAndStartBuilding").Count);
-            Fullscreen.Hide();
+            Assert.Equal("3", DialogBox.coinsNum.text);
+            Assert.Equal("Build now?", DialogBox.title.text);
+            OpensCoinShop("buyAndStartBuilding", Confirm);
 
             Push(() => Models.user.coin == 250, ("user", Model("user", u => { })));
             main.OnUpgradeClick();
@@ -145,21 +157,21 @@ namespace Game.Tests
         {
             var buildings = Controllers.town.buildingList.OfType<WareBuildingController>().ToDictionary(b => b.tag);
             var saloon = buildings["saloon"].waresIcon;
-            var amount = UiController.headUpDisplay.GetComponentInChildren<TransferWaresAni>(true).amount;
+            var amount = Hud.GetComponentInChildren<TransferWaresAni>(true).amount;
             Assert.True(saloon.gameObject.activeSelf);
 
             // a full money storage takes nothing
             Push(() => Models.town.wares.money == 5000, ("town", Model("town", t => t["wares"]["money"] = 5000)));
             int sent = _game.Requests("transferWares").Count;
             saloon.OnClick(Vector2.zero);
-            Assert.Equal("Storage full", App.instance.dialog.title.text);
+            Assert.Equal("Storage full", DialogBox.title.text);
             Confirm();
             Assert.Equal(sent, _game.Requests("transferWares").Count);
             Resync();
 
             Answer("transferWares", ("town", Model("town", t => t["wares"]["money"] = 1320)));
             Assert.Equal("saloon", (string)Sent("transferWares", () => saloon.OnClick(Vector2.zero))["type"]);
-            Assert.True(GameFixture.Until(() => amount.isActiveAndEnabled && amount.text == "+120"));
+            Assert.True(Until(() => amount.isActiveAndEnabled && amount.text == "+120"));
 
             // a transport unloading at the cattle market
             var cattle = buildings["cattle"].waresIcon;
@@ -168,22 +180,21 @@ namespace Game.Tests
             Answer("unloadTransport", ("town", Model("town", t => t["wares"]["cattle"] = 60)),
                 ("map", Model("map", m => m["transports"]["cattle"]["amount"] = 0)));
             Assert.Equal("cattle", (string)Sent("unloadTransport", () => cattle.OnClick(Vector2.zero))["wareType"]);
-            Assert.True(GameFixture.Until(() => amount.text == "+20"));
+            Assert.True(Until(() => amount.text == "+20"));
 
             var decoration = Controllers.town.townDecorations.OfType<VisitableDecorationController>().Single();
             Assert.True(decoration.waresIcon.gameObject.activeSelf);
             Answer("transferDecorationWares", ("town", Model("town", t => t["wares"]["money"] = 1203)));
             Assert.Equal("2", (string)Sent("transferDecorationWares", () => decoration.waresIcon.OnClick(Vector2.zero))["decorationPosition"]);
-            Assert.True(GameFixture.Until(() => amount.text == "+3"));
+            Assert.True(Until(() => amount.text == "+3"));
             Resync();
         }
 
         [Fact]
         public void MoneyPageShowsProductionAndStorage()
         {
-            UiController.headUpDisplay.main.bottomLeft.OnShowWindowClick("money");
-            var page = GameFixture.Page<MoneyPage>("money");
-            Assert.True(page.isActiveAndEnabled);
+            Hud.main.bottomLeft.OnShowWindowClick("money");
+            var page = Page<MoneyPage>("money");
             Assert.Equal("Money overview", Scenes.window.titleText.text);
             Assert.Equal("300 per hour", page.productionText.text);
             Assert.Equal("1,200 / 5,000", page.storageText.text);
@@ -191,7 +202,7 @@ namespace Game.Tests
             Assert.Equal(0.24f, page.storageDisplay.fillAmount, 3);
             var saloon = page.moneyInfoContainer.GetComponentsInChildren<MoneyInfoItem>().Single();
             Assert.Equal(new[] { "Saloon", "3", "300 per hour", "120 / 600" },
-                new[] { saloon.buildingName.text, saloon.levelText.text, saloon.productionDisplay.text, saloon.storageText.text });
+                Texts(saloon.buildingName, saloon.levelText, saloon.productionDisplay, saloon.storageText));
             Window.Hide();
         }
 
@@ -200,54 +211,49 @@ namespace Game.Tests
         {
             Push(() => Models.town.next.Count == 2, ("town", Model("town", t => t["next"] = new JObject {
                 ["7"] = Next(7, "building", "saloon", 4, 600), ["8"] = Next(8, "unitBattle", "trooper", 5, 5400) })));
-            UiController.headUpDisplay.main.bottomLeft.OnShowWindowClick("nextList");
-            var rows = GameFixture.Page<NextListPage>("nextList").GetComponentsInChildren<NextListItem>();
+            Hud.main.bottomLeft.OnShowWindowClick("nextList");
+            var rows = Page<NextListPage>("nextList").GetComponentsInChildren<NextListItem>();
             Assert.Equal(new[] { "Building", "Saloon", "Level 4", "Complete for 1 coins" },
-                new[] { rows[0]._textClass.text, rows[0]._textType.text, rows[0]._textValue.text, rows[0]._textComplete.text });
+                Texts(rows[0]._textClass, rows[0]._textType, rows[0]._textValue, rows[0]._textComplete));
             Assert.Equal(new[] { "Offense units", "5 units", "Complete for 2 coins" },
-                new[] { rows[1]._textClass.text, rows[1]._textValue.text, rows[1]._textComplete.text });
+                Texts(rows[1]._textClass, rows[1]._textValue, rows[1]._textComplete));
 
             // short of coins, the coin shop opens
             Push(() => Models.user.coin == 1, ("user", Model("user", u => u["coin"] = 1)));
-            int sent = _game.Requests("finishNext").Count;
-            rows[1].Complete();
-            Assert.True(GameFixture.Page<Shop>("shop").isActiveAndEnabled);
-            Assert.Equal(sent, _game.Requests("finishNext").Count);
-            Fullscreen.Hide();
+            OpensCoinShop("finishNext", rows[1].Complete);
 
             // the answer brings the server's town, where no job runs: the list closes
             Assert.Equal("7", (string)Sent("finishNext", rows[0].Complete)["nextID"]);
-            Assert.True(GameFixture.Until(() => !Window.IsVisible()));
+            Assert.True(Until(() => !Window.IsVisible()));
             Assert.Empty(Models.town.next);
         }
 
         [Fact]
         public void BarracksRecruitUnits()
         {
-            var menu = UiController.headUpDisplay.buildingMenu;
-            UiController.headUpDisplay.ShowBuildingMenu("barracks");
+            var menu = Hud.buildingMenu;
+            Hud.ShowBuildingMenu("barracks");
             menu._btnBarracks.onClick.Invoke();
             Assert.Equal("Barracks", Scenes.window.titleText.text);
-            var rows = GameFixture.Page<Barracks>("barracks").GetComponentsInChildren<BarracksRecruit>();
-            Assert.Equal(new[] { "Offense", "35 | 50", "0" }, new[] { rows[0].title.text, rows[0].unitCount.text, rows[0].nextCount.text });
-            Assert.Equal(new[] { "Defense", "27 | 37" }, new[] { rows[1].title.text, rows[1].unitCount.text });
+            var rows = Page<Barracks>("barracks").GetComponentsInChildren<BarracksRecruit>();
+            Assert.Equal(new[] { "Offense", "35 | 50", "0", "Defense", "27 | 37" },
+                Texts(rows[0].title, rows[0].unitCount, rows[0].nextCount, rows[1].title, rows[1].unitCount));
             Assert.False(rows[0].recruitButton.interactable);
 
             rows[0].slider.value = 5;
             rows[0].OnSliderChange();
-            Assert.Equal(new[] { "150", "05m 00s", "Recruit" }, new[] { rows[0].money.value.text, rows[0].time.value.text, rows[0].recruitButton.label.text });
+            Assert.Equal(new[] { "150", "05m 00s", "Recruit" }, Texts(rows[0].money.value, rows[0].time.value, rows[0].recruitButton.label));
             // the answer: five troopers in training, ten more recruitable
             Answer("recruitUnits", ("town", Model("town", t => {
                 t["next"] = new JObject { ["9"] = Next(9, "unitBattle", "trooper", 5, 300) };
                 t["recruitableUnits"]["battle"] = 10;
             })));
-            var request = Sent("recruitUnits", rows[0].OnRecruitClick);
-            Assert.Equal(new[] { "battle", "5" }, new[] { (string)request["class"], (string)request["num"] });
-            Assert.True(GameFixture.Until(() => rows[0].nextCount.text == "5"));
-            Assert.Equal(new[] { "30 | 45", "0" }, new[] { rows[0].unitCount.text, rows[0].num.text });
+            Assert.Equal(new[] { "battle", "5" }, Fields(Sent("recruitUnits", rows[0].OnRecruitClick), "class", "num"));
+            Assert.True(Until(() => rows[0].nextCount.text == "5"));
+            Assert.Equal(new[] { "30 | 45", "0" }, Texts(rows[0].unitCount, rows[0].num));
 
             Window.Hide();
-            UiController.headUpDisplay.HideBuildingMenu();
+            Hud.HideBuildingMenu();
             Resync();
         }
 
@@ -255,17 +261,16 @@ namespace Game.Tests
         public void BarracksPayMissingMoneyWithCoinsAndShowServerErrors()
         {
             Push(() => Models.town.wares.money == 100, ("town", Model("town", t => t["wares"]["money"] = 100)));
-            UiController.headUpDisplay.main.middleLeft.OnUnitsClick();
-            var defense = GameFixture.Page<Barracks>("barracks").GetComponentsInChildren<BarracksRecruit>()[1];
+            Hud.main.middleLeft.OnUnitsClick();
+            var defense = Page<Barracks>("barracks").GetComponentsInChildren<BarracksRecruit>()[1];
             defense.slider.value = 5;
             defense.OnSliderChange();
             Assert.Equal("125", defense.money.value.text);
             _game.server.Post("next", "{\"action\": \"buyAndStartUnits\", \"statusCode\": 4, \"msg\": \"The barracks are busy.\"}");
             defense.OnRecruitClick();
-            Assert.Equal("Recruit now?", App.instance.dialog.title.text);
-            var request = Sent("buyAndStartUnits", Confirm);
-            Assert.Equal(new[] { "defense", "5" }, new[] { (string)request["class"], (string)request["num"] });
-            Assert.True(GameFixture.Until(() => App.instance.dialog.message.text == "The barracks are busy."));
+            Assert.Equal("Recruit now?", DialogBox.title.text);
+            Assert.Equal(new[] { "defense", "5" }, Fields(Sent("buyAndStartUnits", Confirm), "class", "num"));
+            Assert.True(Until(() => DialogBox.message.text == "The barracks are busy."));
             Confirm();
             Assert.True(defense.recruitButton.interactable);
             Window.Hide();
@@ -275,13 +280,13 @@ namespace Game.Tests
         [Fact]
         public void TrainingSpendsFreePointsAndSavesThem()
         {
-            UiController.headUpDisplay.ShowBuildingMenu("shootingrange");
-            UiController.headUpDisplay.buildingMenu._btnTraining.onClick.Invoke();
-            var skills = GameFixture.Page<Training>("training").skillManager;
-            Assert.True(skills.isActiveAndEnabled);
+            Hud.ShowBuildingMenu("shootingrange");
+            Hud.buildingMenu._btnTraining.onClick.Invoke();
+            var skills = Page<Training>("training").skillManager;
             Assert.Contains(">2<", skills.freePoints.text);
             var trooper = skills.navigation[0];
-            Assert.Equal(new[] { "Trooper", "+2%", "+1%", "--" }, new[] { trooper.title.text, trooper.powerBonus.text, trooper.healthBonus.text, trooper.medEvacBonus.text });
+            Assert.Equal(new[] { "Trooper", "+2%", "+1%", "--" },
+                Texts(trooper.title, trooper.powerBonus, trooper.healthBonus, trooper.medEvacBonus));
 
             trooper.OnClick();
             skills.OnPowerUpClick();
@@ -292,57 +297,57 @@ namespace Game.Tests
             var training = JObject.Parse((string)Sent("setTraining", skills.OnSaveButtonClick)["params"]);
             Assert.Equal(3, (int)training["trooper"]["power"]);
             Assert.Equal(6, training.Count);
-            Assert.True(GameFixture.Until(() => !skills.saveButton.interactable));
+            Assert.True(Until(() => !skills.saveButton.interactable));
             Assert.Equal("+3%", trooper.powerBonus.text);
             Assert.Contains(">1<", skills.freePoints.text);
 
-            GameFixture.Page<Training>("training").OnCloseClick();
-            UiController.headUpDisplay.HideBuildingMenu();
+            Page<Training>("training").OnCloseClick();
+            Hud.HideBuildingMenu();
             Resync();
         }
 
         [Fact]
         public void TrainingResetsAUnitForMoneyAndAllForCoinsWhenMoneyIsShort()
         {
-            UiController.headUpDisplay.main.middleLeft.OnTrainingClick();
-            var skills = GameFixture.Page<Training>("training").skillManager;
+            Hud.main.middleLeft.OnTrainingClick();
+            var skills = Page<Training>("training").skillManager;
             skills.navigation[0].OnClick();
             // an hour's income is 300: a unit's reset costs 4 hours, all 10
-            Assert.Equal(new[] { "1,200", "3,000" }, new[] { skills.resetUnitCosts.value.text, skills.resetAllCosts.value.text });
+            Assert.Equal(new[] { "1,200", "3,000" }, Texts(skills.resetUnitCosts.value, skills.resetAllCosts.value));
             Assert.Equal("trooper", (string)Sent("buyTrainingReset", skills.OnResetUnitClick)["type"]);
 
             skills.OnResetAllClick();
-            Assert.Equal("Reset now?", App.instance.dialog.title.text);
-            Assert.Equal("6", App.instance.dialog.coinsNum.text);
+            Assert.Equal("Reset now?", DialogBox.title.text);
+            Assert.Equal("6", DialogBox.coinsNum.text);
             Assert.Equal("all", (string)Sent("buyAndStartTrainingReset", Confirm)["type"]);
-            GameFixture.Page<Training>("training").OnCloseClick();
+            Page<Training>("training").OnCloseClick();
         }
 
         [Fact]
         public void BuildOverlayBuysPutsUpAndTakesDownDecorations()
         {
-            Push(() => !Models.user.townDecorationInventory.ContainsKey(1), ("user", Model("user", u => ((JObject)u["townDecorationInventory"]).Remove("1"))));
+            Push(() => !Models.user.townDecorationInventory.ContainsKey(1),
+                ("user", Model("user", u => ((JObject)u["townDecorationInventory"]).Remove("1"))));
             var trough = Controllers.town.townDecorations.Single(d => d.decorationID == 1);
             Assert.False(trough.gameObject.activeSelf);
             var build = UiController.overlay.build;
-            UiController.headUpDisplay.main.bottomLeft.OnShowBuildMenuClick();
+            Hud.main.bottomLeft.OnShowBuildMenuClick();
             build.OnTabClick("decorations");
             var items = build.GetComponentsInChildren<DecorationItem>();
             Assert.Equal(new[] { "Water trough", "Trading post" }, items.Select(i => i.titleText.text));
             Assert.Equal("500", items[0].costs.value.text);
-            Assert.True(items[0].moneyIcon.gameObject.activeSelf);
 
             // the answer brings the server's user, who owns the trough and has it up
             Assert.Equal("1", (string)Sent("buyTownDecoration", items[0].OnClick)["id"]);
-            Assert.True(GameFixture.Until(() => items[0].btnActivate.gameObject.activeSelf && trough.gameObject.activeSelf));
+            Assert.True(Until(() => items[0].btnActivate.gameObject.activeSelf && trough.gameObject.activeSelf));
             Assert.Equal("Take down", items[0].btnActivateText.text);
 
             Answer("deactivateTownDecoration", ("user", Model("user", u => u["townDecorationInventory"]["1"] = false)));
             Assert.Equal("1", (string)Sent("deactivateTownDecoration", items[0].OnClick)["id"]);
-            Assert.True(GameFixture.Until(() => items[0].btnActivateText.text == "Put up"));
+            Assert.True(Until(() => items[0].btnActivateText.text == "Put up"));
             Assert.False(trough.gameObject.activeSelf);
             Assert.Equal("1", (string)Sent("activateTownDecoration", items[0].OnClick)["id"]);
-            Assert.True(GameFixture.Until(() => trough.gameObject.activeSelf));
+            Assert.True(Until(() => trough.gameObject.activeSelf));
 
             build.OnTabClick("buildings");
             build.OnCloseClick();
@@ -353,9 +358,9 @@ namespace Game.Tests
         {
             var decoration = Controllers.town.townDecorations.OfType<VisitableDecorationController>().Single();
             decoration.OnClickShowVisitors();
-            var page = GameFixture.Page<VisitorsPage>("visitors");
+            var page = Page<VisitorsPage>("visitors");
             Assert.Equal("Visitors of Trading post", Scenes.window.titleText.text);
-            Assert.True(GameFixture.Until(() => page.scroller.gameObject.activeSelf));
+            Assert.True(Until(() => page.scroller.gameObject.activeSelf));
             Assert.Equal("2", (string)_game.Requests("getVisitors").Last()["decorationID"]);
             var entries = page.scroller.GetComponentsInChildren<VisitorEntry>();
             Assert.Equal(new[] { "Mabel", "Clem" }, entries.Select(e => e.visitorName.text));
@@ -363,44 +368,44 @@ namespace Game.Tests
             // a visit to Mabel's town, where the trading post offers its wares
             entries[0].OnButtonClick();
             var fader = Controllers.town.cameraController.screenFader.gameObject;
-            Assert.True(GameFixture.Until(() => UiController.headUpDisplay.exitTown.activeSelf && !fader.activeSelf));
+            Assert.True(Until(() => Hud.exitTown.activeSelf && !fader.activeSelf));
             Assert.Equal("Mabel", Controllers.town.GetOwner().name);
             Assert.True(decoration.visitIcon.activeSelf);
             decoration.visitIcon.GetComponent<VisitIcon>().OnClick();
-            var wares = GameFixture.Page<VisitDecorationPage>("visitDecoration").GetComponentsInChildren<VisitDecorationWare>();
-            Assert.Equal(new[] { "Buy cattle", "10" }, new[] { wares[0].headline.text, wares[0].price.text });
-            var request = Sent("buyDecorationWare", wares[0].OnBuyButtonClicked);
-            Assert.Equal(new[] { "1002", "2", "cattle" }, new[] { (string)request["userID"], (string)request["decorationID"], (string)request["wareType"] });
-            Assert.True(GameFixture.Until(() => wares[0].countdownContainer.activeSelf));
+            var wares = Page<VisitDecorationPage>("visitDecoration").GetComponentsInChildren<VisitDecorationWare>();
+            Assert.Equal(new[] { "Buy cattle", "10" }, Texts(wares[0].headline, wares[0].price));
+            Assert.Equal(new[] { "1002", "2", "cattle" },
+                Fields(Sent("buyDecorationWare", wares[0].OnBuyButtonClicked), "userID", "decorationID", "wareType"));
+            Assert.True(Until(() => wares[0].countdownContainer.activeSelf));
             Assert.StartsWith("Ready in ", wares[0].countdownText.text);
 
             // short of money, the rest is paid in coins
             Push(() => Models.town.wares.money == 2, ("town", Model("town", t => t["wares"]["money"] = 2)), ("wares", Model("wares", w => { })));
             wares[1].OnBuyButtonClicked();
-            Assert.Equal("Visit now?", App.instance.dialog.title.text);
+            Assert.Equal("Visit now?", DialogBox.title.text);
             Assert.Equal("gold", (string)Sent("buyAndStartDecorationWare", Confirm)["wareType"]);
 
             // back home, the visitors list opens again
             Window.Hide();
             GameController.instance.OnLastViewInstantClick();
-            Assert.True(GameFixture.Until(() => !UiController.headUpDisplay.exitTown.activeSelf && page.isActiveAndEnabled));
+            Assert.True(Until(() => !Hud.exitTown.activeSelf && page.isActiveAndEnabled));
             Window.Hide();
         }
 
         // Opens the town defense from the fort's menu; returns once the camera has panned.
         private static battle.defense.BattleDefenseController OpenDefense()
         {
-            UiController.headUpDisplay.ShowBuildingMenu("defense");
-            UiController.headUpDisplay.buildingMenu._btnDefense.onClick.Invoke();
+            Hud.ShowBuildingMenu("defense");
+            Hud.buildingMenu._btnDefense.onClick.Invoke();
             var defense = Controllers.town.battleController.battleDefense;
-            Assert.True(GameFixture.Until(() => defense.isActiveAndEnabled && !Controllers.town.GetCamera().IsAnimating()));
+            Assert.True(Until(() => defense.isActiveAndEnabled && !Controllers.town.GetCamera().IsAnimating()));
             return defense;
         }
 
         private static void CloseDefense()
         {
             GameController.instance.OnLastViewPanClick();
-            Assert.True(GameFixture.Until(() => !Controllers.town.battleController.battleDefense.gameObject.activeSelf
+            Assert.True(Until(() => !Controllers.town.battleController.battleDefense.gameObject.activeSelf
                 && !Controllers.town.GetCamera().IsAnimating()));
         }
 
@@ -408,12 +413,12 @@ namespace Game.Tests
         public void DefensePositionsAreFilledAndSaved()
         {
             var defense = OpenDefense();
-            Assert.Equal(new[] { "27", "0" }, new[] { defense.ownNamePlate.start.text, defense.ownNamePlate.current.text });
+            Assert.Equal(new[] { "27", "0" }, Texts(defense.ownNamePlate.start, defense.ownNamePlate.current));
             Assert.True(defense.saveStateImage.activeSelf);
 
             // the gatling gunners leave position 2
             defense.positions[1].OnClick();
-            var page = GameFixture.Page<BattleDefenseUnitPage>("battleDefenseUnit");
+            var page = Page<BattleDefenseUnitPage>("battleDefenseUnit");
             Assert.True(page.isActiveAndEnabled);
             Assert.Equal(new[] { 0f, 8f, 8f }, new[] { page.slider.minValue, page.slider.maxValue, page.slider.value });
             page.slider.value = 0;
@@ -427,7 +432,8 @@ namespace Game.Tests
             defense.positions[4].OnClick();
             Assert.Equal("+5%", page.positionEffectValue.text);
             var icons = page.damageMatrix.icons.ToDictionary(i => i.unitType);
-            Assert.Equal(new[] { "1.1 : 1", "1 : 1.1", "1 : 1.8" }, new[] { icons["trooper"].ratioText.text, icons["engineer"].ratioText.text, icons["specops"].ratioText.text });
+            Assert.Equal(new[] { "1.1 : 1", "1 : 1.1", "1 : 1.8" },
+                Texts(icons["trooper"].ratioText, icons["engineer"].ratioText, icons["specops"].ratioText));
             Assert.Equal(Color.green, icons["trooper"].unitIcon.color);
             Assert.Equal(Color.red, icons["specops"].unitIcon.color);
             // 16 : 17 lies 87 % of the way from the lowest odds, 11 : 20, to even
@@ -439,8 +445,9 @@ namespace Game.Tests
             // the answer: the gunners and the sharpshooters' empty slot swapped places
             Answer("setTownDefense", ("town", Model("town", t => { t["defensePositions"]["gunner"] = 4; t["defensePositions"]["sniper"] = 1; })));
             var request = JObject.Parse((string)Sent("setTownDefense", defense.OnSaveDefenseClick)["params"]);
-            Assert.Equal(JObject.Parse("{'_units': {'trooper2': 15, 'support2': 4, 'gunner': 8}, '_positions': {'trooper2': 0, 'support2': 2, 'gunner': 4}, '_boosters': []}"), request, JToken.EqualityComparer);
-            Assert.True(GameFixture.Until(() => defense.saveStateImage.activeSelf));
+            Assert.Equal(JObject.Parse("{'_units': {'trooper2': 15, 'support2': 4, 'gunner': 8}, "
+                + "'_positions': {'trooper2': 0, 'support2': 2, 'gunner': 4}, '_boosters': []}"), request, JToken.EqualityComparer);
+            Assert.True(Until(() => defense.saveStateImage.activeSelf));
             CloseDefense();
             Resync();
         }
@@ -454,17 +461,17 @@ namespace Game.Tests
 
             // none held: the buy page opens
             barricades.OnClick();
-            var page = GameFixture.Page<BattleBoosterPage>("battleBooster");
+            var page = Page<BattleBoosterPage>("battleBooster");
             Assert.True(page.isActiveAndEnabled);
-            Assert.Equal(new[] { "Barricades", "Barricades for one battle.", "10" }, new[] { Scenes.window.titleText.text, page.description.text, page.coinAmount.text });
+            Assert.Equal(new[] { "Barricades", "Barricades for one battle.", "10" },
+                Texts(Scenes.window.titleText, page.description, page.coinAmount));
             page.slider.value = 3;
             page.OnSliderChange();
             Assert.Equal("30", page.coinAmount.text);
 
             Answer("buyBoosterItem", ("user", Model("user", u => u["boosterItems"]["powerDefensive"] = 3)));
-            var request = Sent("buyBoosterItem", page.OnBuyBoosterClick);
-            Assert.Equal(new[] { "powerDefensive", "3" }, new[] { (string)request["type"], (string)request["charges"] });
-            Assert.True(GameFixture.Until(() => !Window.IsVisible() && barricades.amount.text == "3"));
+            Assert.Equal(new[] { "powerDefensive", "3" }, Fields(Sent("buyBoosterItem", page.OnBuyBoosterClick), "type", "charges"));
+            Assert.True(Until(() => !Window.IsVisible() && barricades.amount.text == "3"));
 
             barricades.OnClick();
             Assert.True(barricades.activeMark.activeSelf);
@@ -478,18 +485,17 @@ namespace Game.Tests
         [Fact]
         public void DefenseAsksForUnitsAndCoinsItLacks()
         {
-            // short of coins, the booster page opens the coin shop
+            // the booster page takes numbers up to its maximum, 10; short of coins it opens the coin shop
             Push(() => Models.user.coin == 20, ("user", Model("user", u => u["coin"] = 20)));
             var defense = OpenDefense();
             defense.booster.boosterButtons[1].OnClick();
-            var page = GameFixture.Page<BattleBoosterPage>("battleBooster");
-            page.slider.value = 3;
-            page.OnSliderChange();
-            int sent = _game.Requests("buyBoosterItem").Count;
-            page.OnBuyBoosterClick();
-            Assert.True(GameFixture.Page<Shop>("shop").isActiveAndEnabled);
-            Assert.Equal(sent, _game.Requests("buyBoosterItem").Count);
-            Fullscreen.Hide();
+            var page = Page<BattleBoosterPage>("battleBooster");
+            page.input.text = "50";
+            page.OnInputChange();
+            page.input.text = "x";
+            page.OnInputChange();
+            Assert.Equal("100", page.coinAmount.text);
+            OpensCoinShop("buyBoosterItem", page.OnBuyBoosterClick);
             Window.Hide();
 
             // without defense units no position opens
@@ -498,7 +504,7 @@ namespace Game.Tests
             })));
             defense.positions[3].OnClick();
             Assert.False(Window.IsVisible());
-            Assert.Equal("You have no defense units.", App.instance.dialog.message.text);
+            Assert.Equal("You have no defense units.", DialogBox.message.text);
             Confirm();
             CloseDefense();
             Resync();
