@@ -171,8 +171,9 @@ namespace example
             Add<BarracksRecruit>(barracks, "battle");
             Add<BarracksRecruit>(barracks, "defense").unitClass = "defense";
 
+            var battleUnits = new[] { "trooper", "engineer", "support", "assault", "recon", "specops" };
             var training = fullscreen.pages.OfType<Training>().First();
-            training.skillManager.navigation = new[] { "trooper", "engineer", "support", "assault", "recon", "specops" }.Select(t => {
+            training.skillManager.navigation = battleUnits.Select(t => {
                 var unit = Child(training.skillManager.gameObject, t).AddComponent<TrainingUnit>();
                 unit.type = t;
                 unit.parent = training;
@@ -192,8 +193,8 @@ namespace example
             visitors.prefab = Prefab<VisitorEntry>();
             visitors.scrollRect.content = (RectTransform)Child(visitors.scrollRect.gameObject, "content").transform;
             // collected wares icons shrink away
-            foreach (var b in town.buildingList.OfType<WareBuildingController>()) b.waresIcon.disappearCurve = new AnimationCurve(new Keyframe(0, 1), new Keyframe(1, 0));
-            tradingPost.waresIcon.disappearCurve = new AnimationCurve(new Keyframe(0, 1), new Keyframe(1, 0));
+            foreach (var b in town.buildingList.OfType<WareBuildingController>()) b.waresIcon.disappearCurve = Shrink();
+            tradingPost.waresIcon.disappearCurve = Shrink();
 
             // the town's camera is the main one, which units shake
             town.cameraController.camera.tag = "MainCamera";
@@ -210,12 +211,14 @@ namespace example
             boosterPage.slider.maxValue = 10;
             var unitPage = window.pages.OfType<BattleDefenseUnitPage>().First();
             unitPage.buttons = defenseUnits.Select(t => Add<UnitSelector>(unitPage.gameObject, t)).ToArray();
-            unitPage.damageMatrix.icons = new[] { "trooper", "engineer", "support", "assault", "recon", "specops" }.Select(t => {
+            unitPage.damageMatrix.icons = battleUnits.Select(t => {
                 var icon = Add<DamageMatrixIcon>(unitPage.damageMatrix.gameObject, t);
                 icon.unitType = t;
                 return icon;
             }).ToArray();
         }
+
+        private static AnimationCurve Shrink() => new AnimationCurve(new Keyframe(0, 1), new Keyframe(1, 0));
 
         // The game's art: a blank sprite under each name the game looks up: the numbered ones, and the names of
         // the world the server stand-in serves (stubs/server/data/con.json) where the game walks a whole set.
