@@ -42,7 +42,7 @@ namespace example
             ("ranks", typeof(RanksPage)), ("menu", typeof(MenuPage)), ("money", typeof(MoneyPage)),
             ("nextList", typeof(NextListPage)), ("settings", typeof(SettingsPage)),
             ("xmasEvent", typeof(XmasEventPage)), ("halloweenEvent", typeof(HalloweenEventPage)),
-            ("halloweenBoss", typeof(HalloweenBossPage)),
+            ("halloweenBoss", typeof(HalloweenBossPage)), ("messages", typeof(MessagingPages)),
         };
 
         public static readonly (string tag, Type type)[] FULLSCREEN_PAGES = {
@@ -130,6 +130,7 @@ namespace example
             ui._overlay.sectorLiberation = fullscreen.pages.OfType<SectorLiberation>().First();
             game.infoOverlay = Share(Add<InfoOverlay>(uiObject, "InfoOverlay"));
             ui._headUpDisplay = Share(Add<HeadUpDisplayController>(uiObject, "HUD"));
+            Community(game.infoOverlay);
 
             var views = Child(root, "Views");
             game.town = Share(Town(views));
@@ -142,6 +143,49 @@ namespace example
             game.views = new AView[] { game.town, game.map, game.npc, game.challenge, game.groupWar, game.transport, game.outpost };
             Wire(game);
             Wire(ui);
+        }
+
+        // Group, messages and chat: the lists' entry prefabs, the messages window's tabs, the overlay's chat bubbles.
+        private static void Community(InfoOverlay overlay)
+        {
+            var group = fullscreen.pages.OfType<GroupPagesController>().First();
+            group.searchPage.result.gameObject.SetActive(false);
+            Scroller(group.searchPage.groupListScroller, Prefab<GroupListEntry>());
+            foreach (var acv in new[] { group.myGroupPage.acvPrefab, group.searchPage.result.acvPrefab }) acv.gameObject.AddComponent<Image>();
+            overlay.chatDisplay.messages = Enumerable.Range(0, 3).Select(i => Add<InfoOverlayChatMessage>(overlay.chatDisplay.gameObject, "message" + i)).ToArray();
+
+            var messages = window.pages.OfType<MessagingPages>().First();
+            UnityEngine.Object.DestroyImmediate(messages.tabContainerPrefab);
+            messages.tabContainerPrefab = EngineHost.Prefab("tabs", go => { });
+            var tab = EngineHost.Prefab("tab", go => { go.AddComponent<Button>(); Wire(go.AddComponent<TabButton>()); });
+            foreach (var type in new[] { "user", "group", "compose" })
+            {
+                var go = Child(messages.gameObject, type, false);
+                go.tag = "messages." + type;
+                var page = type == "compose" ? (TabPage)go.AddComponent<ComposeMessagePage>() : go.AddComponent<ViewThreadsPage>();
+                page.tabPrefab = tab;
+                Wire(page);
+                if (page is ComposeMessagePage compose) {
+                    compose.participantPrefab.gameObject.AddComponent<Button>();
+                    compose.participantPrefab.gameObject.AddComponent<Image>();
+                }
+                if (!(page is ViewThreadsPage threads)) continue;
+                threads.type = type;
+                var post = threads.threadDisplay.otherPostPrefab;
+                post.threadPost = post.gameObject.AddComponent<VerticalLayoutGroup>();
+                post.messageContainer = Child(post.gameObject, "messageContainer").AddComponent<HorizontalLayoutGroup>();
+                Scroller(threads.threadScroller, EngineHost.Prefab("ThreadItem", p => {
+                    var item = p.AddComponent<ThreadItem>();
+                    item.threadDisplay = threads.threadDisplay;
+                    Wire(item);
+                }).GetComponent<ThreadItem>());
+            }
+        }
+
+        private static void Scroller<T>(InfiniteScroller<T> scroller, InfiniteScroller<T>.Entry prefab)
+        {
+            scroller.prefab = prefab;
+            scroller.scrollRect.content = (RectTransform)Child(scroller.scrollRect.gameObject, "Content").transform;
         }
 
         // The game's art: a blank sprite under each name the game looks up: the numbered ones, and the names of
@@ -162,7 +206,7 @@ namespace example
                 { "durationIcons", Keys("durationItems") }, { "skinImages", Keys("skinItems") }, { "skinIcons", Keys("skinItems") },
                 { "groupMemberStatus", new[] { "online", "offline", "applicant" } },
             };
-            var numbers = Enumerable.Range(0, 100).Select(i => i.ToString()).ToArray();
+            var numbers = Enumerable.Range(0, 200).Select(i => i.ToString()).ToArray();
             foreach (var field in typeof(ResourceHolder).GetFields().Where(f => f.FieldType == typeof(Sprite[])))
             {
                 var byNumber = typeof(ResourceHolder).GetField(field.Name + "Named").FieldType.GetGenericArguments()[0] == typeof(int);

@@ -37,6 +37,7 @@ namespace prefabs
     static readonly ProfileSelector<string> profileNameSelector = new ProfileSelector<string>()
       .Admin(a => Models.i18n.Get("admin"))
       .Group(GroupHelpers.GroupText)
+      .Npc(n => n.name)
       .User(u => u.name);
 
     private static readonly Color unreadColor = (Color32)new Color32(90, 177, 122, 255);

@@ -33,11 +33,13 @@ namespace prefabs
     static readonly ProfileSelector<bool> isOwnUserSelector = new ProfileSelector<bool>()
       .Admin(a => false)
       .Group(g => false)
+      .Npc(n => false)
       .User(UserHelpers.IsMyUser);
 
     static readonly ProfileSelector<bool> isOwnGroupSelector = new ProfileSelector<bool>()
       .Admin(a => false)
       .Group(GroupHelpers.IsMyGroup)
+      .Npc(n => false)
       .User(u => false);
 
     public void Init(Thread thread, Post[] posts, string replyAs) {
