@@ -145,13 +145,17 @@ namespace example
             Wire(ui);
         }
 
-        // Group, messages and chat: the lists' entry prefabs, the messages window's tabs, the overlay's chat bubbles.
+        // Group, messages, chat and news: the lists' entry prefabs, the messages window's tabs, the overlay's chat bubbles,
+        // the news' wanted players and image width.
         private static void Community(InfoOverlay overlay)
         {
             var group = fullscreen.pages.OfType<GroupPagesController>().First();
             group.searchPage.result.gameObject.SetActive(false);
             Scroller(group.searchPage.groupListScroller, Prefab<GroupListEntry>());
             foreach (var acv in new[] { group.myGroupPage.acvPrefab, group.searchPage.result.acvPrefab }) acv.gameObject.AddComponent<Image>();
+            var news = fullscreen.pages.OfType<NewsPageController>().First();
+            news.hofEntries = Enumerable.Range(0, 3).Select(i => Add<NewsHofEntry>(news.gameObject, "hof" + i)).ToArray();
+            news.imagePrefab.GetComponent<RectTransform>().sizeDelta = new Vector2(600, 0);
             overlay.chatDisplay.messages = Enumerable.Range(0, 3).Select(i => Add<InfoOverlayChatMessage>(overlay.chatDisplay.gameObject, "message" + i)).ToArray();
 
             var messages = window.pages.OfType<MessagingPages>().First();
