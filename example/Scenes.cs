@@ -145,14 +145,20 @@ namespace example
             Wire(ui);
         }
 
-        // Group, messages, chat and news: the lists' entry prefabs, the messages window's tabs, the overlay's chat bubbles,
-        // the news' wanted players and image width.
+        // Group, messages, chat and news: the lists' entry prefabs and content, the member ranks, the messages window's
+        // tabs, the overlay's chat bubbles, the news' wanted players and image width.
         private static void Community(InfoOverlay overlay)
         {
             var group = fullscreen.pages.OfType<GroupPagesController>().First();
             group.searchPage.result.gameObject.SetActive(false);
             Scroller(group.searchPage.groupListScroller, Prefab<GroupListEntry>());
             foreach (var acv in new[] { group.myGroupPage.acvPrefab, group.searchPage.result.acvPrefab }) acv.gameObject.AddComponent<Image>();
+            var member = group.myGroupPage.memberEditor;
+            member.rankToggles.AddRange(Enumerable.Range(1, 3).Select(rank => {
+                var toggle = Add<RankToggle>(member.gameObject, "rank" + rank);
+                toggle.rank = rank;
+                return toggle;
+            }));
             var news = fullscreen.pages.OfType<NewsPageController>().First();
             news.hofEntries = Enumerable.Range(0, 3).Select(i => Add<NewsHofEntry>(news.gameObject, "hof" + i)).ToArray();
             news.imagePrefab.GetComponent<RectTransform>().sizeDelta = new Vector2(600, 0);

@@ -43,6 +43,15 @@ namespace Game.Tests
                 ["chatType"] = channel, ["messageID"] = id, ["dt"] = "2026-01-01T12:00:00Z", ["message"] = text,
                 ["writer"] = new JObject { ["$type"] = "user", ["userID"] = userID, ["name"] = name, ["image"] = "0.1.2.3.4.5.0.0.0", ["rank"] = 3 } } }.ToString();
 
+        private static GroupPagesController Group => GameFixture.Page<GroupPagesController>("group");
+
+        // The server's group model: the player's own from the data, or none.
+        private void ServerGroup(bool own) => _game.server.Post("models", new JObject { ["group"] = own
+            ? JObject.Parse(System.IO.File.ReadAllText(System.IO.Path.Combine(ServerStandIn.Root, "stubs", "server", "data", "group.json")))
+            : JObject.Parse("{\"groupID\": 0, \"name\": \"\", \"tag\": \"\", \"members\": {}, \"applicants\": [], \"numMembers\": 0, \"numUnreadApplications\": 0}") }.ToString());
+
+        private static GroupMember Row(string name) => Shown<GroupMember>(Group).Single(m => m.memberName.text == name);
+
         private static T[] Shown<T>(Component root) where T : Component => root.GetComponentsInChildren<T>();
 
         [Fact]
@@ -237,6 +246,138 @@ namespace Game.Tests
             var link = news.newsContent.GetComponentInChildren<NewsImage>().GetComponent<Button>();
             link.onClick.Invoke();
             Assert.EndsWith("/files/news.png", EngineHost.LastOpenedUrl);
+            Fullscreen.Hide();
+        }
+    
+        [Fact]
+        public void LeavingTheGroupThenSearchApplyCancelAndFoundAGroup()
+        {
+            _game.ClearRequests();
+            Fullscreen.Show("group");
+            Assert.True(GameFixture.Until(() => Group.myGroupPage.isActiveAndEnabled && GameFixture.Shows("[IRR] Iron Riders")));
+            Row("Dusty").memberAction.onClick.Invoke();
+            var editor = Group.myGroupPage.memberEditor;
+            Assert.True(editor.isActiveAndEnabled);
+            Assert.Equal(Models.i18n.Get("group.leave.title"), editor.removeText.text);
+            ServerGroup(false);
+            editor.OnDeleteMemberClick();
+            Assert.Equal(Models.i18n.Get("group.leaveBoss.text"), Dialog.message.text);
+            Answer(Dialog.btn1);
+            _game.AwaitRequest("leaveGroup");
+            Assert.True(GameFixture.Until(() => !Scenes.fullscreen.gameObject.activeSelf && !Models.user.hasGroup));
+
+            // without a group the search shows; a group's profile, an application and its cancellation
+            Fullscreen.Show("group");
+            Assert.Equal("", (string)_game.AwaitRequest("searchGroups")["name"]);
+            Assert.True(GameFixture.Until(() => Shown<GroupListEntry>(Group).Length == 2));
+            Shown<GroupListEntry>(Group).First().ShowGroup();
+            Assert.Equal("502", (string)_game.AwaitRequest("getGroup")["groupID"]);
+            var profile = Group.searchPage.result;
+            Assert.True(GameFixture.Until(() => profile.isActiveAndEnabled && profile.groupName.text == "[DLT] Dust Lords"));
+            Assert.Contains("Dust in your eyes.", GameFixture.Texts());
+            profile.OnStartApplicationClick();
+            profile.applicationText.text = " Let me ride with you. ";
+            profile.OnSubmitApplicationClick();
+            var application = _game.AwaitRequest("addApplication");
+            Assert.Equal("502", (string)application["groupID"]);
+            Assert.Equal("Let me ride with you.", (string)application["message"]);
+            Assert.True(GameFixture.Until(() => profile.applicationCancel.gameObject.activeSelf && !profile.applicationText.gameObject.activeSelf));
+            profile.OnCancelApplicationClick();
+            Assert.Equal("502", (string)_game.AwaitRequest("cancelApplication")["groupID"]);
+            Assert.True(GameFixture.Until(() => profile.applicationStart.gameObject.activeSelf && !profile.applicationCancel.gameObject.activeSelf));
+            Group.searchPage.OnHideResultClick();
+
+            // founding a group with a logo from the logo builder
+            Group.OnShowCreateClick();
+            var create = Group.createPage;
+            Assert.True(create.isActiveAndEnabled);
+            create.logo.SetImage("1.1.1");
+            create.logo.background.OnShowNextClick();
+            create.logo.foreground.OnShowNextClick();
+            Assert.Equal("2.1.2", create.logo.GetCurrentImage());
+            create.nameInput.text = " Iron Riders ";
+            create.tagInput.text = "IRR";
+            create.profileTextInput.text = "We ride at dawn.";
+            ServerGroup(true);
+            create.OnSubmitClick();
+            var created = _game.AwaitRequest("createGroup");
+            Assert.Equal("Iron Riders", (string)created["name"]);
+            Assert.Equal("IRR", (string)created["tag"]);
+            Assert.Equal("2.1.2", (string)created["image"]);
+            Assert.True(GameFixture.Until(() => Models.user.hasGroup && Group.myGroupPage.isActiveAndEnabled && !create.gameObject.activeSelf));
+            Fullscreen.Hide();
+        }
+    
+        [Fact]
+        public void MyGroupMarksApplicationsReadAndIsEditedAndDeleted()
+        {
+            _game.ClearRequests();
+            Fullscreen.Show("group");
+            var mine = Group.myGroupPage;
+            Assert.True(GameFixture.Until(() => mine.isActiveAndEnabled && GameFixture.Shows("We ride at dawn.")));
+            Assert.Equal("Meet at the saloon.", mine.motd.text);
+            Assert.Equal(Models.i18n.Get("group.applicant"), Row("Hank").memberRank.text);
+            _game.AwaitRequest("markApplicationsRead");
+
+            mine.OnEditNameClick();
+            Assert.True(mine.nameEditContainer.activeSelf);
+            mine.nameEdit.text = "Iron Rangers ";
+            mine.OnSaveNameClick();
+            var name = _game.AwaitRequest("modifyGroup");
+            Assert.Equal("name", (string)name["field"]);
+            Assert.Equal("Iron Rangers", (string)name["value"]);
+            Assert.Single(_game.Requests("modifyGroup"));
+            Assert.False(mine.nameEditContainer.activeSelf);
+
+            mine.OnEditMotdClick();
+            mine.motdEdit.text = "Ride at noon.";
+            mine.OnSaveMotdClick();
+            Assert.True(GameFixture.Until(() => _game.Requests("modifyGroup").Any(r => (string)r["field"] == "motd" && (string)r["value"] == "Ride at noon.")));
+
+            mine.OnDeleteGroupClick();
+            Assert.Equal(Models.i18n.Get("group.delete.text"), Dialog.message.text);
+            Answer(Dialog.btn1);
+            _game.AwaitRequest("deleteGroup");
+            Assert.True(GameFixture.Until(() => !Scenes.fullscreen.gameObject.activeSelf));
+        }
+
+        [Fact]
+        public void MembersRanksAreChangedMembersDismissedAndApplicantsAcceptedOrRejected()
+        {
+            _game.ClearRequests();
+            Fullscreen.Show("group");
+            Assert.True(GameFixture.Until(() => GameFixture.Shows("Jeb")));
+            Row("Jeb").memberAction.onClick.Invoke();
+            var editor = Group.myGroupPage.memberEditor;
+            Assert.Equal("Jeb", editor.memberName.text);
+            Assert.True(editor.rankToggles[2].isOn);
+            Assert.False(editor.saveButton.interactable);
+            editor.rankToggles[1].isOn = true;
+            editor.OnToggleSelect();
+            Assert.True(editor.saveButton.interactable);
+            editor.OnSaveRankClick();
+            var rank = _game.AwaitRequest("changeMemberRank");
+            Assert.Equal("1003", (string)rank["userID"]);
+            Assert.Equal("2", (string)rank["newRank"]);
+
+            editor.OnDeleteMemberClick();
+            Assert.Equal(Models.i18n.Get("group.dismissMember.text", "name", "Jeb"), Dialog.message.text);
+            Answer(Dialog.btn1);
+            Assert.Equal("1003", (string)_game.AwaitRequest("removeMember")["userID"]);
+            Assert.False(Scenes.fullscreen.gameObject.activeSelf);
+
+            // an applicant's row opens the application: accept, or reject
+            Fullscreen.Show("group");
+            Assert.True(GameFixture.Until(() => GameFixture.Shows("Hank")));
+            Row("Hank").memberAction.onClick.Invoke();
+            Assert.True(GameFixture.Until(() => Dialog.gameObject.activeSelf && Dialog.message.text == "Let me ride with you."));
+            Assert.Equal(Models.i18n.Get("group.applicant.accept"), Dialog.btn1text.text);
+            Answer(Dialog.btn1);
+            Assert.Equal("1004", (string)_game.AwaitRequest("addMember")["userID"]);
+            Row("Hank").memberAction.onClick.Invoke();
+            Assert.Equal(Models.i18n.Get("group.applicant.reject"), Dialog.btn2text.text);
+            Answer(Dialog.btn2);
+            Assert.Equal("1004", (string)_game.AwaitRequest("rejectApplication")["userID"]);
             Fullscreen.Hide();
         }
     }
