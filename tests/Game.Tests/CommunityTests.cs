@@ -47,10 +47,20 @@ namespace Game.Tests
 
         // The server's group model: the player's own from the data, or none.
         private void ServerGroup(bool own) => _game.server.Post("models", new JObject { ["group"] = own
-            ? JObject.Parse(System.IO.File.ReadAllText(System.IO.Path.Combine(ServerStandIn.Root, "stubs", "server", "data", "group.json")))
+            ? Data("group.json")
             : JObject.Parse("{\"groupID\": 0, \"name\": \"\", \"tag\": \"\", \"members\": {}, \"applicants\": [], \"numMembers\": 0, \"numUnreadApplications\": 0}") }.ToString());
 
         private static GroupMember Row(string name) => Shown<GroupMember>(Group).Single(m => m.memberName.text == name);
+
+        private static JObject Data(string file) =>
+            JObject.Parse(System.IO.File.ReadAllText(System.IO.Path.Combine(ServerStandIn.Root, "stubs", "server", "data", file)));
+
+        private static JObject NewsData(System.Action<JObject> change)
+        {
+            var data = Data("results/getNewsData.json");
+            change((JObject)data["news"]);
+            return data;
+        }
 
         private static T[] Shown<T>(Component root) where T : Component => root.GetComponentsInChildren<T>();
 
@@ -118,20 +128,112 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ThreadOfAnNpcWriterIsListedAndShown()
+        public void ThreadsOfAnNpcAndOfTheSheriffAreShownTheSheriffsWithoutIgnoreAndReply()
         {
             Window.Show("messages");
             Assert.True(GameFixture.Until(() => GameFixture.Shows("Your cattle look tasty, Dusty.")));
-            var item = Shown<ThreadItem>(Scenes.window).Single(i => i.messageStub.text == "Your cattle look tasty, Dusty.");
-            Assert.Equal(Models.i18n.Get("npc"), item.writerName.text);
+            ThreadItem Item(string text) => Shown<ThreadItem>(Scenes.window).Single(i => i.messageStub.text == text);
+            var npc = Item("Your cattle look tasty, Dusty.");
+            Assert.Equal(Models.i18n.Get("npc"), npc.writerName.text);
+            Assert.True(npc.ignoreThread.gameObject.activeSelf);
+            var admin = Item("Welcome to the frontier, stranger.");
+            Assert.False(admin.ignoreThread.gameObject.activeSelf || admin.unignoreThread.gameObject.activeSelf);
 
             _game.server.Post("next", "{\"action\": \"getThread\", \"result\": {\"thread\": [{\"messageID\": 9, \"dt\": \"2026-01-01T00:00:00Z\", "
                 + "\"message\": \"Your cattle look tasty, Dusty.\", \"writer\": {\"$type\": \"npc\", \"faction\": \"wildBunchGang\"}}]}}");
-            item.OnThreadItemClick();
+            npc.OnThreadItemClick();
             Assert.True(GameFixture.Until(() => Shown<ThreadPost>(Scenes.window).Any(p => p.message.text == "Your cattle look tasty, Dusty.")));
+            var thread = Shown<ViewThreadPage>(Scenes.window).Single();
+            Assert.True(thread.replyField.activeSelf);
+            admin.OnThreadItemClick();
+            Assert.True(GameFixture.Until(() => !thread.replyField.activeSelf));
             Window.Hide();
         }
-    
+
+        [Fact]
+        public void ComposeChecksRecipientsAndMessageAndKeepsTheDraftWhenSendingFails()
+        {
+            _game.ClearRequests();
+            Window.Show("messages.compose");
+            var compose = Shown<ComposeMessagePage>(Scenes.window).Single();
+            compose.message.text = "Hi";
+            compose.OnSendMessageClick();
+            Assert.Equal(Models.i18n.Get("message.compose.noRecipient"), Dialog.message.text);
+            Answer(Dialog.btn1);
+
+            compose.searchInput.text = "Jeb";
+            compose.OnStartSearchClick();
+            Assert.True(GameFixture.Until(() => compose.choiceContainer.activeSelf));
+            compose.choiceContainer.GetComponentsInChildren<RecipientItem>().First(r => r.recipientName.text == "Jeb").Select();
+            compose.message.text = "   ";
+            compose.OnSendMessageClick();
+            Assert.Equal(Models.i18n.Get("message.compose.noMessage"), Dialog.message.text);
+            Answer(Dialog.btn1);
+            Assert.Empty(_game.Requests("sendMessage"));
+
+            _game.server.Post("next", "{\"action\": \"sendMessage\", \"statusCode\": 4, \"msg\": \"Jeb takes no mail.\"}");
+            compose.message.text = "Hi";
+            compose.OnSendMessageClick();
+            _game.AwaitRequest("sendMessage");
+            Assert.True(GameFixture.Until(() => Dialog.gameObject.activeSelf && Dialog.message.text == "Jeb takes no mail."));
+            Answer(Dialog.btn1);
+            var chosen = compose.recipientsList.GetComponentsInChildren<RecipientItem>().Single();
+            Assert.Equal("Jeb", chosen.recipientName.text);
+            Assert.Equal("Hi", compose.message.text);
+            Assert.True(compose.isActiveAndEnabled);
+
+            chosen.GetComponent<Button>().onClick.Invoke();
+            Assert.Empty(compose.recipientsList.GetComponentsInChildren<RecipientItem>());
+            compose.message.text = "";
+            Window.Hide();
+        }
+
+        [Fact]
+        public void GroupFormsCheckTheirInput()
+        {
+            _game.ClearRequests();
+            Fullscreen.Show("group");
+            Group.OnShowCreateClick();
+            var create = Group.createPage;
+            create.nameInput.text = " ab ";
+            create.tagInput.text = "IRR";
+            create.OnSubmitClick();
+            Assert.Equal(Models.i18n.Get("group.create.nameLengthError"), Dialog.message.text);
+            Answer(Dialog.btn1);
+            create.nameInput.text = "Iron Riders";
+            create.tagInput.text = "RIDER";
+            create.OnSubmitClick();
+            Assert.Equal(Models.i18n.Get("group.create.tagLengthError"), Dialog.message.text);
+            Answer(Dialog.btn1);
+
+            Group.OnShowMyGroupClick();
+            var mine = Group.myGroupPage;
+            mine.OnEditNameClick();
+            mine.tagEdit.text = "I";
+            mine.OnSaveNameClick();
+            Assert.Equal(Models.i18n.Get("group.create.tagLengthError"), Dialog.message.text);
+            Answer(Dialog.btn1);
+            Assert.True(mine.nameEditContainer.activeSelf);
+            mine.OnCancelNameClick();
+            Assert.Empty(_game.Requests("createGroup").Concat(_game.Requests("modifyGroup")));
+
+            // a search term longer than a group name can be is not searched
+            Group.OnShowSearchClick();
+            var search = Group.searchPage;
+            Assert.True(GameFixture.Until(() => search.isActiveAndEnabled && !search.loadingHint.activeSelf));
+            _game.ClearRequests();
+            search.searchInput.text = new string('x', 32);
+            search.OnSearchInputValueChanged();
+            Assert.False(search.searchButton.interactable);
+            search.OnStartSearchClick();
+            search.searchInput.text = "Dust";
+            search.OnSearchInputValueChanged();
+            search.OnStartSearchClick();
+            Assert.Equal("Dust", (string)_game.AwaitRequest("searchGroups")["name"]);
+            Assert.Single(_game.Requests("searchGroups"));
+            Fullscreen.Hide();
+        }
+
         [Fact]
         public void ChatWindowSendsAMessageAndShowsItWhenTheAnswerBringsItBack()
         {
@@ -211,6 +313,8 @@ namespace Game.Tests
         [Fact]
         public void NewsShowTheServersNewsWithItsImageAndMarkThemRead()
         {
+            // the data's news, of a date not shown yet: the page renders news anew only for another date
+            _game.server.Post("next", new JObject { ["action"] = "getNewsData", ["result"] = NewsData(n => n["dt"] = System.DateTime.UtcNow.ToString("o")) }.ToString());
             _game.ClearRequests();
             Fullscreen.Show("news");
             _game.AwaitRequest("getNewsData");
@@ -231,11 +335,10 @@ namespace Game.Tests
         [Fact]
         public void NewsHtmlBecomesRichTextAndLinkedImages()
         {
-            var result = JObject.Parse(System.IO.File.ReadAllText(System.IO.Path.Combine(ServerStandIn.Root, "stubs", "server", "data", "results", "getNewsData.json")));
-            result["news"] = new JObject { ["title"] = "Rich", ["dt"] = "2026-02-01T00:00:00Z", ["message"] =
+            var result = NewsData(n => n.Replace(new JObject { ["title"] = "Rich", ["dt"] = "2026-02-01T00:00:00Z", ["message"] =
                 "<p><span style=\"color: #ff0000;\">Red</span> and <span style=\"font-size: large;\">big</span> <em>news</em></p>"
                 + "<ol><li>One</li><li>Two</li></ol><ul><li>Dot</li></ul><p>Line<br>break</p>"
-                + "<p><a href=\"{{base}}/files/news.png\"><img src=\"{{base}}/files/news.png\" width=\"64\" height=\"32\"></a></p>" };
+                + "<p><a href=\"{{base}}/files/news.png\"><img src=\"{{base}}/files/news.png\" width=\"64\" height=\"32\"></a></p>" }));
             _game.server.Post("next", new JObject { ["action"] = "getNewsData", ["result"] = result }.ToString());
             Fullscreen.Show("news");
             var news = GameFixture.Page<NewsPageController>("news");
@@ -268,8 +371,13 @@ namespace Game.Tests
 
             // without a group the search shows; a group's profile, an application and its cancellation
             Fullscreen.Show("group");
-            Assert.Equal("", (string)_game.AwaitRequest("searchGroups")["name"]);
-            Assert.True(GameFixture.Until(() => Shown<GroupListEntry>(Group).Length == 2));
+            var search = Group.searchPage;
+            Assert.True(GameFixture.Until(() => search.isActiveAndEnabled && !search.loadingHint.activeSelf));
+            search.searchInput.text = "D";
+            search.OnSearchInputValueChanged();
+            search.OnStartSearchClick();
+            Assert.Equal("D", (string)_game.AwaitRequest("searchGroups")["name"]);
+            Assert.True(GameFixture.Until(() => Shown<GroupListEntry>(Group).Length == 2 && !search.loadingHint.activeSelf));
             Shown<GroupListEntry>(Group).First().ShowGroup();
             Assert.Equal("502", (string)_game.AwaitRequest("getGroup")["groupID"]);
             var profile = Group.searchPage.result;
