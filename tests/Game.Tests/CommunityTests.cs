@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using System.Linq;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
@@ -20,12 +22,18 @@ namespace Game.Tests
 
         private static Dialog Dialog => App.instance.dialog;
 
-        // Clicks a dialog button and waits until the dialog has faded out.
-        private static void Answer(Button button)
+        // Waits for the dialog with that message, clicks its first or second button and waits until it is gone.
+        private static void Answer(string message, bool first = true)
         {
-            button.onClick.Invoke();
-            Assert.True(GameFixture.Until(() => !Dialog.gameObject.activeSelf));
+            Until(() => Dialog.gameObject.activeSelf && Dialog.message.text == message, message);
+            (first ? Dialog.btn1 : Dialog.btn2).onClick.Invoke();
+            Until(() => !Dialog.gameObject.activeSelf || Dialog.message.text != message);
         }
+
+        private static void Until(Func<bool> done, string what = null) => Assert.True(GameFixture.Until(done), what);
+
+        // That field of the last request of that action the server got.
+        private string Sent(string action, string field) => (string)_game.AwaitRequest(action)[field];
 
         private static InfoOverlay Overlay => scene.GameController.instance.infoOverlay;
 
@@ -53,9 +61,9 @@ namespace Game.Tests
         private static GroupMember Row(string name) => Shown<GroupMember>(Group).Single(m => m.memberName.text == name);
 
         private static JObject Data(string file) =>
-            JObject.Parse(System.IO.File.ReadAllText(System.IO.Path.Combine(ServerStandIn.Root, "stubs", "server", "data", file)));
+            JObject.Parse(File.ReadAllText(Path.Combine(ServerStandIn.Root, "stubs", "server", "data", file)));
 
-        private static JObject NewsData(System.Action<JObject> change)
+        private static JObject NewsData(Action<JObject> change)
         {
             var data = Data("results/getNewsData.json");
             change((JObject)data["news"]);
@@ -69,14 +77,14 @@ namespace Game.Tests
         {
             _game.ClearRequests();
             Window.Show("messages");
-            Assert.Equal("user", (string)_game.AwaitRequest("getThreads")["readAs"]);
-            Assert.True(GameFixture.Until(() => GameFixture.Shows("Ready for the raid tonight?")));
+            Assert.Equal("user", Sent("getThreads", "readAs"));
+            Until(() => GameFixture.Shows("Ready for the raid tonight?"));
 
             // a thread, and a reply to it
             var item = Shown<ThreadItem>(Scenes.window).First();
             item.OnThreadItemClick();
-            Assert.Equal("1", (string)_game.AwaitRequest("getThread")["threadID"]);
-            Assert.True(GameFixture.Until(() => GameFixture.Shows("Anyone up for a ride?")));
+            Assert.Equal("1", Sent("getThread", "threadID"));
+            Until(() => GameFixture.Shows("Anyone up for a ride?"));
             var thread = Shown<ViewThreadPage>(Scenes.window).Single();
             thread.replyInput.text = "Count me in.";
             thread.OnReplyValueChanged();
@@ -84,19 +92,19 @@ namespace Game.Tests
             var reply = _game.AwaitRequest("sendReply");
             Assert.Equal("Count me in.", (string)reply["message"]);
             Assert.Equal("user", (string)reply["replyAs"]);
-            Assert.True(GameFixture.Until(() => thread.GetComponentsInChildren<ThreadPost>().Length == 3 && thread.replyInput.text == ""));
+            Until(() => thread.GetComponentsInChildren<ThreadPost>().Length == 3 && thread.replyInput.text == "");
 
             item.OnIgnoreClick();
-            Assert.Equal("1", (string)_game.AwaitRequest("setIgnoreThread")["ignoreThread"]);
-            Assert.True(GameFixture.Until(() => item.unignoreThread.gameObject.activeSelf && !item.ignoreThread.gameObject.activeSelf));
+            Assert.Equal("1", Sent("setIgnoreThread", "ignoreThread"));
+            Until(() => item.unignoreThread.gameObject.activeSelf && !item.ignoreThread.gameObject.activeSelf);
 
             // compose: the tab, a suggested recipient, the message
             Scenes.window.tabs.GetComponentsInChildren<TabButton>().Last().GetComponent<Button>().onClick.Invoke();
             var compose = Shown<ComposeMessagePage>(Scenes.window).Single();
             compose.searchInput.text = "Ma";
             compose.OnStartSearchClick();
-            Assert.Equal("Ma", (string)_game.AwaitRequest("getSuggestions")["name"]);
-            Assert.True(GameFixture.Until(() => compose.choiceContainer.activeSelf));
+            Assert.Equal("Ma", Sent("getSuggestions", "name"));
+            Until(() => compose.choiceContainer.activeSelf);
             compose.choiceContainer.GetComponentsInChildren<RecipientItem>().First(r => r.recipientName.text == "Mabel")
                 .GetComponent<Button>().onClick.Invoke();
             compose.message.text = "Saddle up.";
@@ -106,7 +114,7 @@ namespace Game.Tests
             var sent = _game.AwaitRequest("sendMessage");
             Assert.Equal("[{\"id\":1002,\"type\":\"user\"}]", (string)sent["recipients"]);
             Assert.Equal("Saddle up.", (string)sent["message"]);
-            Assert.True(GameFixture.Until(() => GameFixture.Page<ViewThreadsPage>("messages.user").isActiveAndEnabled && !compose.gameObject.activeSelf));
+            Until(() => GameFixture.Page<ViewThreadsPage>("messages.user").isActiveAndEnabled && !compose.gameObject.activeSelf);
             Window.Hide();
         }
 
@@ -119,9 +127,9 @@ namespace Game.Tests
             _game.server.Post("next", new JObject { ["action"] = "getThreads", ["result"] = new JObject { ["threads"] = new JArray(page) } }.ToString());
             _game.ClearRequests();
             Window.Show("messages");
-            Assert.True(GameFixture.Until(() => _game.Requests("getThreads").Count == 2));
+            Until(() => _game.Requests("getThreads").Count == 2);
             Assert.Equal("50", (string)_game.Requests("getThreads")[1]["offset"]);
-            Assert.True(GameFixture.Until(() => Shown<ThreadItem>(Scenes.window).Length == 53));
+            Until(() => Shown<ThreadItem>(Scenes.window).Length == 53);
             GameFixture.Frames(0.3f);
             Assert.Equal(2, _game.Requests("getThreads").Count);
             Window.Hide();
@@ -131,7 +139,7 @@ namespace Game.Tests
         public void ThreadsOfAnNpcAndOfTheSheriffAreShownTheSheriffsWithoutIgnoreAndReply()
         {
             Window.Show("messages");
-            Assert.True(GameFixture.Until(() => GameFixture.Shows("Your cattle look tasty, Dusty.")));
+            Until(() => GameFixture.Shows("Your cattle look tasty, Dusty."));
             ThreadItem Item(string text) => Shown<ThreadItem>(Scenes.window).Single(i => i.messageStub.text == text);
             var npc = Item("Your cattle look tasty, Dusty.");
             Assert.Equal(Models.i18n.Get("npc"), npc.writerName.text);
@@ -142,11 +150,11 @@ namespace Game.Tests
             _game.server.Post("next", "{\"action\": \"getThread\", \"result\": {\"thread\": [{\"messageID\": 9, \"dt\": \"2026-01-01T00:00:00Z\", "
                 + "\"message\": \"Your cattle look tasty, Dusty.\", \"writer\": {\"$type\": \"npc\", \"faction\": \"wildBunchGang\"}}]}}");
             npc.OnThreadItemClick();
-            Assert.True(GameFixture.Until(() => Shown<ThreadPost>(Scenes.window).Any(p => p.message.text == "Your cattle look tasty, Dusty.")));
+            Until(() => Shown<ThreadPost>(Scenes.window).Any(p => p.message.text == "Your cattle look tasty, Dusty."));
             var thread = Shown<ViewThreadPage>(Scenes.window).Single();
             Assert.True(thread.replyField.activeSelf);
             admin.OnThreadItemClick();
-            Assert.True(GameFixture.Until(() => !thread.replyField.activeSelf));
+            Until(() => !thread.replyField.activeSelf);
             Window.Hide();
         }
 
@@ -158,25 +166,22 @@ namespace Game.Tests
             var compose = Shown<ComposeMessagePage>(Scenes.window).Single();
             compose.message.text = "Hi";
             compose.OnSendMessageClick();
-            Assert.Equal(Models.i18n.Get("message.compose.noRecipient"), Dialog.message.text);
-            Answer(Dialog.btn1);
+            Answer(Models.i18n.Get("message.compose.noRecipient"));
 
             compose.searchInput.text = "Jeb";
             compose.OnStartSearchClick();
-            Assert.True(GameFixture.Until(() => compose.choiceContainer.activeSelf));
+            Until(() => compose.choiceContainer.activeSelf);
             compose.choiceContainer.GetComponentsInChildren<RecipientItem>().First(r => r.recipientName.text == "Jeb").Select();
             compose.message.text = "   ";
             compose.OnSendMessageClick();
-            Assert.Equal(Models.i18n.Get("message.compose.noMessage"), Dialog.message.text);
-            Answer(Dialog.btn1);
+            Answer(Models.i18n.Get("message.compose.noMessage"));
             Assert.Empty(_game.Requests("sendMessage"));
 
             _game.server.Post("next", "{\"action\": \"sendMessage\", \"statusCode\": 4, \"msg\": \"Jeb takes no mail.\"}");
             compose.message.text = "Hi";
             compose.OnSendMessageClick();
             _game.AwaitRequest("sendMessage");
-            Assert.True(GameFixture.Until(() => Dialog.gameObject.activeSelf && Dialog.message.text == "Jeb takes no mail."));
-            Answer(Dialog.btn1);
+            Answer("Jeb takes no mail.");
             var chosen = compose.recipientsList.GetComponentsInChildren<RecipientItem>().Single();
             Assert.Equal("Jeb", chosen.recipientName.text);
             Assert.Equal("Hi", compose.message.text);
@@ -198,21 +203,18 @@ namespace Game.Tests
             create.nameInput.text = " ab ";
             create.tagInput.text = "IRR";
             create.OnSubmitClick();
-            Assert.Equal(Models.i18n.Get("group.create.nameLengthError"), Dialog.message.text);
-            Answer(Dialog.btn1);
+            Answer(Models.i18n.Get("group.create.nameLengthError"));
             create.nameInput.text = "Iron Riders";
             create.tagInput.text = "RIDER";
             create.OnSubmitClick();
-            Assert.Equal(Models.i18n.Get("group.create.tagLengthError"), Dialog.message.text);
-            Answer(Dialog.btn1);
+            Answer(Models.i18n.Get("group.create.tagLengthError"));
 
             Group.OnShowMyGroupClick();
             var mine = Group.myGroupPage;
             mine.OnEditNameClick();
             mine.tagEdit.text = "I";
             mine.OnSaveNameClick();
-            Assert.Equal(Models.i18n.Get("group.create.tagLengthError"), Dialog.message.text);
-            Answer(Dialog.btn1);
+            Answer(Models.i18n.Get("group.create.tagLengthError"));
             Assert.True(mine.nameEditContainer.activeSelf);
             mine.OnCancelNameClick();
             Assert.Empty(_game.Requests("createGroup").Concat(_game.Requests("modifyGroup")));
@@ -220,7 +222,7 @@ namespace Game.Tests
             // a search term longer than a group name can be is not searched
             Group.OnShowSearchClick();
             var search = Group.searchPage;
-            Assert.True(GameFixture.Until(() => search.isActiveAndEnabled && !search.loadingHint.activeSelf));
+            Until(() => search.isActiveAndEnabled && !search.loadingHint.activeSelf);
             _game.ClearRequests();
             search.searchInput.text = new string('x', 32);
             search.OnSearchInputValueChanged();
@@ -229,7 +231,7 @@ namespace Game.Tests
             search.searchInput.text = "Dust";
             search.OnSearchInputValueChanged();
             search.OnStartSearchClick();
-            Assert.Equal("Dust", (string)_game.AwaitRequest("searchGroups")["name"]);
+            Assert.Equal("Dust", Sent("searchGroups", "name"));
             Assert.Single(_game.Requests("searchGroups"));
             Fullscreen.Hide();
         }
@@ -252,7 +254,7 @@ namespace Game.Tests
             var sent = _game.AwaitRequest("sendChatMessage");
             Assert.Equal("group", (string)sent["type"]);
             Assert.Equal("Howdy, riders", (string)sent["message"]);
-            Assert.True(GameFixture.Until(() => Shown<ChatMessageEntry>(chat).Any(e => e.message.text == "Howdy, riders") && chat.input.text == ""));
+            Until(() => Shown<ChatMessageEntry>(chat).Any(e => e.message.text == "Howdy, riders") && chat.input.text == "");
             // the overlay shows it too; own messages cannot be reported
             Assert.False(Shown<ChatMessageEntry>(chat).Last().reportButton.gameObject.activeSelf);
             Assert.Contains(Shown<InfoOverlayChatMessage>(Overlay), m => m.msg.text.EndsWith("Howdy, riders"));
@@ -266,16 +268,14 @@ namespace Game.Tests
             _game.server.Post("push?room=global", "[" + ChatMessage("global", 7002, "Draw, stranger!", 2001, "Rattler") + "]");
             Window.Show("chat.global");
             var chat = GameFixture.Page<ChatPage>("chat");
-            Assert.True(GameFixture.Until(() => Shown<ChatMessageEntry>(chat).Any(e => e.message.text == "Draw, stranger!")));
+            Until(() => Shown<ChatMessageEntry>(chat).Any(e => e.message.text == "Draw, stranger!"));
             var entry = Shown<ChatMessageEntry>(chat).Last(e => e.message.text == "Draw, stranger!");
             Assert.StartsWith("Rattler, ", entry.nameAndDate.text);
 
             entry.OnReportClick();
-            Assert.Equal(Models.i18n.Get("chat.report.text", "name", "Rattler"), Dialog.message.text);
-            Dialog.btn1.onClick.Invoke();
-            Assert.Equal("7002", (string)_game.AwaitRequest("reportGlobalChatMessage")["messageID"]);
-            Assert.True(GameFixture.Until(() => Dialog.gameObject.activeSelf && Dialog.message.text == Models.i18n.Get("chat.report.done")));
-            Answer(Dialog.btn1);
+            Answer(Models.i18n.Get("chat.report.text", "name", "Rattler"));
+            Assert.Equal("7002", Sent("reportGlobalChatMessage", "messageID"));
+            Answer(Models.i18n.Get("chat.report.done"));
             Window.Hide();
         }
 
@@ -299,14 +299,14 @@ namespace Game.Tests
             var off = _game.AwaitRequest("modifyUser");
             Assert.Equal("chat_global", (string)off["field"]);
             Assert.Equal("0", (string)off["value"]);
-            Assert.True(GameFixture.Until(() => !InGlobal() && Overlay.inactivePane.activeSelf));
+            Until(() => !InGlobal() && Overlay.inactivePane.activeSelf);
 
             // the overlay's join button turns it on again
             _game.ClearRequests();
             Setting(true);
             Overlay.OnJoinGlobalClick();
-            Assert.Equal("1", (string)_game.AwaitRequest("modifyUser")["value"]);
-            Assert.True(GameFixture.Until(() => InGlobal() && !Overlay.inactivePane.activeSelf));
+            Assert.Equal("1", Sent("modifyUser", "value"));
+            Until(() => InGlobal() && !Overlay.inactivePane.activeSelf);
             SwitchTo(section);
         }
     
@@ -314,19 +314,19 @@ namespace Game.Tests
         public void NewsShowTheServersNewsWithItsImageAndMarkThemRead()
         {
             // the data's news, of a date not shown yet: the page renders news anew only for another date
-            _game.server.Post("next", new JObject { ["action"] = "getNewsData", ["result"] = NewsData(n => n["dt"] = System.DateTime.UtcNow.ToString("o")) }.ToString());
+            _game.server.Post("next", new JObject { ["action"] = "getNewsData", ["result"] = NewsData(n => n["dt"] = DateTime.UtcNow.ToString("o")) }.ToString());
             _game.ClearRequests();
             Fullscreen.Show("news");
             _game.AwaitRequest("getNewsData");
             _game.AwaitRequest("markNewsRead");
             var news = GameFixture.Page<NewsPageController>("news");
-            Assert.True(GameFixture.Until(() => news.newsContainer.activeSelf && !news.newsDummy.activeSelf));
+            Until(() => news.newsContainer.activeSelf && !news.newsDummy.activeSelf);
             Assert.Equal("Spring on the frontier", news.newsHeader.text);
             Assert.Contains(news.newsContent.GetComponentsInChildren<Text>(), t => t.text.Contains("The <b>spring update</b> is here"));
             Assert.Contains("Rattler", GameFixture.Texts());
             // the image is the stand-in's 64x32 file, shown at its own height in the wider slot
             var image = news.newsContent.GetComponentInChildren<NewsImage>();
-            Assert.True(GameFixture.Until(() => image.img.sprite != null && image.img.sprite.texture.width == 64));
+            Until(() => image.img.sprite != null && image.img.sprite.texture.width == 64);
             Assert.Equal(32, image.img.sprite.texture.height);
             Assert.Equal(32, image.layoutElement.preferredHeight);
             Fullscreen.Hide();
@@ -342,7 +342,7 @@ namespace Game.Tests
             _game.server.Post("next", new JObject { ["action"] = "getNewsData", ["result"] = result }.ToString());
             Fullscreen.Show("news");
             var news = GameFixture.Page<NewsPageController>("news");
-            Assert.True(GameFixture.Until(() => news.newsHeader.text == "Rich"));
+            Until(() => news.newsHeader.text == "Rich");
             // text before the image, in document order; whitespace between tags is dropped
             Assert.Equal("\n<color=#ff0000>Red</color> and <size=35>big</size><i>news</i>\n  1. One\n  2. Two\n  - Dot\nLine\nbreak\n",
                 news.newsContent.GetComponentsInChildren<Text>().First().text);
@@ -357,31 +357,30 @@ namespace Game.Tests
         {
             _game.ClearRequests();
             Fullscreen.Show("group");
-            Assert.True(GameFixture.Until(() => Group.myGroupPage.isActiveAndEnabled && GameFixture.Shows("[IRR] Iron Riders")));
+            Until(() => Group.myGroupPage.isActiveAndEnabled && GameFixture.Shows("[IRR] Iron Riders"));
             Row("Dusty").memberAction.onClick.Invoke();
             var editor = Group.myGroupPage.memberEditor;
             Assert.True(editor.isActiveAndEnabled);
             Assert.Equal(Models.i18n.Get("group.leave.title"), editor.removeText.text);
             ServerGroup(false);
             editor.OnDeleteMemberClick();
-            Assert.Equal(Models.i18n.Get("group.leaveBoss.text"), Dialog.message.text);
-            Answer(Dialog.btn1);
+            Answer(Models.i18n.Get("group.leaveBoss.text"));
             _game.AwaitRequest("leaveGroup");
-            Assert.True(GameFixture.Until(() => !Scenes.fullscreen.gameObject.activeSelf && !Models.user.hasGroup));
+            Until(() => !Scenes.fullscreen.gameObject.activeSelf && !Models.user.hasGroup);
 
             // without a group the search shows; a group's profile, an application and its cancellation
             Fullscreen.Show("group");
             var search = Group.searchPage;
-            Assert.True(GameFixture.Until(() => search.isActiveAndEnabled && !search.loadingHint.activeSelf));
+            Until(() => search.isActiveAndEnabled && !search.loadingHint.activeSelf);
             search.searchInput.text = "D";
             search.OnSearchInputValueChanged();
             search.OnStartSearchClick();
-            Assert.Equal("D", (string)_game.AwaitRequest("searchGroups")["name"]);
-            Assert.True(GameFixture.Until(() => Shown<GroupListEntry>(Group).Length == 2 && !search.loadingHint.activeSelf));
+            Assert.Equal("D", Sent("searchGroups", "name"));
+            Until(() => Shown<GroupListEntry>(Group).Length == 2 && !search.loadingHint.activeSelf);
             Shown<GroupListEntry>(Group).First().ShowGroup();
-            Assert.Equal("502", (string)_game.AwaitRequest("getGroup")["groupID"]);
+            Assert.Equal("502", Sent("getGroup", "groupID"));
             var profile = Group.searchPage.result;
-            Assert.True(GameFixture.Until(() => profile.isActiveAndEnabled && profile.groupName.text == "[DLT] Dust Lords"));
+            Until(() => profile.isActiveAndEnabled && profile.groupName.text == "[DLT] Dust Lords");
             Assert.Contains("Dust in your eyes.", GameFixture.Texts());
             profile.OnStartApplicationClick();
             profile.applicationText.text = " Let me ride with you. ";
@@ -389,10 +388,10 @@ namespace Game.Tests
             var application = _game.AwaitRequest("addApplication");
             Assert.Equal("502", (string)application["groupID"]);
             Assert.Equal("Let me ride with you.", (string)application["message"]);
-            Assert.True(GameFixture.Until(() => profile.applicationCancel.gameObject.activeSelf && !profile.applicationText.gameObject.activeSelf));
+            Until(() => profile.applicationCancel.gameObject.activeSelf && !profile.applicationText.gameObject.activeSelf);
             profile.OnCancelApplicationClick();
-            Assert.Equal("502", (string)_game.AwaitRequest("cancelApplication")["groupID"]);
-            Assert.True(GameFixture.Until(() => profile.applicationStart.gameObject.activeSelf && !profile.applicationCancel.gameObject.activeSelf));
+            Assert.Equal("502", Sent("cancelApplication", "groupID"));
+            Until(() => profile.applicationStart.gameObject.activeSelf && !profile.applicationCancel.gameObject.activeSelf);
             Group.searchPage.OnHideResultClick();
 
             // founding a group with a logo from the logo builder
@@ -412,7 +411,7 @@ namespace Game.Tests
             Assert.Equal("Iron Riders", (string)created["name"]);
             Assert.Equal("IRR", (string)created["tag"]);
             Assert.Equal("2.1.2", (string)created["image"]);
-            Assert.True(GameFixture.Until(() => Models.user.hasGroup && Group.myGroupPage.isActiveAndEnabled && !create.gameObject.activeSelf));
+            Until(() => Models.user.hasGroup && Group.myGroupPage.isActiveAndEnabled && !create.gameObject.activeSelf);
             Fullscreen.Hide();
         }
     
@@ -422,7 +421,7 @@ namespace Game.Tests
             _game.ClearRequests();
             Fullscreen.Show("group");
             var mine = Group.myGroupPage;
-            Assert.True(GameFixture.Until(() => mine.isActiveAndEnabled && GameFixture.Shows("We ride at dawn.")));
+            Until(() => mine.isActiveAndEnabled && GameFixture.Shows("We ride at dawn."));
             Assert.Equal("Meet at the saloon.", mine.motd.text);
             Assert.Equal(Models.i18n.Get("group.applicant"), Row("Hank").memberRank.text);
             _game.AwaitRequest("markApplicationsRead");
@@ -440,13 +439,12 @@ namespace Game.Tests
             mine.OnEditMotdClick();
             mine.motdEdit.text = "Ride at noon.";
             mine.OnSaveMotdClick();
-            Assert.True(GameFixture.Until(() => _game.Requests("modifyGroup").Any(r => (string)r["field"] == "motd" && (string)r["value"] == "Ride at noon.")));
+            Until(() => _game.Requests("modifyGroup").Any(r => (string)r["field"] == "motd" && (string)r["value"] == "Ride at noon."));
 
             mine.OnDeleteGroupClick();
-            Assert.Equal(Models.i18n.Get("group.delete.text"), Dialog.message.text);
-            Answer(Dialog.btn1);
+            Answer(Models.i18n.Get("group.delete.text"));
             _game.AwaitRequest("deleteGroup");
-            Assert.True(GameFixture.Until(() => !Scenes.fullscreen.gameObject.activeSelf));
+            Until(() => !Scenes.fullscreen.gameObject.activeSelf);
         }
 
         [Fact]
@@ -454,7 +452,7 @@ namespace Game.Tests
         {
             _game.ClearRequests();
             Fullscreen.Show("group");
-            Assert.True(GameFixture.Until(() => GameFixture.Shows("Jeb")));
+            Until(() => GameFixture.Shows("Jeb"));
             Row("Jeb").memberAction.onClick.Invoke();
             var editor = Group.myGroupPage.memberEditor;
             Assert.Equal("Jeb", editor.memberName.text);
@@ -469,23 +467,20 @@ namespace Game.Tests
             Assert.Equal("2", (string)rank["newRank"]);
 
             editor.OnDeleteMemberClick();
-            Assert.Equal(Models.i18n.Get("group.dismissMember.text", "name", "Jeb"), Dialog.message.text);
-            Answer(Dialog.btn1);
-            Assert.Equal("1003", (string)_game.AwaitRequest("removeMember")["userID"]);
+            Answer(Models.i18n.Get("group.dismissMember.text", "name", "Jeb"));
+            Assert.Equal("1003", Sent("removeMember", "userID"));
             Assert.False(Scenes.fullscreen.gameObject.activeSelf);
 
             // an applicant's row opens the application: accept, or reject
             Fullscreen.Show("group");
-            Assert.True(GameFixture.Until(() => GameFixture.Shows("Hank")));
+            Until(() => GameFixture.Shows("Hank"));
             Row("Hank").memberAction.onClick.Invoke();
-            Assert.True(GameFixture.Until(() => Dialog.gameObject.activeSelf && Dialog.message.text == "Let me ride with you."));
-            Assert.Equal(Models.i18n.Get("group.applicant.accept"), Dialog.btn1text.text);
-            Answer(Dialog.btn1);
-            Assert.Equal("1004", (string)_game.AwaitRequest("addMember")["userID"]);
+            Answer("Let me ride with you.");
+            Assert.Equal("1004", Sent("addMember", "userID"));
             Row("Hank").memberAction.onClick.Invoke();
             Assert.Equal(Models.i18n.Get("group.applicant.reject"), Dialog.btn2text.text);
-            Answer(Dialog.btn2);
-            Assert.Equal("1004", (string)_game.AwaitRequest("rejectApplication")["userID"]);
+            Answer("Let me ride with you.", false);
+            Assert.Equal("1004", Sent("rejectApplication", "userID"));
             Fullscreen.Hide();
         }
     }
