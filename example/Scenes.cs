@@ -96,6 +96,7 @@ namespace example
             app.lowMemoryWarning = Child(ui, "LowMemoryWarning", false);
             Add<NetworkStatus>(ui, "NetworkStatus");
             Wire(app);
+            XmasRewards(app.feedback.xmasRewardFeedback);
         }
 
         // The dialog hides itself when its fade-out animation ends (an animation event).
@@ -129,6 +130,7 @@ namespace example
             ui._overlay.groupWarResult = fullscreen.pages.OfType<GroupWarResult>().First();
             ui._overlay.sectorLiberation = fullscreen.pages.OfType<SectorLiberation>().First();
             game.infoOverlay = Share(Add<InfoOverlay>(uiObject, "InfoOverlay"));
+            Share(Add<scene.ui.ScreenFader>(uiObject, "ScreenFader", false));
             ui._headUpDisplay = Share(Add<HeadUpDisplayController>(uiObject, "HUD"));
 
             var views = Child(root, "Views");
@@ -142,6 +144,37 @@ namespace example
             game.views = new AView[] { game.town, game.map, game.npc, game.challenge, game.groupWar, game.transport, game.outpost };
             Wire(game);
             Wire(ui);
+            Shop(fullscreen.pages.OfType<Shop>().First(), ui._headUpDisplay.main);
+            Intro(game.intro, ui._headUpDisplay.main);
+        }
+
+        // The intro's cutscene, hidden until it plays: units that wait through their actions; and a HUD button
+        // hidden during the intro.
+        private static void Intro(IntroController intro, drataVio.scene.ui.MainHUD hud)
+        {
+            intro.cutscene.SetActive(false);
+            intro.units.units = new[] { "trooper", "recon" }.Select(type => {
+                var unit = Add<drataVio.cutscene.unit.Unit>(intro.cutscene, type);
+                unit.battleType = type;
+                unit.actions.gameObject.AddComponent<drataVio.cutscene.unit.Wait>().seconds = 0.5f;
+                return unit;
+            }).ToArray();
+            Child(hud.bottomRight.gameObject, "ShopButton").AddComponent<DisableDuringIntro>();
+            // the town's event objects, tapped by tag, hidden until the user's events show them
+            var events = intro.specialEvents;
+            foreach (var (go, tag) in new[] { (events.xmas.eventObject, "xmasEvent"), (events.halloween.eventObject, "halloweenEvent"), (events.halloween.bossObject, "halloweenBoss") })
+            {
+                go.tag = tag;
+                go.SetActive(false);
+            }
+        }
+
+        // The Xmas reward popup's pictures, one per reward the world has ("<clazz>_<type>").
+        private static void XmasRewards(XmasRewardFeedback popup)
+        {
+            var con = Newtonsoft.Json.Linq.JObject.Parse(System.IO.File.ReadAllText(System.IO.Path.Combine(ServerStandIn.Root, "stubs", "server", "data", "con.json")));
+            popup.sprites = new[] { ("booster", "boosterItems"), ("duration", "durationItems"), ("avatar", "avatarItems") }
+                .SelectMany(r => ((Newtonsoft.Json.Linq.JObject)con[r.Item2]).Properties().Select(p => (Sprite)Asset(typeof(Sprite), r.Item1 + "_" + p.Name))).ToArray();
         }
 
         // The game's art: a blank sprite under each name the game looks up: the numbered ones, and the names of
@@ -160,7 +193,7 @@ namespace example
                 { "unitIcons", new[] { "trooper", "engineer", "support", "assault", "recon", "specops" } },
                 { "boosterIcons", Keys("boosterItems") }, { "premiumIcons", Keys("premiumItems") },
                 { "durationIcons", Keys("durationItems") }, { "skinImages", Keys("skinItems") }, { "skinIcons", Keys("skinItems") },
-                { "groupMemberStatus", new[] { "online", "offline", "applicant" } },
+                { "groupMemberStatus", new[] { "online", "offline", "applicant" } }, { "paymentBgCoins", new[] { "1", "2", "3" } },
             };
             var numbers = Enumerable.Range(0, 100).Select(i => i.ToString()).ToArray();
             foreach (var field in typeof(ResourceHolder).GetFields().Where(f => f.FieldType == typeof(Sprite[])))
@@ -197,6 +230,25 @@ namespace example
             }).ToArray();
             Wire(town);
             return town;
+        }
+
+        // The shop's tabs and their pages, matched by tag, each page with the row its items go in; the HUD's
+        // button of the payment offer.
+        private static void Shop(Shop shop, drataVio.scene.ui.MainHUD hud)
+        {
+            var pages = new[] { ("shop_coins", typeof(ShopPageCoins)), ("shop_items", typeof(ShopPagePremiumItems)),
+                ("shop_durationItems", typeof(ShopPageDurationItems)), ("shop_skins", typeof(ShopPageSkins)) };
+            shop.tabs = pages.Select(p => { var tab = Add<Button>(shop.gameObject, p.Item1 + "Tab"); tab.tag = p.Item1; return tab; }).ToArray();
+            shop.pages = pages.Select(p => {
+                var go = Child(shop.gameObject, p.Item1, false);
+                go.tag = p.Item1;
+                var page = go.AddComponent(p.Item2);
+                p.Item2.GetField("itemContainer").SetValue(page, Child(go, "itemContainer").AddComponent<HorizontalLayoutGroup>());
+                Wire(page);
+                return go;
+            }).ToArray();
+            shop.detailView.button.image = shop.detailView.button.gameObject.AddComponent<Image>();
+            Add<PaymentOfferToggler>(hud.topRight.gameObject, "PaymentOffer");
         }
 
         // A Window or the Fullscreen overlay with its pages, each inactive under its tag.

@@ -17,12 +17,12 @@ namespace scene
 		}
 
         /// <summary>
-        /// Passes the user's event data to its handler on every user change. Only the Christmas
-        /// event is forwarded here.
+        /// Passes the user's event data to its handlers on every user change.
         /// </summary>
         void OnUserChanged()
         {
             SetXmas(Models.user.xmasEvent);
+            SetHalloween(Models.user.halloweenEvent);
         }
 
         void SetXmas(User.XmasEvent e)

@@ -135,7 +135,8 @@ namespace UnityEngine.Purchasing
 
         public static readonly Dictionary<string, string> Prices = new Dictionary<string, string>();
 
-        // Products whose purchase the game has confirmed (ConfirmPendingPurchase), in order.
+        // Products whose transaction the game has completed (ProcessPurchase answered Complete, or
+        // ConfirmPendingPurchase), in order.
         public static readonly List<Product> Confirmed = new List<Product>();
 
         private static string _nextReceipt;
@@ -161,7 +162,11 @@ namespace UnityEngine.Purchasing
             _nextReceipt = null;
             if (product == null) _listener.OnPurchaseFailed(null, PurchaseFailureReason.ProductUnavailable);
             else if (receipt == null) _listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined);
-            else _listener.ProcessPurchase(new PurchaseEventArgs(new Product(product.definition, product.metadata.localizedPriceString, receipt)));
+            else
+            {
+                var bought = new Product(product.definition, product.metadata.localizedPriceString, receipt);
+                if (_listener.ProcessPurchase(new PurchaseEventArgs(bought)) == PurchaseProcessingResult.Complete) Confirmed.Add(bought);
+            }
         }
 
         public void ConfirmPendingPurchase(Product product) { Confirmed.Add(product); }

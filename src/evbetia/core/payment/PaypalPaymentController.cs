@@ -52,9 +52,10 @@ namespace evbetia.core.payment
             // 0 stands for no active offer.
             var offerID = Models.payment.HasActiveOffer() ? Models.payment.offer.offerID : 0;
 
-            // Creates the PayPal payment on the server; the result callback does nothing.
+            // Creates the PayPal payment on the server, then opens its approval page.
             new drataVio.core.actions.CreatePaypalPayment(productId, offerID).Run(
                                     result => {
+                                        Application.OpenURL(result.approvalUrl);
                                     } );
         }
 

@@ -146,7 +146,8 @@ namespace evbetia.core.payment
 			PurchaseReceipt purchaseReceipt = JsonConvert.DeserializeObject<PurchaseReceipt>(e.purchasedProduct.receipt);
 
 			// Each store's payload is reshaped into what its server action expects. A store not
-			// listed here gets no server call.
+			// listed here gets no server call. The transaction stays pending until the server has
+			// accepted the receipt; ConfirmPendingPurchase completes it.
 			switch (purchaseReceipt.Store)
 			{
 				case MacAppStore.Name:
@@ -164,9 +165,11 @@ namespace evbetia.core.payment
 					new PayAmazonPayment(amazonPayment.userId, amazonPayment.receiptId)
 						.Run(a => _controller.ConfirmPendingPurchase(e.purchasedProduct));
 					break;
+				default:
+					return PurchaseProcessingResult.Complete;
 			}
 
-			return PurchaseProcessingResult.Complete;
+			return PurchaseProcessingResult.Pending;
 		}
 		public void OnPurchaseFailed(Product i, PurchaseFailureReason p)
 		{
