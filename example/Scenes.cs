@@ -96,7 +96,6 @@ namespace example
             app.lowMemoryWarning = Child(ui, "LowMemoryWarning", false);
             Add<NetworkStatus>(ui, "NetworkStatus");
             Wire(app);
-            XmasRewards(app.feedback.xmasRewardFeedback);
         }
 
         // The dialog hides itself when its fade-out animation ends (an animation event).
@@ -146,6 +145,7 @@ namespace example
             Wire(ui);
             Shop(fullscreen.pages.OfType<Shop>().First(), ui._headUpDisplay.main);
             Intro(game.intro, ui._headUpDisplay.main);
+            SpecialEvents(game.intro.specialEvents, window.pages.OfType<HalloweenBossPage>().First(), App.instance.feedback.xmasRewardFeedback);
         }
 
         // The intro's cutscene, hidden until it plays: units that wait through their actions; and a HUD button
@@ -160,21 +160,22 @@ namespace example
                 return unit;
             }).ToArray();
             Child(hud.bottomRight.gameObject, "ShopButton").AddComponent<DisableDuringIntro>();
-            // the town's event objects, tapped by tag, hidden until the user's events show them
-            var events = intro.specialEvents;
+        }
+
+        // The town's event objects, tapped by tag and hidden until the user's events show them; the boss page's
+        // image of each unit type; the Xmas reward popup's pictures, one per reward of the world ("<clazz>_<type>").
+        private static void SpecialEvents(SpecialEventsController events, HalloweenBossPage boss, XmasRewardFeedback reward)
+        {
             foreach (var (go, tag) in new[] { (events.xmas.eventObject, "xmasEvent"), (events.halloween.eventObject, "halloweenEvent"), (events.halloween.bossObject, "halloweenBoss") })
             {
                 go.tag = tag;
                 go.SetActive(false);
             }
-        }
-
-        // The Xmas reward popup's pictures, one per reward the world has ("<clazz>_<type>").
-        private static void XmasRewards(XmasRewardFeedback popup)
-        {
             var con = Newtonsoft.Json.Linq.JObject.Parse(System.IO.File.ReadAllText(System.IO.Path.Combine(ServerStandIn.Root, "stubs", "server", "data", "con.json")));
-            popup.sprites = new[] { ("booster", "boosterItems"), ("duration", "durationItems"), ("avatar", "avatarItems") }
-                .SelectMany(r => ((Newtonsoft.Json.Linq.JObject)con[r.Item2]).Properties().Select(p => (Sprite)Asset(typeof(Sprite), r.Item1 + "_" + p.Name))).ToArray();
+            string[] Keys(string model) => ((Newtonsoft.Json.Linq.JObject)con[model]).Properties().Select(p => p.Name).ToArray();
+            boss.unitImages = Keys("units").Select(type => { var image = Add<UnitImage>(boss.gameObject, type); image.type = type; return image; }).ToArray();
+            reward.sprites = new[] { ("booster", "boosterItems"), ("duration", "durationItems"), ("avatar", "avatarItems") }
+                .SelectMany(r => Keys(r.Item2).Select(n => (Sprite)Asset(typeof(Sprite), r.Item1 + "_" + n))).ToArray();
         }
 
         // The game's art: a blank sprite under each name the game looks up: the numbered ones, and the names of

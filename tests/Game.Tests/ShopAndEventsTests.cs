@@ -9,6 +9,7 @@ using Xunit;
 using drataVio;
 using drataVio.core.actions;
 using drataVio.models;
+using drataVio.map;
 using drataVio.town;
 using evbetia.core.payment;
 using example;
@@ -107,7 +108,7 @@ namespace Game.Tests
             StandInStore.SucceedNextPurchase(Receipt(AppleAppStore.Name, "TUlJVGFwcGxl"));
             Buy(shop, Pack(shop, "coins_bag"));
             Assert.Equal("TUlJVGFwcGxl", (string)_game.AwaitRequest("payApplePayment")["receipt"]);
-            StandInStore.SucceedNextPurchase(Receipt(AmazonApps.Name, JsonConvert.SerializeObject(new { isSandbox = false, userId = "amzn-1", receiptId = "r-9" }))); 
+            StandInStore.SucceedNextPurchase(Receipt(AmazonApps.Name, JsonConvert.SerializeObject(new { isSandbox = false, userId = "amzn-1", receiptId = "r-9" })));
             Buy(shop, Pack(shop, "coins_bag"));
             var amazon = _game.AwaitRequest("payAmazonPayment");
             Assert.Equal(("amzn-1", "r-9"), ((string)amazon["amazonUserID"], (string)amazon["receiptID"]));
@@ -124,7 +125,6 @@ namespace Game.Tests
             Assert.True(GameFixture.Until(() => !App.instance.dialog.gameObject.activeSelf));
             Fullscreen.Hide();
         }
-    
 
         [Fact]
         public void PremiumDurationAndSkinItemsAreBoughtAndASkinWornFromTheDetailPane()
@@ -212,6 +212,105 @@ namespace Game.Tests
             var create = _game.AwaitRequest("createPaypalPayment");
             Assert.Equal(("coins_bag", "0"), ((string)create["productID"], (string)create["offerID"]));
             Assert.True(GameFixture.Until(() => EngineHost.LastOpenedUrl == "http://127.0.0.1:" + _game.server.port + "/files/approval.html"));
+        }
+
+        [Fact]
+        public void XmasRewardIsClaimedOnceTheServerReportsEnoughStars()
+        {
+            Assert.True(GameController.instance.intro.specialEvents.xmas.eventObject.activeSelf);
+            Window.Show("xmasEvent");
+            var page = GameFixture.Page<XmasEventPage>("xmasEvent");
+            Assert.True(GameFixture.Until(() => GameFixture.Shows("7 stars still needed.")));
+            Assert.False(page.claimButton.interactable);
+
+            SetModels("{\"user\": {\"xmasEvent\": {\"stars\": 10, \"starsNeeded\": 10}}}");
+            Assert.True(GameFixture.Shows("Your reward is ready!"));
+            page.OnClaimRewardClick();
+            _game.AwaitRequest("claimXmasReward");
+            Assert.True(GameFixture.Until(() => GameFixture.Shows("Your reward: ") && GameFixture.Shows("PvP protection")));
+            Feedback.Next();
+            Window.Hide();
+            SetModels("{\"user\": {\"xmasEvent\": {\"stars\": 3, \"starsNeeded\": 10}}}");
+        }
+
+        [Fact]
+        public void HalloweenTokensAreClaimedTheBossShowsWithItsSectorAndTheEventEndClosesThePage()
+        {
+            var halloween = GameController.instance.intro.specialEvents.halloween;
+            Assert.True(halloween.eventObject.activeSelf);
+            Assert.False(halloween.bossObject.activeSelf);
+            Window.Show("halloweenEvent");
+            var page = GameFixture.Page<HalloweenEventPage>("halloweenEvent");
+            Assert.True(GameFixture.Until(() => page.bats.text == "1/5"));
+            Assert.False(page.batsButton.interactable);
+
+            SetModels("{\"user\": {\"halloweenEvent\": {\"bats\": 5, \"batsNeeded\": 5, \"pumpkins\": 2, \"pumpkinsNeeded\": 5, \"spiders\": 0, \"spidersNeeded\": 5}},"
+                + " \"map\": {\"bossSectors\": [{\"sectorID\": 300, \"units\": {\"trooper2\": 5, \"gunner\": 3}, \"positions\": {\"trooper2\": 0, \"gunner\": 1}, \"state\": 1}]}}");
+            Assert.True(page.batsButton.interactable);
+            page.OnClaimBatsClick();
+            Assert.Equal("bat", (string)_game.AwaitRequest("claimHalloweenReward")["tokenType"]);
+            Assert.True(halloween.bossObject.activeSelf);
+            Window.Show("halloweenBoss");
+            Assert.True(GameFixture.Until(() => GameFixture.Page<HalloweenBossPage>("halloweenBoss").txtUnitNum.text == "8"));
+
+            Window.Show("halloweenEvent");
+            SetModels("{\"user\": {\"halloweenEvent\": null}, \"map\": {\"bossSectors\": []}}");
+            Assert.True(GameFixture.Until(() => !Window.IsVisible()));
+            Assert.False(halloween.eventObject.activeSelf || halloween.bossObject.activeSelf);
+            SetModels("{\"user\": {\"halloweenEvent\": {\"bats\": 1, \"batsNeeded\": 5, \"pumpkins\": 2, \"pumpkinsNeeded\": 5, \"spiders\": 0, \"spidersNeeded\": 5}}}");
+            Assert.True(halloween.eventObject.activeSelf);
+        }
+
+        [Fact]
+        public void HappeningRegionShowsItsPhaseAndOpensItsPage()
+        {
+            var game = GameController.instance;
+            game.ToggleMap();
+            var region = game.map.happeningRegion;
+            Assert.True(GameFixture.Until(() => region.isActiveAndEnabled));
+            // warming up in the server's data
+            Assert.True(region.icon.activeSelf && region.countdown.gameObject.activeSelf);
+            Assert.StartsWith("23h", region.countdown.text);
+            region.HandleClick();
+            Assert.True(GameFixture.Until(() => GameFixture.Page<Page>("happeningWarmup").isActiveAndEnabled));
+            Window.Hide();
+
+            SetModels("{\"all\": {\"happening\": {\"id\": 1, \"type\": \"texas\", \"status\": \"cooldown\", \"dtEnd\": \"@now-60\"}}}");
+            Assert.True(region.icon.activeSelf && !region.countdown.gameObject.activeSelf);
+
+            SetModels("{\"all\": {\"happening\": null}}");
+            Assert.False(region.icon.activeSelf);
+            region.HandleClick();
+            Assert.True(GameFixture.Until(() => App.instance.dialog.gameObject.activeSelf && App.instance.dialog.message.text == Models.i18n.Get("happening.inactive.text")));
+            App.instance.dialog.btn1.onClick.Invoke();
+            SetModels("{\"all\": {\"happening\": {\"id\": 1, \"type\": \"texas\", \"status\": \"warmup\", \"dtEnd\": \"@now+86400\"}}}");
+            game.ToggleMap();
+            Assert.True(GameFixture.Until(() => game.town.isActiveAndEnabled && !App.instance.dialog.gameObject.activeSelf));
+        }
+
+        [Fact]
+        public void IntroPlaysTheCutsceneAndTheFlightOverTheMapAndEndsInTheTown()
+        {
+            var game = GameController.instance;
+            var intro = game.intro;
+            var hud = UiController.headUpDisplay;
+            var shopButton = hud.main.bottomRight.GetComponentInChildren<DisableDuringIntro>(true).gameObject;
+            intro.StartIntro();
+            Assert.True(intro.isRunning && intro.cutscene.activeSelf);
+            Assert.True(hud.introUi.activeSelf && !hud.main.gameObject.activeSelf && !shopButton.activeSelf);
+            Assert.False(game.town.cameraController.gameObject.activeSelf || intro.specialEvents.xmas.eventObject.activeSelf);
+
+            // the units wait through their actions, then the camera flies over the map
+            Assert.True(GameFixture.Until(() => game.map.isActiveAndEnabled));
+            Assert.False(intro.isRunning || intro.cutscene.activeSelf);
+            Assert.True(GameFixture.Until(() => game.map.camera.GetState().position == MapCameraController.STATE_INTRO_3.position, 15f));
+
+            Assert.True(GameFixture.Until(() => game.town.isActiveAndEnabled && !hud.introUi.activeSelf && !game.town.cameraController.screenFader.gameObject.activeSelf, 15f));
+            Assert.IsType<TownController.DefaultState>(game._stateHistory.Peek());
+            Assert.False(game.map.gameObject.activeSelf);
+            Assert.True(hud.main.gameObject.activeSelf && shopButton.activeSelf && !hud.main.introOverlayBuild.gameObject.activeSelf);
+            Assert.True(game.town.cameraController.gameObject.activeSelf && intro.specialEvents.xmas.eventObject.activeSelf);
+            Assert.Equal(TownCameraController.STATE_DEFAULT.position, game.town.cameraController.GetState().position);
         }
     }
 }
