@@ -130,6 +130,7 @@ namespace example
             ui._overlay.sectorLiberation = fullscreen.pages.OfType<SectorLiberation>().First();
             game.infoOverlay = Share(Add<InfoOverlay>(uiObject, "InfoOverlay"));
             ui._headUpDisplay = Share(Add<HeadUpDisplayController>(uiObject, "HUD"));
+            PlayerPages(game);
 
             var views = Child(root, "Views");
             game.town = Share(Town(views));
@@ -142,6 +143,96 @@ namespace example
             game.views = new AView[] { game.town, game.map, game.npc, game.challenge, game.groupWar, game.transport, game.outpost };
             Wire(game);
             Wire(ui);
+        }
+
+        // Rankings, quests, profile and friends: tab pages, list rows and the slots their pages fill.
+        private static void PlayerPages(GameController game)
+        {
+            var button = EngineHost.Prefab("TabButton", go => { go.AddComponent<Button>(); Wire(go.AddComponent<TabButton>()); });
+            Tabs("rankings", button, ("rankings.battle", typeof(RankingPage)), ("rankings.town", typeof(RankingPage)),
+                ("rankings.group", typeof(RankingPage)), ("rankings.challenge", typeof(RankingPage)),
+                ("rankings.hof", typeof(HofPage)), ("rankings.groupHof", typeof(HofPage)));
+            Tabs("friends", button, ("friends.list", typeof(FriendlistPage)), ("friends.search", typeof(PlayerSearchPage)));
+            foreach (var page in window.GetComponentsInChildren<RankingPage>(true)) {
+                var challenge = page.rankingType == "challenge";
+                List(page.rankingScroller, challenge ? Row<RankingPveEntry>() : Row<RankingEntry>());
+                page._myRank = (ARankingEntry)Add(challenge ? typeof(RankingPveEntry) : typeof(RankingEntry), page.gameObject, "_myRank");
+            }
+            foreach (var page in window.GetComponentsInChildren<HofPage>(true)) {
+                List(page.rankingScroller, Row<RankingEntry>());
+                page.leaders = Slots<HofLeader>(page.gameObject, 3);
+                page.ddlMonth.list.SetActive(false);
+                page.ddlMonth.itemPrefab = Row<Button>(b => Add<Text>(b.gameObject, "label"));
+            }
+            var happening = window.pages.OfType<HappeningRankingPage>().First();
+            List(happening.rankingScroller, Row<RankingEntry>());
+            happening.leaders = Slots<HofLeader>(happening.gameObject, 3);
+            foreach (var entry in window.GetComponentsInChildren<ARankingEntry>(true)) Ranked(entry);
+            List(fullscreen.pages.OfType<Quests>().First().questScroller, Row<QuestEntry>(e => {
+                e.objectives = Slots<QuestObjective>(e.gameObject, 2);
+                e.rewardPopup = Add<QuestRewardPopup>(e.gameObject, "rewardPopup", false);
+            }));
+            var tracker = game.infoOverlay.questTracker;
+            tracker.objectives = Slots<QuestTrackerObjective>(tracker.gameObject, 2);
+            var profile = fullscreen.pages.OfType<prefabs.profile.ProfilePagesController>().First();
+            List(profile.achievements.acvScroller, Row<prefabs.profile.AchievementRowEntity>(r => {
+                r.left = With(Add<prefabs.profile.AchievementEntity>(r.gameObject, "left"), typeof(CanvasGroup));
+                r.right = With(Add<prefabs.profile.AchievementEntity>(r.gameObject, "right"), typeof(CanvasGroup));
+            }));
+            profile.profile.acvPrefab = Row<prefabs.profile.ProfileAchievement>(a => With(a, typeof(Image)));
+            profile.medals.medalPrefab = Row<prefabs.profile.Medal>(m => With(m, typeof(CanvasGroup)));
+            List(window.GetComponentInChildren<FriendlistPage>(true).friendlistScroller,
+                Row<FriendlistRowEntity>(r => r.friendlistItems = Slots<FriendlistItem>(r.gameObject, FriendlistScroller.ROW_SIZE)));
+            List(window.GetComponentInChildren<PlayerSearchPage>(true).playerSearchScroller, Row<PlayerSearchResultEntry>());
+        }
+
+        // A page's list: its row prefab and the scroll content the rows go under.
+        private static void List<T>(InfiniteScroller<T> list, InfiniteScroller<T>.Entry row)
+        {
+            list.prefab = row;
+            list.scrollRect.content = (RectTransform)Child(list.scrollRect.gameObject, "content").transform;
+        }
+
+        private static T Row<T>(Action<T> set = null) where T : Component
+        {
+            T row = null;
+            EngineHost.Prefab(typeof(T).Name, go => { row = go.AddComponent<T>(); set?.Invoke(row); Wire(Ranked(row)); });
+            return row;
+        }
+
+        // A component that needs another one on its object.
+        private static T With<T>(T component, Type other) where T : Component
+        {
+            component.gameObject.AddComponent(other);
+            return component;
+        }
+
+        private static T[] Slots<T>(GameObject parent, int count) where T : Component =>
+            Enumerable.Range(1, count).Select(i => Add<T>(parent, typeof(T).Name + i)).ToArray();
+
+        // A ranking row's sprites for places 1, 2, 3 and the rest.
+        private static T Ranked<T>(T entry) where T : Component
+        {
+            var field = entry.GetType().GetField("_positionSprites");
+            field?.SetValue(entry, Enumerable.Range(1, 4).Select(i => (Sprite)Asset(typeof(Sprite), "position" + i)).ToArray());
+            return entry;
+        }
+
+        // A Window page made of tab pages: each tab page hidden under its own tag, its rankingType the tag's last part.
+        private static void Tabs(string tag, GameObject button, params (string tag, Type type)[] tabs)
+        {
+            var collection = Child(window.gameObject, tag, false).AddComponent<PageCollection>();
+            collection.tag = tag;
+            collection.tabContainerPrefab = EngineHost.Prefab(tag + "Tabs", go => { });
+            foreach (var t in tabs) {
+                var page = (TabPage)Child(collection.gameObject, t.tag, false).AddComponent(t.type);
+                page.tag = t.tag;
+                page.tabPrefab = button;
+                page.GetType().GetField("rankingType")?.SetValue(page, t.tag.Split('.')[1]);
+                Wire(page);
+            }
+            Wire(collection);
+            window.pages = window.pages.Append(collection).ToArray();
         }
 
         // The game's art: a blank sprite under each name the game looks up: the numbered ones, and the names of
@@ -161,6 +252,7 @@ namespace example
                 { "boosterIcons", Keys("boosterItems") }, { "premiumIcons", Keys("premiumItems") },
                 { "durationIcons", Keys("durationItems") }, { "skinImages", Keys("skinItems") }, { "skinIcons", Keys("skinItems") },
                 { "groupMemberStatus", new[] { "online", "offline", "applicant" } },
+                { "questRewards", con["quests"].Children<Newtonsoft.Json.Linq.JProperty>().Select(q => (string)q.Value["reward"]["type"]).Distinct().ToArray() },
             };
             var numbers = Enumerable.Range(0, 100).Select(i => i.ToString()).ToArray();
             foreach (var field in typeof(ResourceHolder).GetFields().Where(f => f.FieldType == typeof(Sprite[])))

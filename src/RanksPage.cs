@@ -135,7 +135,7 @@ public class RanksPage : prefabs.Page
         }
 
         progress.value    = (float) user.rankProgress;
-        var rLowerBound = ranks[user.rank - 1];
+        var rLowerBound = user.rank == 0 ? 0 : ranks[user.rank - 1];
         var rUpperBound = ranks[user.rank];
         var rPoints     = user.rankPoints;
         // Points are shown relative to the current rank, e.g. thresholds 100 and 250 with 160
@@ -156,7 +156,7 @@ public class RanksPage : prefabs.Page
         if (_currentRank > 0)
             _ranks[_currentRank - 1].SetNormal();
 
-        _ranks[user.rank - 1].SetCurrent();
+        if (user.rank > 0) _ranks[user.rank - 1].SetCurrent();
         _currentRank = user.rank;
     }
 }

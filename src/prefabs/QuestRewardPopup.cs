@@ -100,13 +100,5 @@ public class QuestRewardPopup : MonoBehaviour {
             scene.audio.Sound.BUTTON.Play();
             gameObject.SetActive(false);
         }
-
-        void OnEnable()
-        {
-
-            // Every enable shows the reward of quest index 21 from the constants, whatever reward
-            // was passed to Show.
-            Show(Models.con.quests[21].reward);
-        }
     }
 }

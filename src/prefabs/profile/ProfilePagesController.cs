@@ -42,13 +42,10 @@ namespace prefabs.profile
         {
             this.user = user;
             
-            // Removing before adding keeps handlers from stacking when SetUser runs again for the
-            // own user.
-            if (user != null && UserHelpers.IsMyUser(user))
-            {
-                ChangeEventSource<User>.Changed -= OnUserChanged;
-                ChangeEventSource<Group>.Changed -= OnGroupChanged;
-            }
+            // Removing first keeps handlers from stacking when SetUser runs again for the own user,
+            // and drops them when another user is shown.
+            ChangeEventSource<User>.Changed -= OnUserChanged;
+            ChangeEventSource<Group>.Changed -= OnGroupChanged;
 
             if (UserHelpers.IsMyUser(user))
             {
