@@ -121,6 +121,8 @@ namespace example
 
             var uiObject = Child(root, "UI");
             var ui = Share(uiObject.AddComponent<UiController>());
+            // one fader over the screen for every camera's fades, hidden until a fade runs
+            Share(Add<ScreenFader>(uiObject, "ScreenFader", false));
             ui._content = Share(Add<ContentController>(uiObject, "Content"));
             window = ui._content.window = Share(Pages<Window, Page>(ui._content.gameObject, "Window", WINDOW_PAGES, (w, p) => w.pages = p));
             ui._overlay = Share(Add<OverlayController>(uiObject, "Overlay"));
@@ -142,6 +144,38 @@ namespace example
             game.views = new AView[] { game.town, game.map, game.npc, game.challenge, game.groupWar, game.transport, game.outpost };
             Wire(game);
             Wire(ui);
+            MapToggle(ui._headUpDisplay);
+            SettingsRows(window.pages.OfType<SettingsPage>().First());
+        }
+
+        // The HUD's map button and, on the map's HUD, the town button that takes its place.
+        private static void MapToggle(HeadUpDisplayController hud)
+        {
+            var toMap = Add<ToggleMapButton>(hud.main.gameObject, "ToggleMap");
+            toMap.buttonAfterToggle = Add<ToggleMapButton>(hud.map, "ToggleTown", false);
+            toMap.buttonAfterToggle.buttonAfterToggle = toMap;
+        }
+
+        // The settings page's rows: a toggle per setting, language, accounts, reset and delete; and its device list.
+        private static void SettingsRows(SettingsPage page)
+        {
+            foreach (var name in new[] { "music", "sound", "buildingLevel", "friendlist", "info", "chat_global", "questTracking" })
+                Add<SettingsEntity>(page.gameObject, name).settingName = name;
+            Add<PushSettingsEntity>(page.gameObject, "pushMessages").settingName = "pushMessages";
+            foreach (var type in new[] { typeof(FacebookSettingEntity), typeof(PlayAccountSettingEntity), typeof(WebAccountSettingEntity),
+                typeof(ResetAccountSettingEntity), typeof(DeleteAccountSettingEntity) })
+                Add(type, page.gameObject, type.Name);
+            var languages = Add<LanguageSettingsEntity>(page.gameObject, "language").languageOptions;
+            languages.options = new[] { "en", "de", "fr", "es" }.Select((code, i) =>
+                new ListBox.Option { text = code, value = i, sprite = (Sprite)Asset(typeof(Sprite), code) }).ToArray();
+            EngineHost.Prefab("languageItem", p => {
+                languages.itemPrefab = p.AddComponent<Button>();
+                Child(p, "Text").AddComponent<Text>();
+            });
+            languages.list.SetActive(false);
+            var devices = page.deviceManager.deviceScroller;
+            devices.prefab = Prefab<DeviceEntry>();
+            devices.scrollRect.content = (RectTransform)Child(devices.scrollRect.gameObject, "Content").transform;
         }
 
         // The game's art: a blank sprite under each name the game looks up: the numbered ones, and the names of

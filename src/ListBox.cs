@@ -88,7 +88,7 @@ public class ListBox : MonoBehaviour
 		{
 			int index = i;
 			Button item = _items.AddTo(list);
-			item.GetComponentInChildren<Text>().text = options[i].text;
+			item.GetComponentInChildren<Text>(true).text = options[i].text;
 			item.onClick.RemoveAllListeners();
 			item.onClick.AddListener(() => Select(index));
 		}

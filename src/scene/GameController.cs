@@ -301,19 +301,16 @@ public class GameController : MonoBehaviour
 	private void DoRunTransition (ITransition transition, IViewState origin, IViewState target, Action doneHandler = null)
 	{
 		IPromise thenChain = transition.Run(origin, target);
-		if (target.Updated != null)
-		{
-			thenChain = thenChain.Then(() => { ReplaceUpdated(target); });
-		}
 		if (doneHandler != null)
 		{
 			thenChain = thenChain.Then(doneHandler);
 		}
-		// The deferred update runs after the push, so it sees the new top of the history.
-		if (UpdateViewDeferred != null)
+		if (target.Updated != null)
 		{
-			thenChain = thenChain.Then (UpdateViewDeferred);
+			thenChain = thenChain.Then(() => { ReplaceUpdated(target); });
 		}
+		// The deferred update runs after the push, so it sees the new top of the history.
+		thenChain = thenChain.Then (() => UpdateViewDeferred != null ? UpdateViewDeferred () : Promise.Resolved ());
 
 		// The running flag is cleared only when the whole chain is done.
 		thenChain.Done (() => this._transitionIsRunning = false);
