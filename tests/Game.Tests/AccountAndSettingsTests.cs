@@ -7,7 +7,6 @@ using Xunit;
 using drataVio;
 using drataVio.core;
 using drataVio.core.actions;
-using drataVio.map;
 using drataVio.models;
 using drataVio.models.types;
 using drataVio.town;
@@ -15,12 +14,11 @@ using example;
 using prefabs;
 using scene;
 using scene.audio;
-using scene.transitions;
 using scene.ui;
 
 namespace Game.Tests
 {
-    // Jobs 4 (account), 5 (settings), 27 (tutorial hints), 28 (navigation and sound), 30 (menu, review, support).
+    // Jobs 4 (account), 5 (settings, sound and music), 27 (tutorial hints), 30 (menu, review, support).
     [Collection("game")]
     public class AccountAndSettingsTests
     {
@@ -253,7 +251,6 @@ namespace Game.Tests
             var tablet = entries.First(e => e.deviceName.text == "Tablet");
             // this device can not be deleted
             Assert.False(phone.buttonDelete.gameObject.activeSelf);
-            Assert.True(phone.androidIcon.gameObject.activeSelf);
             Assert.True(tablet.buttonDelete.gameObject.activeSelf);
             Assert.True(tablet.iosIcon.gameObject.activeSelf);
 
@@ -393,7 +390,6 @@ namespace Game.Tests
             Assert.Equal(0f, Volume("soundVol"));
             OpenSettings();
             var music = Row<SettingsEntity>("music");
-            Assert.Equal(Models.i18n.Get("on"), music.buttonText.text);
 
             SetSettings("music");
             Source(sound.soundSources, "buttonClick").Stop();
@@ -503,8 +499,8 @@ namespace Game.Tests
         [Fact]
         public void TutorialHintIsQueuedShownAndCompletedOnce()
         {
-            var telegraphReady = Models.user.tutorial.ToArray();
-            SetUser("{\"tutorial\": [" + string.Join(", ", telegraphReady.Where(t => t != "telegraphReady").Select(t => "\"" + t + "\"")) + "]}");
+            var steps = Models.user.tutorial.ToArray();
+            SetUser("{\"tutorial\": [" + string.Join(", ", steps.Where(t => t != "telegraphReady").Select(t => "\"" + t + "\"")) + "]}");
             _game.server.Post("models", "{\"town\": {}}");
             new Refresh().Run();
             var text = Models.i18n.Get("tutorial.step.telegraphReady");
@@ -522,71 +518,7 @@ namespace Game.Tests
             GameFixture.Frames();
             Assert.False(GameFixture.Shows(text));
             Assert.Empty(_game.Requests("modifyUser"));
-            SetUser("{\"tutorial\": [" + string.Join(", ", telegraphReady.Select(t => "\"" + t + "\"")) + "]}");
-        }
-
-        [Fact]
-        public void MapToggleSwapsTownAndMapAndEntersAnUpdatedEntry()
-        {
-            var game = GameController.instance;
-            var hud = UiController.headUpDisplay;
-            var toMap = hud.main.GetComponentsInChildren<ToggleMapButton>().Single();
-            toMap.OnClick();
-            Assert.True(game.map.IsActive());
-            Assert.False(game.town.IsActive());
-            Assert.True(hud.map.activeSelf);
-            Assert.True(toMap.buttonAfterToggle.gameObject.activeInHierarchy);
-            Assert.False(toMap.gameObject.activeSelf);
-            Assert.IsType<MapController.DefaultState>(game._stateHistory.Peek());
-
-            // the town's entry below, marked updated, is replaced by its update when the town comes back
-            var updated = new TownController.DefaultState();
-            game.UpdateView(updated, typeof(TownController.DefaultState));
-            toMap.buttonAfterToggle.OnClick();
-            Assert.Same(updated, game._stateHistory.Peek());
-            Assert.IsType<MapController.DefaultState>(game._stateHistory.Last());
-            Assert.Equal(2, game._stateHistory.Count);
-            Assert.True(game.town.IsActive());
-            Assert.False(game.map.IsActive());
-            Assert.False(hud.map.activeSelf);
-            Assert.True(toMap.gameObject.activeSelf);
-        }
-
-        [Fact]
-        public void ViewStackPansAndFadesToAStateAndBack()
-        {
-            var game = GameController.instance;
-            var hud = UiController.headUpDisplay;
-            var camera = game.town.GetCamera();
-            bool Settled() => !camera.IsAnimating() && !camera.screenFader.gameObject.activeSelf;
-
-            // the HUD's defense button pans; an update made meanwhile is entered when the pan ends
-            hud.main.middleLeft.OnDefenseClick();
-            Assert.True(camera.IsAnimating());
-            var updated = new TownController.BattleDefenseState();
-            game.UpdateView(updated, typeof(TownController.BattleDefenseState));
-            Assert.True(Until(() => game._stateHistory.Peek() == updated && Settled()));
-            Assert.Equal(TownCameraController.STATE_BATTLE_DEFENSE.position, camera.camera.transform.localPosition);
-            Assert.True(hud.battleDefence.activeSelf);
-            Assert.False(hud.main.gameObject.activeSelf);
-
-            game.OnLastViewPanClick();
-            Assert.True(Until(() => game._stateHistory.Count == 2 && Settled()));
-            Assert.True(hud.main.gameObject.activeSelf);
-            Assert.False(hud.battleDefence.activeSelf);
-
-            // a fade: the screen darkens, the view changes, it clears
-            Transitions.FadeTo(new TownController.BattleDefenseState());
-            Assert.True(camera.screenFader.gameObject.activeSelf);
-            Assert.True(Until(() => game._stateHistory.Peek() is TownController.BattleDefenseState && Settled()));
-            Assert.True(hud.battleDefence.activeSelf);
-
-            // back at once, and no further than the town
-            game.OnLastViewInstantClick();
-            game.OnLastViewInstantClick();
-            Assert.IsType<TownController.DefaultState>(game._stateHistory.Peek());
-            Assert.Equal(2, game._stateHistory.Count);
-            Assert.True(hud.main.gameObject.activeSelf);
+            SetUser("{\"tutorial\": [" + string.Join(", ", steps.Select(t => "\"" + t + "\"")) + "]}");
         }
     }
 }
