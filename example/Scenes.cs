@@ -121,8 +121,6 @@ namespace example
 
             var uiObject = Child(root, "UI");
             var ui = Share(uiObject.AddComponent<UiController>());
-            // one fader over the screen for every camera's fades, hidden until a fade runs
-            Share(Add<ScreenFader>(uiObject, "ScreenFader", false));
             ui._content = Share(Add<ContentController>(uiObject, "Content"));
             window = ui._content.window = Share(Pages<Window, Page>(ui._content.gameObject, "Window", WINDOW_PAGES, (w, p) => w.pages = p));
             ui._overlay = Share(Add<OverlayController>(uiObject, "Overlay"));
@@ -131,6 +129,7 @@ namespace example
             ui._overlay.groupWarResult = fullscreen.pages.OfType<GroupWarResult>().First();
             ui._overlay.sectorLiberation = fullscreen.pages.OfType<SectorLiberation>().First();
             game.infoOverlay = Share(Add<InfoOverlay>(uiObject, "InfoOverlay"));
+            Share(Add<scene.ui.ScreenFader>(uiObject, "ScreenFader", false));
             ui._headUpDisplay = Share(Add<HeadUpDisplayController>(uiObject, "HUD"));
 
             var views = Child(root, "Views");
@@ -146,6 +145,9 @@ namespace example
             Wire(ui);
             MapToggle(ui._headUpDisplay);
             SettingsRows(window.pages.OfType<SettingsPage>().First());
+            Shop(fullscreen.pages.OfType<Shop>().First(), ui._headUpDisplay.main);
+            Intro(game.intro, ui._headUpDisplay.main);
+            SpecialEvents(game.intro.specialEvents, window.pages.OfType<HalloweenBossPage>().First(), App.instance.feedback.xmasRewardFeedback);
         }
 
         // The HUD's map button and, on the map's HUD, the town button that takes its place.
@@ -178,6 +180,36 @@ namespace example
             devices.scrollRect.content = (RectTransform)Child(devices.scrollRect.gameObject, "Content").transform;
         }
 
+        // The intro's cutscene, hidden until it plays: units that wait through their actions; and a HUD button
+        // hidden during the intro.
+        private static void Intro(IntroController intro, drataVio.scene.ui.MainHUD hud)
+        {
+            intro.cutscene.SetActive(false);
+            intro.units.units = new[] { "trooper", "recon" }.Select(type => {
+                var unit = Add<drataVio.cutscene.unit.Unit>(intro.cutscene, type);
+                unit.battleType = type;
+                unit.actions.gameObject.AddComponent<drataVio.cutscene.unit.Wait>().seconds = 0.5f;
+                return unit;
+            }).ToArray();
+            Child(hud.bottomRight.gameObject, "ShopButton").AddComponent<DisableDuringIntro>();
+        }
+
+        // The town's event objects, tapped by tag and hidden until the user's events show them; the boss page's
+        // image of each unit type; the Xmas reward popup's pictures, one per reward of the world ("<clazz>_<type>").
+        private static void SpecialEvents(SpecialEventsController events, HalloweenBossPage boss, XmasRewardFeedback reward)
+        {
+            foreach (var (go, tag) in new[] { (events.xmas.eventObject, "xmasEvent"), (events.halloween.eventObject, "halloweenEvent"), (events.halloween.bossObject, "halloweenBoss") })
+            {
+                go.tag = tag;
+                go.SetActive(false);
+            }
+            var con = Newtonsoft.Json.Linq.JObject.Parse(System.IO.File.ReadAllText(System.IO.Path.Combine(ServerStandIn.Root, "stubs", "server", "data", "con.json")));
+            string[] Keys(string model) => ((Newtonsoft.Json.Linq.JObject)con[model]).Properties().Select(p => p.Name).ToArray();
+            boss.unitImages = Keys("units").Select(type => { var image = Add<UnitImage>(boss.gameObject, type); image.type = type; return image; }).ToArray();
+            reward.sprites = new[] { ("booster", "boosterItems"), ("duration", "durationItems"), ("avatar", "avatarItems") }
+                .SelectMany(r => Keys(r.Item2).Select(n => (Sprite)Asset(typeof(Sprite), r.Item1 + "_" + n))).ToArray();
+        }
+
         // The game's art: a blank sprite under each name the game looks up: the numbered ones, and the names of
         // the world the server stand-in serves (stubs/server/data/con.json) where the game walks a whole set.
         private static void Art(ResourceHolder holder)
@@ -194,7 +226,7 @@ namespace example
                 { "unitIcons", new[] { "trooper", "engineer", "support", "assault", "recon", "specops" } },
                 { "boosterIcons", Keys("boosterItems") }, { "premiumIcons", Keys("premiumItems") },
                 { "durationIcons", Keys("durationItems") }, { "skinImages", Keys("skinItems") }, { "skinIcons", Keys("skinItems") },
-                { "groupMemberStatus", new[] { "online", "offline", "applicant" } },
+                { "groupMemberStatus", new[] { "online", "offline", "applicant" } }, { "paymentBgCoins", new[] { "1", "2", "3" } },
             };
             var numbers = Enumerable.Range(0, 100).Select(i => i.ToString()).ToArray();
             foreach (var field in typeof(ResourceHolder).GetFields().Where(f => f.FieldType == typeof(Sprite[])))
@@ -231,6 +263,25 @@ namespace example
             }).ToArray();
             Wire(town);
             return town;
+        }
+
+        // The shop's tabs and their pages, matched by tag, each page with the row its items go in; the HUD's
+        // button of the payment offer.
+        private static void Shop(Shop shop, drataVio.scene.ui.MainHUD hud)
+        {
+            var pages = new[] { ("shop_coins", typeof(ShopPageCoins)), ("shop_items", typeof(ShopPagePremiumItems)),
+                ("shop_durationItems", typeof(ShopPageDurationItems)), ("shop_skins", typeof(ShopPageSkins)) };
+            shop.tabs = pages.Select(p => { var tab = Add<Button>(shop.gameObject, p.Item1 + "Tab"); tab.tag = p.Item1; return tab; }).ToArray();
+            shop.pages = pages.Select(p => {
+                var go = Child(shop.gameObject, p.Item1, false);
+                go.tag = p.Item1;
+                var page = go.AddComponent(p.Item2);
+                p.Item2.GetField("itemContainer").SetValue(page, Child(go, "itemContainer").AddComponent<HorizontalLayoutGroup>());
+                Wire(page);
+                return go;
+            }).ToArray();
+            shop.detailView.button.image = shop.detailView.button.gameObject.AddComponent<Image>();
+            Add<PaymentOfferToggler>(hud.topRight.gameObject, "PaymentOffer");
         }
 
         // A Window or the Fullscreen overlay with its pages, each inactive under its tag.
