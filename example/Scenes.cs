@@ -145,9 +145,41 @@ namespace example
             game.views = new AView[] { game.town, game.map, game.npc, game.challenge, game.groupWar, game.transport, game.outpost };
             Wire(game);
             Wire(ui);
+            MapToggle(ui._headUpDisplay);
+            SettingsRows(window.pages.OfType<SettingsPage>().First());
             Shop(fullscreen.pages.OfType<Shop>().First(), ui._headUpDisplay.main);
             Intro(game.intro, ui._headUpDisplay.main);
             SpecialEvents(game.intro.specialEvents, window.pages.OfType<HalloweenBossPage>().First(), App.instance.feedback.xmasRewardFeedback);
+        }
+
+        // The HUD's map button and, on the map's HUD, the town button that takes its place.
+        private static void MapToggle(HeadUpDisplayController hud)
+        {
+            var toMap = Add<ToggleMapButton>(hud.main.gameObject, "ToggleMap");
+            toMap.buttonAfterToggle = Add<ToggleMapButton>(hud.map, "ToggleTown", false);
+            toMap.buttonAfterToggle.buttonAfterToggle = toMap;
+        }
+
+        // The settings page's rows: a toggle per setting, language, accounts, reset and delete; and its device list.
+        private static void SettingsRows(SettingsPage page)
+        {
+            foreach (var name in new[] { "music", "sound", "buildingLevel", "friendlist", "info", "chat_global", "questTracking" })
+                Add<SettingsEntity>(page.gameObject, name).settingName = name;
+            Add<PushSettingsEntity>(page.gameObject, "pushMessages").settingName = "pushMessages";
+            foreach (var type in new[] { typeof(FacebookSettingEntity), typeof(PlayAccountSettingEntity), typeof(WebAccountSettingEntity),
+                typeof(ResetAccountSettingEntity), typeof(DeleteAccountSettingEntity) })
+                Add(type, page.gameObject, type.Name);
+            var languages = Add<LanguageSettingsEntity>(page.gameObject, "language").languageOptions;
+            languages.options = new[] { "en", "de", "fr", "es" }.Select((code, i) =>
+                new ListBox.Option { text = code, value = i, sprite = (Sprite)Asset(typeof(Sprite), code) }).ToArray();
+            EngineHost.Prefab("languageItem", p => {
+                languages.itemPrefab = p.AddComponent<Button>();
+                Child(p, "Text").AddComponent<Text>();
+            });
+            languages.list.SetActive(false);
+            var devices = page.deviceManager.deviceScroller;
+            devices.prefab = Prefab<DeviceEntry>();
+            devices.scrollRect.content = (RectTransform)Child(devices.scrollRect.gameObject, "Content").transform;
         }
 
         // The intro's cutscene, hidden until it plays: units that wait through their actions; and a HUD button
