@@ -150,7 +150,9 @@ namespace drataVio.core {
 					.Run((AddCredentialsGooglePlay.Result result) => { 
 						if(result.accountStatus == "migration" || result.accountStatus == "notregistered") {
 							var serverAuthCode = PlayGamesPlatform.Instance.GetServerAuthCode();
-							if(!string.IsNullOrEmpty(serverAuthCode)) MigrateAccount(serverAuthCode);
+							if(string.IsNullOrEmpty(serverAuthCode)) return;
+							if(result.accountStatus == "notregistered") RegisterAccount(serverAuthCode);
+							else MigrateAccount(serverAuthCode);
 							return;
 						}
 
