@@ -42,7 +42,7 @@ namespace example
             ("ranks", typeof(RanksPage)), ("menu", typeof(MenuPage)), ("money", typeof(MoneyPage)),
             ("nextList", typeof(NextListPage)), ("settings", typeof(SettingsPage)),
             ("xmasEvent", typeof(XmasEventPage)), ("halloweenEvent", typeof(HalloweenEventPage)),
-            ("halloweenBoss", typeof(HalloweenBossPage)),
+            ("halloweenBoss", typeof(HalloweenBossPage)), ("messages", typeof(MessagingPages)),
         };
 
         public static readonly (string tag, Type type)[] FULLSCREEN_PAGES = {
@@ -66,9 +66,6 @@ namespace example
             StartsHidden = t => typeof(AbstractFeedback).IsAssignableFrom(t) || typeof(FullscreenWindow).IsAssignableFrom(t)
                 || typeof(Page).IsAssignableFrom(t) || t == typeof(Build) || t == typeof(battle.play.BattlePlayController)
                 || t == typeof(battle.start.BattleStartController) || t == typeof(battle.defense.BattleDefenseController);
-            // a screen fader shows only while it fades
-            var startsHidden = StartsHidden;
-            StartsHidden = t => startsHidden(t) || t == typeof(ScreenFader);
             EngineHost.RegisterScene(BOOT, BuildBoot);
             EngineHost.RegisterScene(GAME, BuildGame);
         }
@@ -132,7 +129,10 @@ namespace example
             ui._overlay.groupWarResult = fullscreen.pages.OfType<GroupWarResult>().First();
             ui._overlay.sectorLiberation = fullscreen.pages.OfType<SectorLiberation>().First();
             game.infoOverlay = Share(Add<InfoOverlay>(uiObject, "InfoOverlay"));
+            Share(Add<scene.ui.ScreenFader>(uiObject, "ScreenFader", false));
             ui._headUpDisplay = Share(Add<HeadUpDisplayController>(uiObject, "HUD"));
+            Community(game.infoOverlay);
+            PlayerPages(game);
 
             var views = Child(root, "Views");
             game.town = Share(Town(views));
@@ -145,7 +145,215 @@ namespace example
             game.views = new AView[] { game.town, game.map, game.npc, game.challenge, game.groupWar, game.transport, game.outpost };
             Wire(game);
             Wire(ui);
+            MapToggle(ui._headUpDisplay);
+            SettingsRows(window.pages.OfType<SettingsPage>().First());
+            Shop(fullscreen.pages.OfType<Shop>().First(), ui._headUpDisplay.main);
+            Intro(game.intro, ui._headUpDisplay.main);
+            SpecialEvents(game.intro.specialEvents, window.pages.OfType<HalloweenBossPage>().First(), App.instance.feedback.xmasRewardFeedback);
             TownParts(ui, game.town);
+        }
+
+        // The HUD's map button and, on the map's HUD, the town button that takes its place.
+        private static void MapToggle(HeadUpDisplayController hud)
+        {
+            var toMap = Add<ToggleMapButton>(hud.main.gameObject, "ToggleMap");
+            toMap.buttonAfterToggle = Add<ToggleMapButton>(hud.map, "ToggleTown", false);
+            toMap.buttonAfterToggle.buttonAfterToggle = toMap;
+        }
+
+        // The settings page's rows: a toggle per setting, language, accounts, reset and delete; and its device list.
+        private static void SettingsRows(SettingsPage page)
+        {
+            foreach (var name in new[] { "music", "sound", "buildingLevel", "friendlist", "info", "chat_global", "questTracking" })
+                Add<SettingsEntity>(page.gameObject, name).settingName = name;
+            Add<PushSettingsEntity>(page.gameObject, "pushMessages").settingName = "pushMessages";
+            foreach (var type in new[] { typeof(FacebookSettingEntity), typeof(PlayAccountSettingEntity), typeof(WebAccountSettingEntity),
+                typeof(ResetAccountSettingEntity), typeof(DeleteAccountSettingEntity) })
+                Add(type, page.gameObject, type.Name);
+            var languages = Add<LanguageSettingsEntity>(page.gameObject, "language").languageOptions;
+            languages.options = new[] { "en", "de", "fr", "es" }.Select((code, i) =>
+                new ListBox.Option { text = code, value = i, sprite = (Sprite)Asset(typeof(Sprite), code) }).ToArray();
+            EngineHost.Prefab("languageItem", p => {
+                languages.itemPrefab = p.AddComponent<Button>();
+                Child(p, "Text").AddComponent<Text>();
+            });
+            languages.list.SetActive(false);
+            var devices = page.deviceManager.deviceScroller;
+            devices.prefab = Prefab<DeviceEntry>();
+            devices.scrollRect.content = (RectTransform)Child(devices.scrollRect.gameObject, "Content").transform;
+        }
+
+        // The intro's cutscene, hidden until it plays: units that wait through their actions; and a HUD button
+        // hidden during the intro.
+        private static void Intro(IntroController intro, drataVio.scene.ui.MainHUD hud)
+        {
+            intro.cutscene.SetActive(false);
+            intro.units.units = new[] { "trooper", "recon" }.Select(type => {
+                var unit = Add<drataVio.cutscene.unit.Unit>(intro.cutscene, type);
+                unit.battleType = type;
+                unit.actions.gameObject.AddComponent<drataVio.cutscene.unit.Wait>().seconds = 0.5f;
+                return unit;
+            }).ToArray();
+            Child(hud.bottomRight.gameObject, "ShopButton").AddComponent<DisableDuringIntro>();
+        }
+
+        // The town's event objects, tapped by tag and hidden until the user's events show them; the boss page's
+        // image of each unit type; the Xmas reward popup's pictures, one per reward of the world ("<clazz>_<type>").
+        private static void SpecialEvents(SpecialEventsController events, HalloweenBossPage boss, XmasRewardFeedback reward)
+        {
+            foreach (var (go, tag) in new[] { (events.xmas.eventObject, "xmasEvent"), (events.halloween.eventObject, "halloweenEvent"), (events.halloween.bossObject, "halloweenBoss") })
+            {
+                go.tag = tag;
+                go.SetActive(false);
+            }
+            var con = Newtonsoft.Json.Linq.JObject.Parse(System.IO.File.ReadAllText(System.IO.Path.Combine(ServerStandIn.Root, "stubs", "server", "data", "con.json")));
+            string[] Keys(string model) => ((Newtonsoft.Json.Linq.JObject)con[model]).Properties().Select(p => p.Name).ToArray();
+            boss.unitImages = Keys("units").Select(type => { var image = Add<UnitImage>(boss.gameObject, type); image.type = type; return image; }).ToArray();
+            reward.sprites = new[] { ("booster", "boosterItems"), ("duration", "durationItems"), ("avatar", "avatarItems") }
+                .SelectMany(r => Keys(r.Item2).Select(n => (Sprite)Asset(typeof(Sprite), r.Item1 + "_" + n))).ToArray();
+        }
+
+        // Group, messages, chat and news: the lists' entry prefabs and content, the member ranks, the messages window's
+        // tabs, the overlay's chat bubbles, the news' wanted players and image width.
+        private static void Community(InfoOverlay overlay)
+        {
+            var group = fullscreen.pages.OfType<GroupPagesController>().First();
+            group.searchPage.result.gameObject.SetActive(false);
+            Scroller(group.searchPage.groupListScroller, Prefab<GroupListEntry>());
+            foreach (var acv in new[] { group.myGroupPage.acvPrefab, group.searchPage.result.acvPrefab }) acv.gameObject.AddComponent<Image>();
+            var member = group.myGroupPage.memberEditor;
+            member.rankToggles.AddRange(Enumerable.Range(1, 3).Select(rank => {
+                var toggle = Add<RankToggle>(member.gameObject, "rank" + rank);
+                toggle.rank = rank;
+                return toggle;
+            }));
+            var news = fullscreen.pages.OfType<NewsPageController>().First();
+            news.hofEntries = Enumerable.Range(0, 3).Select(i => Add<NewsHofEntry>(news.gameObject, "hof" + i)).ToArray();
+            news.imagePrefab.GetComponent<RectTransform>().sizeDelta = new Vector2(600, 0);
+            overlay.chatDisplay.messages = Enumerable.Range(0, 3).Select(i => Add<InfoOverlayChatMessage>(overlay.chatDisplay.gameObject, "message" + i)).ToArray();
+
+            var messages = window.pages.OfType<MessagingPages>().First();
+            UnityEngine.Object.DestroyImmediate(messages.tabContainerPrefab);
+            messages.tabContainerPrefab = EngineHost.Prefab("tabs", go => { });
+            var tab = EngineHost.Prefab("tab", go => { go.AddComponent<Button>(); Wire(go.AddComponent<TabButton>()); });
+            foreach (var type in new[] { "user", "group", "compose" })
+            {
+                var go = Child(messages.gameObject, type, false);
+                go.tag = "messages." + type;
+                var page = type == "compose" ? (TabPage)go.AddComponent<ComposeMessagePage>() : go.AddComponent<ViewThreadsPage>();
+                page.tabPrefab = tab;
+                Wire(page);
+                if (page is ComposeMessagePage compose) {
+                    compose.participantPrefab.gameObject.AddComponent<Button>();
+                    compose.participantPrefab.gameObject.AddComponent<Image>();
+                }
+                if (!(page is ViewThreadsPage threads)) continue;
+                threads.type = type;
+                var post = threads.threadDisplay.otherPostPrefab;
+                post.threadPost = post.gameObject.AddComponent<VerticalLayoutGroup>();
+                post.messageContainer = Child(post.gameObject, "messageContainer").AddComponent<HorizontalLayoutGroup>();
+                Scroller(threads.threadScroller, EngineHost.Prefab("ThreadItem", p => {
+                    var item = p.AddComponent<ThreadItem>();
+                    item.threadDisplay = threads.threadDisplay;
+                    Wire(item);
+                }).GetComponent<ThreadItem>());
+            }
+        }
+
+        private static void Scroller<T>(InfiniteScroller<T> scroller, InfiniteScroller<T>.Entry prefab)
+        {
+            scroller.prefab = prefab;
+            scroller.scrollRect.content = (RectTransform)Child(scroller.scrollRect.gameObject, "Content").transform;
+        }
+
+        // Rankings, quests, profile and friends: tab pages, list rows and the slots their pages fill.
+        private static void PlayerPages(GameController game)
+        {
+            var button = EngineHost.Prefab("TabButton", go => { go.AddComponent<Button>(); Wire(go.AddComponent<TabButton>()); });
+            Tabs("rankings", button, ("rankings.battle", typeof(RankingPage)), ("rankings.town", typeof(RankingPage)),
+                ("rankings.group", typeof(RankingPage)), ("rankings.challenge", typeof(RankingPage)),
+                ("rankings.hof", typeof(HofPage)), ("rankings.groupHof", typeof(HofPage)));
+            Tabs("friends", button, ("friends.list", typeof(FriendlistPage)), ("friends.search", typeof(PlayerSearchPage)));
+            foreach (var page in window.GetComponentsInChildren<RankingPage>(true)) {
+                var challenge = page.rankingType == "challenge";
+                List(page.rankingScroller, challenge ? Row<RankingPveEntry>() : Row<RankingEntry>());
+                page._myRank = (ARankingEntry)Add(challenge ? typeof(RankingPveEntry) : typeof(RankingEntry), page.gameObject, "_myRank");
+            }
+            foreach (var page in window.GetComponentsInChildren<HofPage>(true)) {
+                List(page.rankingScroller, Row<RankingEntry>());
+                page.leaders = Slots<HofLeader>(page.gameObject, 3);
+                page.ddlMonth.list.SetActive(false);
+                page.ddlMonth.itemPrefab = Row<Button>(b => Add<Text>(b.gameObject, "label"));
+            }
+            var happening = window.pages.OfType<HappeningRankingPage>().First();
+            List(happening.rankingScroller, Row<RankingEntry>());
+            happening.leaders = Slots<HofLeader>(happening.gameObject, 3);
+            foreach (var entry in window.GetComponentsInChildren<ARankingEntry>(true)) Ranked(entry);
+            List(fullscreen.pages.OfType<Quests>().First().questScroller, Row<QuestEntry>(e => {
+                e.objectives = Slots<QuestObjective>(e.gameObject, 2);
+                e.rewardPopup = Add<QuestRewardPopup>(e.gameObject, "rewardPopup", false);
+            }));
+            var tracker = game.infoOverlay.questTracker;
+            tracker.objectives = Slots<QuestTrackerObjective>(tracker.gameObject, 2);
+            var profile = fullscreen.pages.OfType<prefabs.profile.ProfilePagesController>().First();
+            List(profile.achievements.acvScroller, Row<prefabs.profile.AchievementRowEntity>(r => {
+                r.left = With(Add<prefabs.profile.AchievementEntity>(r.gameObject, "left"), typeof(CanvasGroup));
+                r.right = With(Add<prefabs.profile.AchievementEntity>(r.gameObject, "right"), typeof(CanvasGroup));
+            }));
+            profile.profile.acvPrefab = Row<prefabs.profile.ProfileAchievement>(a => With(a, typeof(Image)));
+            profile.medals.medalPrefab = Row<prefabs.profile.Medal>(m => With(m, typeof(CanvasGroup)));
+            List(window.GetComponentInChildren<FriendlistPage>(true).friendlistScroller,
+                Row<FriendlistRowEntity>(r => r.friendlistItems = Slots<FriendlistItem>(r.gameObject, FriendlistScroller.ROW_SIZE)));
+            List(window.GetComponentInChildren<PlayerSearchPage>(true).playerSearchScroller, Row<PlayerSearchResultEntry>());
+        }
+
+        // A page's list: its row prefab and the scroll content the rows go under.
+        private static void List<T>(InfiniteScroller<T> list, InfiniteScroller<T>.Entry row)
+        {
+            list.prefab = row;
+            list.scrollRect.content = (RectTransform)Child(list.scrollRect.gameObject, "content").transform;
+        }
+
+        private static T Row<T>(Action<T> set = null) where T : Component
+        {
+            T row = null;
+            EngineHost.Prefab(typeof(T).Name, go => { row = go.AddComponent<T>(); set?.Invoke(row); Wire(Ranked(row)); });
+            return row;
+        }
+
+        // A component that needs another one on its object.
+        private static T With<T>(T component, Type other) where T : Component
+        {
+            component.gameObject.AddComponent(other);
+            return component;
+        }
+
+        private static T[] Slots<T>(GameObject parent, int count) where T : Component =>
+            Enumerable.Range(1, count).Select(i => Add<T>(parent, typeof(T).Name + i)).ToArray();
+
+        // A ranking row's sprites for places 1, 2, 3 and the rest.
+        private static T Ranked<T>(T entry) where T : Component
+        {
+            var field = entry.GetType().GetField("_positionSprites");
+            field?.SetValue(entry, Enumerable.Range(1, 4).Select(i => (Sprite)Asset(typeof(Sprite), "position" + i)).ToArray());
+            return entry;
+        }
+
+        // A Window page made of tab pages: each tab page hidden under its own tag, its rankingType the tag's last part.
+        private static void Tabs(string tag, GameObject button, params (string tag, Type type)[] tabs)
+        {
+            var collection = Child(window.gameObject, tag, false).AddComponent<PageCollection>();
+            collection.tag = tag;
+            collection.tabContainerPrefab = EngineHost.Prefab(tag + "Tabs", go => { });
+            foreach (var t in tabs) {
+                var page = (TabPage)Child(collection.gameObject, t.tag, false).AddComponent(t.type);
+                page.tag = t.tag;
+                page.tabPrefab = button;
+                page.GetType().GetField("rankingType")?.SetValue(page, t.tag.Split('.')[1]);
+                Wire(page);
+            }
+            Wire(collection);
+            window.pages = window.pages.Append(collection).ToArray();
         }
 
         // What the town's jobs need from the scene: button images, the build overlay's pages, barracks rows, training
@@ -236,9 +444,10 @@ namespace example
                 { "unitIcons", new[] { "trooper", "engineer", "support", "assault", "recon", "specops" } },
                 { "boosterIcons", Keys("boosterItems") }, { "premiumIcons", Keys("premiumItems") },
                 { "durationIcons", Keys("durationItems") }, { "skinImages", Keys("skinItems") }, { "skinIcons", Keys("skinItems") },
-                { "groupMemberStatus", new[] { "online", "offline", "applicant" } },
+                { "groupMemberStatus", new[] { "online", "offline", "applicant" } }, { "paymentBgCoins", new[] { "1", "2", "3" } },
+                { "questRewards", con["quests"].Children<Newtonsoft.Json.Linq.JProperty>().Select(q => (string)q.Value["reward"]["type"]).Distinct().ToArray() },
             };
-            var numbers = Enumerable.Range(0, 100).Select(i => i.ToString()).ToArray();
+            var numbers = Enumerable.Range(0, 200).Select(i => i.ToString()).ToArray();
             foreach (var field in typeof(ResourceHolder).GetFields().Where(f => f.FieldType == typeof(Sprite[])))
             {
                 var byNumber = typeof(ResourceHolder).GetField(field.Name + "Named").FieldType.GetGenericArguments()[0] == typeof(int);
@@ -273,6 +482,25 @@ namespace example
             }).ToArray();
             Wire(town);
             return town;
+        }
+
+        // The shop's tabs and their pages, matched by tag, each page with the row its items go in; the HUD's
+        // button of the payment offer.
+        private static void Shop(Shop shop, drataVio.scene.ui.MainHUD hud)
+        {
+            var pages = new[] { ("shop_coins", typeof(ShopPageCoins)), ("shop_items", typeof(ShopPagePremiumItems)),
+                ("shop_durationItems", typeof(ShopPageDurationItems)), ("shop_skins", typeof(ShopPageSkins)) };
+            shop.tabs = pages.Select(p => { var tab = Add<Button>(shop.gameObject, p.Item1 + "Tab"); tab.tag = p.Item1; return tab; }).ToArray();
+            shop.pages = pages.Select(p => {
+                var go = Child(shop.gameObject, p.Item1, false);
+                go.tag = p.Item1;
+                var page = go.AddComponent(p.Item2);
+                p.Item2.GetField("itemContainer").SetValue(page, Child(go, "itemContainer").AddComponent<HorizontalLayoutGroup>());
+                Wire(page);
+                return go;
+            }).ToArray();
+            shop.detailView.button.image = shop.detailView.button.gameObject.AddComponent<Image>();
+            Add<PaymentOfferToggler>(hud.topRight.gameObject, "PaymentOffer");
         }
 
         // A Window or the Fullscreen overlay with its pages, each inactive under its tag.
