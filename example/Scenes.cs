@@ -45,7 +45,7 @@ namespace example
             ("ranks", typeof(RanksPage)), ("menu", typeof(MenuPage)), ("money", typeof(MoneyPage)),
             ("nextList", typeof(NextListPage)), ("settings", typeof(SettingsPage)),
             ("xmasEvent", typeof(XmasEventPage)), ("halloweenEvent", typeof(HalloweenEventPage)),
-            ("halloweenBoss", typeof(HalloweenBossPage)), ("battleReports", typeof(BattleReportPages)),
+            ("halloweenBoss", typeof(HalloweenBossPage)), ("messages", typeof(MessagingPages)),
         };
 
         public static readonly (string tag, Type type)[] FULLSCREEN_PAGES = {
@@ -132,7 +132,10 @@ namespace example
             ui._overlay.groupWarResult = fullscreen.pages.OfType<GroupWarResult>().First();
             ui._overlay.sectorLiberation = fullscreen.pages.OfType<SectorLiberation>().First();
             game.infoOverlay = Share(Add<InfoOverlay>(uiObject, "InfoOverlay"));
+            Share(Add<scene.ui.ScreenFader>(uiObject, "ScreenFader", false));
             ui._headUpDisplay = Share(Add<HeadUpDisplayController>(uiObject, "HUD"));
+            Community(game.infoOverlay);
+            PlayerPages(game);
 
             var views = Child(root, "Views");
             game.town = Share(Town(views));
@@ -150,7 +153,283 @@ namespace example
             GroupWars();
             Wire(game);
             Wire(ui);
+            MapToggle(ui._headUpDisplay);
+            SettingsRows(window.pages.OfType<SettingsPage>().First());
+            Shop(fullscreen.pages.OfType<Shop>().First(), ui._headUpDisplay.main);
+            Intro(game.intro, ui._headUpDisplay.main);
+            SpecialEvents(game.intro.specialEvents, window.pages.OfType<HalloweenBossPage>().First(), App.instance.feedback.xmasRewardFeedback);
+            TownParts(ui, game.town);
         }
+
+        // The HUD's map button and, on the map's HUD, the town button that takes its place.
+        private static void MapToggle(HeadUpDisplayController hud)
+        {
+            var toMap = Add<ToggleMapButton>(hud.main.gameObject, "ToggleMap");
+            toMap.buttonAfterToggle = Add<ToggleMapButton>(hud.map, "ToggleTown", false);
+            toMap.buttonAfterToggle.buttonAfterToggle = toMap;
+        }
+
+        // The settings page's rows: a toggle per setting, language, accounts, reset and delete; and its device list.
+        private static void SettingsRows(SettingsPage page)
+        {
+            foreach (var name in new[] { "music", "sound", "buildingLevel", "friendlist", "info", "chat_global", "questTracking" })
+                Add<SettingsEntity>(page.gameObject, name).settingName = name;
+            Add<PushSettingsEntity>(page.gameObject, "pushMessages").settingName = "pushMessages";
+            foreach (var type in new[] { typeof(FacebookSettingEntity), typeof(PlayAccountSettingEntity), typeof(WebAccountSettingEntity),
+                typeof(ResetAccountSettingEntity), typeof(DeleteAccountSettingEntity) })
+                Add(type, page.gameObject, type.Name);
+            var languages = Add<LanguageSettingsEntity>(page.gameObject, "language").languageOptions;
+            languages.options = new[] { "en", "de", "fr", "es" }.Select((code, i) =>
+                new ListBox.Option { text = code, value = i, sprite = (Sprite)Asset(typeof(Sprite), code) }).ToArray();
+            EngineHost.Prefab("languageItem", p => {
+                languages.itemPrefab = p.AddComponent<Button>();
+                Child(p, "Text").AddComponent<Text>();
+            });
+            languages.list.SetActive(false);
+            var devices = page.deviceManager.deviceScroller;
+            devices.prefab = Prefab<DeviceEntry>();
+            devices.scrollRect.content = (RectTransform)Child(devices.scrollRect.gameObject, "Content").transform;
+        }
+
+        // The intro's cutscene, hidden until it plays: units that wait through their actions; and a HUD button
+        // hidden during the intro.
+        private static void Intro(IntroController intro, drataVio.scene.ui.MainHUD hud)
+        {
+            intro.cutscene.SetActive(false);
+            intro.units.units = new[] { "trooper", "recon" }.Select(type => {
+                var unit = Add<drataVio.cutscene.unit.Unit>(intro.cutscene, type);
+                unit.battleType = type;
+                unit.actions.gameObject.AddComponent<drataVio.cutscene.unit.Wait>().seconds = 0.5f;
+                return unit;
+            }).ToArray();
+            Child(hud.bottomRight.gameObject, "ShopButton").AddComponent<DisableDuringIntro>();
+        }
+
+        // The town's event objects, tapped by tag and hidden until the user's events show them; the boss page's
+        // image of each unit type; the Xmas reward popup's pictures, one per reward of the world ("<clazz>_<type>").
+        private static void SpecialEvents(SpecialEventsController events, HalloweenBossPage boss, XmasRewardFeedback reward)
+        {
+            foreach (var (go, tag) in new[] { (events.xmas.eventObject, "xmasEvent"), (events.halloween.eventObject, "halloweenEvent"), (events.halloween.bossObject, "halloweenBoss") })
+            {
+                go.tag = tag;
+                go.SetActive(false);
+            }
+            var con = Newtonsoft.Json.Linq.JObject.Parse(System.IO.File.ReadAllText(System.IO.Path.Combine(ServerStandIn.Root, "stubs", "server", "data", "con.json")));
+            string[] Keys(string model) => ((Newtonsoft.Json.Linq.JObject)con[model]).Properties().Select(p => p.Name).ToArray();
+            boss.unitImages = Keys("units").Select(type => { var image = Add<UnitImage>(boss.gameObject, type); image.type = type; return image; }).ToArray();
+            reward.sprites = new[] { ("booster", "boosterItems"), ("duration", "durationItems"), ("avatar", "avatarItems") }
+                .SelectMany(r => Keys(r.Item2).Select(n => (Sprite)Asset(typeof(Sprite), r.Item1 + "_" + n))).ToArray();
+        }
+
+        // Group, messages, chat and news: the lists' entry prefabs and content, the member ranks, the messages window's
+        // tabs, the overlay's chat bubbles, the news' wanted players and image width.
+        private static void Community(InfoOverlay overlay)
+        {
+            var group = fullscreen.pages.OfType<GroupPagesController>().First();
+            group.searchPage.result.gameObject.SetActive(false);
+            Scroller(group.searchPage.groupListScroller, Prefab<GroupListEntry>());
+            foreach (var acv in new[] { group.myGroupPage.acvPrefab, group.searchPage.result.acvPrefab }) acv.gameObject.AddComponent<Image>();
+            var member = group.myGroupPage.memberEditor;
+            member.rankToggles.AddRange(Enumerable.Range(1, 3).Select(rank => {
+                var toggle = Add<RankToggle>(member.gameObject, "rank" + rank);
+                toggle.rank = rank;
+                return toggle;
+            }));
+            var news = fullscreen.pages.OfType<NewsPageController>().First();
+            news.hofEntries = Enumerable.Range(0, 3).Select(i => Add<NewsHofEntry>(news.gameObject, "hof" + i)).ToArray();
+            news.imagePrefab.GetComponent<RectTransform>().sizeDelta = new Vector2(600, 0);
+            overlay.chatDisplay.messages = Enumerable.Range(0, 3).Select(i => Add<InfoOverlayChatMessage>(overlay.chatDisplay.gameObject, "message" + i)).ToArray();
+
+            var messages = window.pages.OfType<MessagingPages>().First();
+            UnityEngine.Object.DestroyImmediate(messages.tabContainerPrefab);
+            messages.tabContainerPrefab = EngineHost.Prefab("tabs", go => { });
+            var tab = EngineHost.Prefab("tab", go => { go.AddComponent<Button>(); Wire(go.AddComponent<TabButton>()); });
+            foreach (var type in new[] { "user", "group", "compose" })
+            {
+                var go = Child(messages.gameObject, type, false);
+                go.tag = "messages." + type;
+                var page = type == "compose" ? (TabPage)go.AddComponent<ComposeMessagePage>() : go.AddComponent<ViewThreadsPage>();
+                page.tabPrefab = tab;
+                Wire(page);
+                if (page is ComposeMessagePage compose) {
+                    compose.participantPrefab.gameObject.AddComponent<Button>();
+                    compose.participantPrefab.gameObject.AddComponent<Image>();
+                }
+                if (!(page is ViewThreadsPage threads)) continue;
+                threads.type = type;
+                var post = threads.threadDisplay.otherPostPrefab;
+                post.threadPost = post.gameObject.AddComponent<VerticalLayoutGroup>();
+                post.messageContainer = Child(post.gameObject, "messageContainer").AddComponent<HorizontalLayoutGroup>();
+                Scroller(threads.threadScroller, EngineHost.Prefab("ThreadItem", p => {
+                    var item = p.AddComponent<ThreadItem>();
+                    item.threadDisplay = threads.threadDisplay;
+                    Wire(item);
+                }).GetComponent<ThreadItem>());
+            }
+        }
+
+        private static void Scroller<T>(InfiniteScroller<T> scroller, InfiniteScroller<T>.Entry prefab)
+        {
+            scroller.prefab = prefab;
+            scroller.scrollRect.content = (RectTransform)Child(scroller.scrollRect.gameObject, "Content").transform;
+        }
+
+        // Rankings, quests, profile and friends: tab pages, list rows and the slots their pages fill.
+        private static void PlayerPages(GameController game)
+        {
+            var button = EngineHost.Prefab("TabButton", go => { go.AddComponent<Button>(); Wire(go.AddComponent<TabButton>()); });
+            Tabs("rankings", button, ("rankings.battle", typeof(RankingPage)), ("rankings.town", typeof(RankingPage)),
+                ("rankings.group", typeof(RankingPage)), ("rankings.challenge", typeof(RankingPage)),
+                ("rankings.hof", typeof(HofPage)), ("rankings.groupHof", typeof(HofPage)));
+            Tabs("friends", button, ("friends.list", typeof(FriendlistPage)), ("friends.search", typeof(PlayerSearchPage)));
+            foreach (var page in window.GetComponentsInChildren<RankingPage>(true)) {
+                var challenge = page.rankingType == "challenge";
+                List(page.rankingScroller, challenge ? Row<RankingPveEntry>() : Row<RankingEntry>());
+                page._myRank = (ARankingEntry)Add(challenge ? typeof(RankingPveEntry) : typeof(RankingEntry), page.gameObject, "_myRank");
+            }
+            foreach (var page in window.GetComponentsInChildren<HofPage>(true)) {
+                List(page.rankingScroller, Row<RankingEntry>());
+                page.leaders = Slots<HofLeader>(page.gameObject, 3);
+                page.ddlMonth.list.SetActive(false);
+                page.ddlMonth.itemPrefab = Row<Button>(b => Add<Text>(b.gameObject, "label"));
+            }
+            var happening = window.pages.OfType<HappeningRankingPage>().First();
+            List(happening.rankingScroller, Row<RankingEntry>());
+            happening.leaders = Slots<HofLeader>(happening.gameObject, 3);
+            foreach (var entry in window.GetComponentsInChildren<ARankingEntry>(true)) Ranked(entry);
+            List(fullscreen.pages.OfType<Quests>().First().questScroller, Row<QuestEntry>(e => {
+                e.objectives = Slots<QuestObjective>(e.gameObject, 2);
+                e.rewardPopup = Add<QuestRewardPopup>(e.gameObject, "rewardPopup", false);
+            }));
+            var tracker = game.infoOverlay.questTracker;
+            tracker.objectives = Slots<QuestTrackerObjective>(tracker.gameObject, 2);
+            var profile = fullscreen.pages.OfType<prefabs.profile.ProfilePagesController>().First();
+            List(profile.achievements.acvScroller, Row<prefabs.profile.AchievementRowEntity>(r => {
+                r.left = With(Add<prefabs.profile.AchievementEntity>(r.gameObject, "left"), typeof(CanvasGroup));
+                r.right = With(Add<prefabs.profile.AchievementEntity>(r.gameObject, "right"), typeof(CanvasGroup));
+            }));
+            profile.profile.acvPrefab = Row<prefabs.profile.ProfileAchievement>(a => With(a, typeof(Image)));
+            profile.medals.medalPrefab = Row<prefabs.profile.Medal>(m => With(m, typeof(CanvasGroup)));
+            List(window.GetComponentInChildren<FriendlistPage>(true).friendlistScroller,
+                Row<FriendlistRowEntity>(r => r.friendlistItems = Slots<FriendlistItem>(r.gameObject, FriendlistScroller.ROW_SIZE)));
+            List(window.GetComponentInChildren<PlayerSearchPage>(true).playerSearchScroller, Row<PlayerSearchResultEntry>());
+        }
+
+        // A page's list: its row prefab and the scroll content the rows go under.
+        private static void List<T>(InfiniteScroller<T> list, InfiniteScroller<T>.Entry row)
+        {
+            list.prefab = row;
+            list.scrollRect.content = (RectTransform)Child(list.scrollRect.gameObject, "content").transform;
+        }
+
+        private static T Row<T>(Action<T> set = null) where T : Component
+        {
+            T row = null;
+            EngineHost.Prefab(typeof(T).Name, go => { row = go.AddComponent<T>(); set?.Invoke(row); Wire(Ranked(row)); });
+            return row;
+        }
+
+        // A component that needs another one on its object.
+        private static T With<T>(T component, Type other) where T : Component
+        {
+            component.gameObject.AddComponent(other);
+            return component;
+        }
+
+        private static T[] Slots<T>(GameObject parent, int count) where T : Component =>
+            Enumerable.Range(1, count).Select(i => Add<T>(parent, typeof(T).Name + i)).ToArray();
+
+        // A ranking row's sprites for places 1, 2, 3 and the rest.
+        private static T Ranked<T>(T entry) where T : Component
+        {
+            var field = entry.GetType().GetField("_positionSprites");
+            field?.SetValue(entry, Enumerable.Range(1, 4).Select(i => (Sprite)Asset(typeof(Sprite), "position" + i)).ToArray());
+            return entry;
+        }
+
+        // A Window page made of tab pages: each tab page hidden under its own tag, its rankingType the tag's last part.
+        private static void Tabs(string tag, GameObject button, params (string tag, Type type)[] tabs)
+        {
+            var collection = Child(window.gameObject, tag, false).AddComponent<PageCollection>();
+            collection.tag = tag;
+            collection.tabContainerPrefab = EngineHost.Prefab(tag + "Tabs", go => { });
+            foreach (var t in tabs) {
+                var page = (TabPage)Child(collection.gameObject, t.tag, false).AddComponent(t.type);
+                page.tag = t.tag;
+                page.tabPrefab = button;
+                page.GetType().GetField("rankingType")?.SetValue(page, t.tag.Split('.')[1]);
+                Wire(page);
+            }
+            Wire(collection);
+            window.pages = window.pages.Append(collection).ToArray();
+        }
+
+        // What the town's jobs need from the scene: button images, the build overlay's pages, barracks rows, training
+        // units, decorations and the defense set-up.
+        private static void TownParts(UiController ui, TownController town)
+        {
+            var menu = ui._headUpDisplay.buildingMenu;
+            menu._btnInfo.targetGraphic = menu._btnInfo.gameObject.AddComponent<Image>();
+            Add<TransferWaresAni>(ui._headUpDisplay.gameObject).gameObject.AddComponent<CanvasGroup>();
+
+            var nextList = window.pages.OfType<NextListPage>().First();
+            nextList.itemPrefab._nextListIcons = new[] { "building", "units" }.Select(n => (Sprite)Asset(typeof(Sprite), n)).ToArray();
+            nextList.itemContainer = Add<GridLayoutGroup>(nextList.gameObject, "itemContainer");
+
+            var build = ui._overlay.build;
+            build.tabs = new[] { "buildings", "decorations" }.Select(t => { var b = Add<Button>(build.gameObject, t); b.tag = t; return b; }).ToArray();
+            var items = Add<BuildPageItems>(build.gameObject, "buildings");
+            items.buildItems = BUILDINGS.Select(b => Add<BuildItem>(items.gameObject, b)).ToArray();
+            build.pages = new[] { items.gameObject, Add<DecorationPage>(build.gameObject, "decorations", false).gameObject };
+            foreach (var page in build.pages) page.tag = page.name;
+
+            var barracks = window.pages.OfType<Barracks>().First().gameObject;
+            Add<BarracksRecruit>(barracks, "battle");
+            Add<BarracksRecruit>(barracks, "defense").unitClass = "defense";
+
+            var battleUnits = new[] { "trooper", "engineer", "support", "assault", "recon", "specops" };
+            var training = fullscreen.pages.OfType<Training>().First();
+            training.skillManager.navigation = battleUnits.Select(t => {
+                var unit = Child(training.skillManager.gameObject, t).AddComponent<TrainingUnit>();
+                unit.type = t;
+                unit.parent = training;
+                Wire(unit);
+                return unit;
+            }).ToArray();
+
+            var trough = Add<DecorationController>(town.gameObject, "trough");
+            trough.decorationID = 1;
+            var tradingPost = Add<VisitableDecorationController>(town.gameObject, "tradingPost");
+            tradingPost.decorationID = 2;
+            var visitIcon = tradingPost.visitIcon.AddComponent<VisitIcon>();
+            visitIcon.decorationController = tradingPost;
+            Wire(visitIcon);
+            town.townDecorations = new DecorationController[] { trough, tradingPost };
+            var visitors = window.pages.OfType<VisitorsPage>().First().scroller;
+            visitors.prefab = Prefab<VisitorEntry>();
+            visitors.scrollRect.content = (RectTransform)Child(visitors.scrollRect.gameObject, "content").transform;
+            // collected wares icons shrink away
+            foreach (var b in town.buildingList.OfType<WareBuildingController>()) b.waresIcon.disappearCurve = Shrink();
+            tradingPost.waresIcon.disappearCurve = Shrink();
+
+            var defense = town.battleController.battleDefense;
+            defense.battleController = town.battleController;
+            defense.positions = Enumerable.Range(0, 6).Select(i => Add<battle.defense.DefensePositionController>(defense.gameObject, "position" + i)).ToArray();
+            var defenseUnits = new[] { "trooper2", "gunner", "support2", "assault2", "sniper", "response" };
+            defense.booster.boosterButtons = new[] { "powerDefensive", "healthDefensive" }.Select(t => Add<BoosterButtonController>(defense.booster.gameObject, t)).ToArray();
+            var boosterPage = window.pages.OfType<BattleBoosterPage>().First();
+            boosterPage.slider.minValue = 1;
+            boosterPage.slider.maxValue = 10;
+            var unitPage = window.pages.OfType<BattleDefenseUnitPage>().First();
+            unitPage.buttons = defenseUnits.Select(t => Add<UnitSelector>(unitPage.gameObject, t)).ToArray();
+            unitPage.damageMatrix.icons = battleUnits.Select(t => {
+                var icon = Add<DamageMatrixIcon>(unitPage.damageMatrix.gameObject, t);
+                icon.unitType = t;
+                return icon;
+            }).ToArray();
+        }
+
+        private static AnimationCurve Shrink() => new AnimationCurve(new Keyframe(0, 1), new Keyframe(1, 0));
 
         // The game's art: a blank sprite under each name the game looks up: the numbered ones, and the names of
         // the world the server stand-in serves (stubs/server/data/con.json) where the game walks a whole set.
@@ -168,10 +447,11 @@ namespace example
                 { "unitIcons", new[] { "trooper", "engineer", "support", "assault", "recon", "specops" } },
                 { "boosterIcons", Keys("boosterItems") }, { "premiumIcons", Keys("premiumItems") },
                 { "durationIcons", Keys("durationItems") }, { "skinImages", Keys("skinItems") }, { "skinIcons", Keys("skinItems") },
-                { "groupMemberStatus", new[] { "online", "offline", "applicant" } },
+                { "groupMemberStatus", new[] { "online", "offline", "applicant" } }, { "paymentBgCoins", new[] { "1", "2", "3" } },
+                { "questRewards", con["quests"].Children<Newtonsoft.Json.Linq.JProperty>().Select(q => (string)q.Value["reward"]["type"]).Distinct().ToArray() },
                 { "rewardImages", resources.Concat(new[] { "coin", "exp" }).ToArray() },
             };
-            var numbers = Enumerable.Range(0, 100).Select(i => i.ToString()).ToArray();
+            var numbers = Enumerable.Range(0, 200).Select(i => i.ToString()).ToArray();
             foreach (var field in typeof(ResourceHolder).GetFields().Where(f => f.FieldType == typeof(Sprite[])))
             {
                 var byNumber = typeof(ResourceHolder).GetField(field.Name + "Named").FieldType.GetGenericArguments()[0] == typeof(int);
@@ -238,15 +518,14 @@ namespace example
             map.transportPathDisplay = outposts.Select(id => Child(map.transportContainer, id)).ToArray();
         }
 
-        // The views' cameras (the main camera while their view is shown, the screen fader hidden until a fade), their
-        // battle grounds and the battle controller that knows them all.
+        // The views' cameras (the main camera while their view is shown), their battle grounds and the battle controller
+        // that knows them all.
         private static void Battles(GameController game, GameObject root)
         {
             foreach (var camera in game.views.Select(v => v.GetCamera()))
             {
                 camera.camera.tag = "MainCamera";
-                camera.camera.gameObject.AddComponent<CameraShaker>();
-                camera.screenFader.gameObject.SetActive(false);
+                Wire(camera.camera.gameObject.AddComponent<CameraShaker>());
             }
             var unit = EngineHost.Prefab("unit", go => {
                 var controller = go.AddComponent<UnitController>();
@@ -334,25 +613,14 @@ namespace example
             groupWarSector.unitImages = Images(groupWarSector);
             var unitPage = Page<BattleStartUnitPage>();
             unitPage.buttons = Units("battle").Select(type => Add<UnitSelector>(unitPage.gameObject, type)).ToArray();
-            var reports = Page<BattleReportPages>();
-            UnityEngine.Object.DestroyImmediate(reports.tabContainerPrefab);
-            reports.tabContainerPrefab = EngineHost.Prefab("battleReportsTabs", go => { });
-            var tab = EngineHost.Prefab("tab", go => {
-                go.AddComponent<CanvasGroup>();
-                go.AddComponent<Button>();
-                Wire(go.AddComponent<TabButton>());
-            });
-            T Tab<T>(string tag) where T : TabPage
-            {
-                var page = Add<T>(reports.gameObject, tag, false);
-                page.tag = tag;
-                page.tabPrefab = tab;
-                return page;
-            }
-            var battles = Tab<BattleReportsPage>("battleReports");
+            Tabs("battleReports", EngineHost.Prefab("BattleReportsTab", go => { go.AddComponent<Button>(); Wire(go.AddComponent<TabButton>()); }),
+                ("battleReports", typeof(BattleReportsPage)), ("battleReports.revenges", typeof(RevengesPage)));
+            var battles = window.GetComponentInChildren<BattleReportsPage>(true);
             battles.stateSprites = Enumerable.Range(0, 12).Select(i => (Sprite)Asset(typeof(Sprite), "state" + i)).ToArray();
-            ((BattleEntry)List(battles.reportScroller, Prefab<BattleEntry>()))._page = battles;
-            List(Tab<RevengesPage>("battleReports.revenges").revengeScroller, Prefab<RevengeEntry>());
+            var entry = Prefab<BattleEntry>();
+            entry._page = battles;
+            List(battles.reportScroller, entry);
+            List(window.GetComponentInChildren<RevengesPage>(true).revengeScroller, Prefab<RevengeEntry>());
             var challenge = fullscreen.pages.OfType<Challenge>().First();
             RankingChallengeEntry[] Ranking(string name) => Enumerable.Range(0, 3).Select(i => {
                 var entry = Add<RankingChallengeEntry>(challenge.gameObject, name + i);
@@ -384,28 +652,39 @@ namespace example
         }
 
         // The group war pages: the registration text in its box, the sector's fading start button, the list of
-        // the group's wars with the coloured result buttons of its entries (the group page opens on the user's group, the
-        // search results hidden).
+        // the group's wars with the coloured result buttons of its entries.
         private static void GroupWars()
         {
             var registration = window.pages.OfType<GroupWarRegistrationPage>().First();
             registration.regText.transform.SetParent(Child(registration.gameObject, "registration").transform, false);
             window.pages.OfType<GroupWarSectorDetailsPage>().First().startBattle.gameObject.AddComponent<CanvasGroup>();
-            var group = fullscreen.pages.OfType<GroupPagesController>().First();
-            group.searchPage.result.gameObject.SetActive(false);
-            var wars = group.myGroupPage.gwPage;
-            ((GroupWarListEntry)List(wars.listScroller, Prefab<GroupWarListEntry>())).result.gameObject.AddComponent<Image>();
+            var war = Prefab<GroupWarListEntry>();
+            war.result.gameObject.AddComponent<Image>();
+            List(fullscreen.pages.OfType<GroupPagesController>().First().myGroupPage.gwPage.listScroller, war);
         }
 
-        // A list as its page's scene holds it: the scroll content and the entry prefab.
-        private static InfiniteScroller<T>.Entry List<T>(InfiniteScroller<T> scroller, InfiniteScroller<T>.Entry prefab)
-        {
-            scroller.scrollRect.content = (RectTransform)Child(scroller.scrollRect.gameObject, "content").transform;
-            return scroller.prefab = prefab;
-        }
 
         private static readonly Newtonsoft.Json.Linq.JObject CON = Newtonsoft.Json.Linq.JObject.Parse(
             System.IO.File.ReadAllText(System.IO.Path.Combine(ServerStandIn.Root, "stubs", "server", "data", "con.json")));
+
+        // The shop's tabs and their pages, matched by tag, each page with the row its items go in; the HUD's
+        // button of the payment offer.
+        private static void Shop(Shop shop, drataVio.scene.ui.MainHUD hud)
+        {
+            var pages = new[] { ("shop_coins", typeof(ShopPageCoins)), ("shop_items", typeof(ShopPagePremiumItems)),
+                ("shop_durationItems", typeof(ShopPageDurationItems)), ("shop_skins", typeof(ShopPageSkins)) };
+            shop.tabs = pages.Select(p => { var tab = Add<Button>(shop.gameObject, p.Item1 + "Tab"); tab.tag = p.Item1; return tab; }).ToArray();
+            shop.pages = pages.Select(p => {
+                var go = Child(shop.gameObject, p.Item1, false);
+                go.tag = p.Item1;
+                var page = go.AddComponent(p.Item2);
+                p.Item2.GetField("itemContainer").SetValue(page, Child(go, "itemContainer").AddComponent<HorizontalLayoutGroup>());
+                Wire(page);
+                return go;
+            }).ToArray();
+            shop.detailView.button.image = shop.detailView.button.gameObject.AddComponent<Image>();
+            Add<PaymentOfferToggler>(hud.topRight.gameObject, "PaymentOffer");
+        }
 
         // A Window or the Fullscreen overlay with its pages, each inactive under its tag.
         private static TOwner Pages<TOwner, TPage>(GameObject parent, string name, (string tag, Type type)[] pages, Action<TOwner, TPage[]> set)
