@@ -502,7 +502,7 @@ namespace example
                 return region;
             }
             map.regions = new[] { Region<OutpostRegionController>(1, 0), Region<RegionController>(2, 6), Region<RegionController>(3, 6), Region<OutpostRegionController>(4, 0) };
-            map.groupWarRegion.sectors = Sectors(map.groupWarRegion, 6);
+            map.groupWarRegion.sectors = Sectors(map.groupWarRegion, 10);
             map.transportIcons = new[] { "cattle", "gold", "fur", "wood" }.Select(type => {
                 var icon = Add<TransportIcon>(map.transportContainer, type);
                 icon.type = type;
@@ -547,7 +547,7 @@ namespace example
             foreach (var (view, ground) in grounds) Battle(view, ground, unit, damage);
         }
 
-        // A view's battle ground: spawn points, a unit prefab for each of con's battle and defense units, start and play
+        // A view's battle ground: spawn points, the unit prefab for each of con's battle and defense units, start and play
         // positions matching con's battlePositions / defensePositions (three stages each in the play), a button for each
         // booster item, the damage label of the units' displays, the booster icons of the name plates.
         private static void Battle(AView view, ABattleController ground, GameObject unit, GameObject damage)
@@ -623,9 +623,9 @@ namespace example
             List(window.GetComponentInChildren<RevengesPage>(true).revengeScroller, Prefab<RevengeEntry>());
             var challenge = fullscreen.pages.OfType<Challenge>().First();
             RankingChallengeEntry[] Ranking(string name) => Enumerable.Range(0, 3).Select(i => {
-                var entry = Add<RankingChallengeEntry>(challenge.gameObject, name + i);
-                entry.positionSprites = Enumerable.Range(0, 4).Select(n => (Sprite)Asset(typeof(Sprite), "position" + n)).ToArray();
-                return entry;
+                var row = Add<RankingChallengeEntry>(challenge.gameObject, name + i);
+                row.positionSprites = Enumerable.Range(0, 4).Select(n => (Sprite)Asset(typeof(Sprite), "position" + n)).ToArray();
+                return row;
             }).ToArray();
             challenge.rankingTopThree = Ranking("top");
             challenge.rankingMyRange = Ranking("myRange");
@@ -662,7 +662,6 @@ namespace example
             war.result.gameObject.AddComponent<Image>();
             List(fullscreen.pages.OfType<GroupPagesController>().First().myGroupPage.gwPage.listScroller, war);
         }
-
 
         private static readonly Newtonsoft.Json.Linq.JObject CON = Newtonsoft.Json.Linq.JObject.Parse(
             System.IO.File.ReadAllText(System.IO.Path.Combine(ServerStandIn.Root, "stubs", "server", "data", "con.json")));

@@ -20,8 +20,8 @@ using scene.transitions;
 
 namespace Game.Tests
 {
-    // Jobs 10 and 11: the map with its regions and sectors, the NPC battle from its start to its play and report, and
-    // the battle reports.
+    // Jobs 10, 11, 13 and 14: the map with its regions and sectors, the NPC battle from its start to its play and report,
+    // the battle reports, duels and revenges, the challenge.
     [Collection("game")]
     public class MapAndBattleTests : IDisposable
     {
@@ -175,6 +175,7 @@ namespace Game.Tests
             var ground = Controllers.npc.battleController;
             Assign(start, 0, "engineer", 6);
             Assign(start, 1, "trooper", 12);
+            // the name plate counts the placed units
             Assert.Equal("18", start.ownNamePlate.losses.text);
             Assert.True(start.startButton.interactable);
             start.booster.boosterButtons.First(b => b.name == "powerOffensive").OnClick();
@@ -336,7 +337,6 @@ namespace Game.Tests
         {
             var start = StartNpcBattle();
             var ground = Controllers.npc.battleController;
-            var unitPage = GameFixture.Page<BattleStartUnitPage>("battleStartUnit");
             Assign(start, 0, "trooper", 20);
             Assign(start, 1, "engineer", 15);
             // the slider stops at the units left: 35 in town, 20 placed
