@@ -227,7 +227,7 @@ namespace example
         {
             var group = fullscreen.pages.OfType<GroupPagesController>().First();
             group.searchPage.result.gameObject.SetActive(false);
-            Scroller(group.searchPage.groupListScroller, Prefab<GroupListEntry>());
+            List(group.searchPage.groupListScroller, Prefab<GroupListEntry>());
             foreach (var acv in new[] { group.myGroupPage.acvPrefab, group.searchPage.result.acvPrefab }) acv.gameObject.AddComponent<Image>();
             var member = group.myGroupPage.memberEditor;
             member.rankToggles.AddRange(Enumerable.Range(1, 3).Select(rank => {
@@ -260,18 +260,12 @@ namespace example
                 var post = threads.threadDisplay.otherPostPrefab;
                 post.threadPost = post.gameObject.AddComponent<VerticalLayoutGroup>();
                 post.messageContainer = Child(post.gameObject, "messageContainer").AddComponent<HorizontalLayoutGroup>();
-                Scroller(threads.threadScroller, EngineHost.Prefab("ThreadItem", p => {
+                List(threads.threadScroller, EngineHost.Prefab("ThreadItem", p => {
                     var item = p.AddComponent<ThreadItem>();
                     item.threadDisplay = threads.threadDisplay;
                     Wire(item);
                 }).GetComponent<ThreadItem>());
             }
-        }
-
-        private static void Scroller<T>(InfiniteScroller<T> scroller, InfiniteScroller<T>.Entry prefab)
-        {
-            scroller.prefab = prefab;
-            scroller.scrollRect.content = (RectTransform)Child(scroller.scrollRect.gameObject, "Content").transform;
         }
 
         // Rankings, quests, profile and friends: tab pages, list rows and the slots their pages fill.
