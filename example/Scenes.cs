@@ -145,7 +145,8 @@ namespace example
             game.groupWar = Share(Add<GroupWarTownController>(views, "GroupWar", false));
             game.transport = Share(Add<TransportTownController>(views, "Transport", false));
             game.outpost = Share(Add<OutpostTownController>(views, "Outpost", false));
-            game.views = new AView[] { game.town, game.map, game.npc, game.challenge, game.groupWar, game.transport, game.outpost };
+            var halloween = Share(Add<HalloweenTownController>(views, "Halloween", false));
+            game.views = new AView[] { game.town, game.map, game.npc, game.challenge, game.groupWar, game.transport, game.outpost, halloween };
             Map(game.map);
             Battles(game, root);
             BattlePages();
@@ -537,6 +538,7 @@ namespace example
                 (game.town, battles.townBattle = game.town.battleController), (game.npc, battles.npcBattle = game.npc.battleController),
                 (game.challenge, battles.challengeBattle = game.challenge.battleController), (game.groupWar, battles.groupWarBattle = game.groupWar.battleController),
                 (game.transport, battles.transportBattle = game.transport.battleController), (game.outpost, battles.outpostBattle = game.outpost.battleController),
+                (game.views.OfType<HalloweenTownController>().First(), game.views.OfType<HalloweenTownController>().First().battleController),
             };
             foreach (var (view, ground) in grounds) Battle(view, ground, unit, damage);
         }

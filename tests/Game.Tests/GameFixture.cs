@@ -18,10 +18,11 @@ namespace Game.Tests
         public readonly ServerStandIn server;
         public readonly string[] startTexts;
         public readonly string startFullscreen;
+        private readonly string _data = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid());
 
         public GameFixture()
         {
-            Environment.SetEnvironmentVariable("GAME_DATA_PATH", Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid()));
+            Environment.SetEnvironmentVariable("GAME_DATA_PATH", _data);
             server = new ServerStandIn();
             // unread news and battles, for the start's branches
             server.Post("models", "{\"user\": {\"numUnreadNews\": 1, \"numUnreadBattles\": 1}}");
@@ -66,7 +67,11 @@ namespace Game.Tests
         public static T Page<T>(string tag) where T : Component =>
             Scenes.window.GetComponentsInChildren<T>(true).Concat(Scenes.fullscreen.GetComponentsInChildren<T>(true)).First(p => p.tag == tag);
 
-        public void Dispose() => server.Dispose();
+        public void Dispose()
+        {
+            server.Dispose();
+            Directory.Delete(_data, true);
+        }
     }
 
     [CollectionDefinition("game")]

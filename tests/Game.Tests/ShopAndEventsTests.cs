@@ -251,7 +251,13 @@ namespace Game.Tests
             Assert.Equal("bat", (string)_game.AwaitRequest("claimHalloweenReward")["tokenType"]);
             Assert.True(halloween.bossObject.activeSelf);
             Window.Show("halloweenBoss");
-            Assert.True(GameFixture.Until(() => GameFixture.Page<HalloweenBossPage>("halloweenBoss").txtUnitNum.text == "8"));
+            var boss = GameFixture.Page<HalloweenBossPage>("halloweenBoss");
+            Assert.True(GameFixture.Until(() => boss.txtUnitNum.text == "8"));
+            // the boss's army waits in the Halloween view's battle start
+            boss.OnStartBattleClick();
+            var view = GameController.instance.views.OfType<HalloweenTownController>().First();
+            Assert.True(GameFixture.Until(() => view.battleController.battleStart.isActiveAndEnabled && view.battleController.defenseUnits.Count == 2));
+            MapAndBattleTests.BackToTown();
 
             Window.Show("halloweenEvent");
             SetModels("{\"user\": {\"halloweenEvent\": null}, \"map\": {\"bossSectors\": []}}");
