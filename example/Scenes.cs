@@ -673,7 +673,7 @@ namespace example
                 var go = Child(shop.gameObject, p.Item1, false);
                 go.tag = p.Item1;
                 var page = go.AddComponent(p.Item2);
-                p.Item2.GetField("itemContainer").SetValue(page, Child(go, "itemContainer").AddComponent<HorizontalLayoutGroup>());
+                p.Item2.GetField("itemContainer").SetValue(page, Child(go, "itemContainer").AddComponent<GridLayoutGroup>());
                 Wire(page);
                 return go;
             }).ToArray();
