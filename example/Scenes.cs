@@ -94,10 +94,16 @@ namespace example
             app.request = appObject.AddComponent<Request>();
             app.dialog = Dialog(ui);
             app.feedback = Add<FeedbackController>(ui, "Feedback");
+            // the popups' frame and the hall-of-fame popup's medals wait hidden until a popup shows them
+            app.feedback.frame.SetActive(false);
+            var hof = app.feedback.userHofFeedback;
+            foreach (var medal in new[] { hof.first, hof.second, hof.third, hof.topten }) medal.SetActive(false);
             app.updateWarning = Add<UpdateWarning>(ui, "UpdateWarning", false);
             app.userBlocked = Add<UserBlocked>(ui, "UserBlocked", false);
             app.lowMemoryWarning = Child(ui, "LowMemoryWarning", false);
-            Add<NetworkStatus>(ui, "NetworkStatus");
+            var network = Add<NetworkStatus>(ui, "NetworkStatus");
+            network.slowConnection.SetActive(false);
+            network.noConnection.SetActive(false);
             Wire(app);
         }
 
@@ -124,13 +130,18 @@ namespace example
 
             var uiObject = Child(root, "UI");
             var ui = Share(uiObject.AddComponent<UiController>());
-            ui._content = Share(Add<ContentController>(uiObject, "Content"));
-            window = ui._content.window = Share(Pages<Window, Page>(ui._content.gameObject, "Window", WINDOW_PAGES, (w, p) => w.pages = p));
-            ui._overlay = Share(Add<OverlayController>(uiObject, "Overlay"));
-            fullscreen = ui._overlay.fullscreenWindow = Share(Pages<Fullscreen, FullscreenWindow>(ui._overlay.gameObject, "Fullscreen", FULLSCREEN_PAGES, (f, p) => f.pages = p));
+            // The Window and the Fullscreen with their pages first, so the content and the overlay point at them.
+            var content = Child(uiObject, "Content");
+            window = Share(Pages<Window, Page>(content, "Window", WINDOW_PAGES, (w, p) => w.pages = p));
+            ui._content = Share(content.AddComponent<ContentController>());
+            var overlay = Child(uiObject, "Overlay");
+            fullscreen = Share(Pages<Fullscreen, FullscreenWindow>(overlay, "Fullscreen", FULLSCREEN_PAGES, (f, p) => f.pages = p));
+            ui._overlay = Share(overlay.AddComponent<OverlayController>());
             ui._overlay.battleReport = fullscreen.pages.OfType<BattleReport>().First();
             ui._overlay.groupWarResult = fullscreen.pages.OfType<GroupWarResult>().First();
             ui._overlay.sectorLiberation = fullscreen.pages.OfType<SectorLiberation>().First();
+            Wire(ui._content);
+            Wire(ui._overlay);
             game.infoOverlay = Share(Add<InfoOverlay>(uiObject, "InfoOverlay"));
             Share(Add<scene.ui.ScreenFader>(uiObject, "ScreenFader", false));
             ui._headUpDisplay = Share(Add<HeadUpDisplayController>(uiObject, "HUD"));
@@ -366,6 +377,9 @@ namespace example
             var menu = ui._headUpDisplay.buildingMenu;
             menu._btnInfo.targetGraphic = menu._btnInfo.gameObject.AddComponent<Image>();
             Add<TransferWaresAni>(ui._headUpDisplay.gameObject).gameObject.AddComponent<CanvasGroup>();
+            // the rank bars fill a percentage
+            Add<RankBar>(ui._headUpDisplay.main.gameObject).slider.maxValue = 100;
+            window.pages.OfType<RanksPage>().First().progress.maxValue = 100;
 
             var nextList = window.pages.OfType<NextListPage>().First();
             nextList.itemPrefab._nextListIcons = new[] { "building", "units" }.Select(n => (Sprite)Asset(typeof(Sprite), n)).ToArray();
@@ -627,6 +641,7 @@ namespace example
             challenge.rankingMyRange = Ranking("myRange");
             challenge.units = Units("defense").Select(type => Add<ChallengeUnit>(challenge.gameObject, type)).ToArray();
             challenge.levelSlider.onValueChanged.AddListener(v => challenge.OnSliderChanged());
+            challenge.rankSlider.maxValue = 100;
         }
 
         // The outposts page: a navigation item for each ware type and the reports (tagged so), the ware icons of the sell

@@ -155,7 +155,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void EnterPinAddsTheDeviceOrSendsAPin()
+        public void EnterPinSendsAPinAndKeepsTheWrongOneOpen()
         {
             var page = GameFixture.Page<EnterPin>("enterPin");
             Fullscreen.Show("enterPin");
@@ -177,15 +177,7 @@ namespace Game.Tests
             AssertDialog(Models.i18n.Get("error"), "Wrong PIN");
             Answer(Dialog.btn1);
             Assert.True(page.isActiveAndEnabled);
-
-            _game.ClearRequests();
-            page.pinInput.text = " 1234 ";
-            page.OnPinValueChanged();
-            page.OnSubmitClick();
-            Assert.Equal("1234", (string)Await("addDeviceWithPin")["pin"]);
-            AssertDialog(Models.i18n.Get("enterPin.success.title"), Models.i18n.Get("enterPin.success.text"));
-            Assert.False(page.gameObject.activeSelf);
-            Answer(Dialog.btn1);
+            Fullscreen.Hide();
         }
 
         [Fact]

@@ -1,8 +1,14 @@
+using System;
+using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Runtime.Loader;
 using UnityEngine;
 using Xunit;
 using drataVio;
 using drataVio.models;
+using example;
+using prefabs;
 
 namespace Game.Tests
 {
@@ -38,6 +44,53 @@ namespace Game.Tests
             var i18n = Localization.TryReadFromFile();
             Assert.Equal(Models.i18n.version, i18n.version);
             Assert.Equal(Models.i18n.Get("errServerGeneral"), i18n.Get("errServerGeneral"));
+        }
+
+        // A start of its own: this assembly loaded again with the engine, the game and the host, so that their
+        // statics begin afresh.
+        private sealed class FreshStart : AssemblyLoadContext
+        {
+            private static readonly string[] OWN = { "Game", "Stubs", "Example", "Game.Tests" };
+
+            protected override Assembly Load(AssemblyName name) =>
+                OWN.Contains(name.Name) ? LoadFromAssemblyPath(Path.Combine(AppContext.BaseDirectory, name.Name + ".dll")) : null;
+        }
+
+        [Fact]
+        public void StartWithAnActivePinShowsEnterPinAndItsPinAddsTheDevice()
+        {
+            var data = Environment.GetEnvironmentVariable("GAME_DATA_PATH");
+            var url = Environment.GetEnvironmentVariable("GAME_SERVER_URL");
+            Environment.SetEnvironmentVariable("GAME_DATA_PATH", data + "-fresh");
+            try
+            {
+                new FreshStart().LoadFromAssemblyPath(typeof(StartTests).Assembly.Location)
+                    .GetType(typeof(StartTests).FullName).GetMethod(nameof(StartWithActivePin), BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("GAME_DATA_PATH", data);
+                Environment.SetEnvironmentVariable("GAME_SERVER_URL", url);
+                if (Directory.Exists(data + "-fresh")) Directory.Delete(data + "-fresh", true);
+            }
+        }
+
+        // Runs in the fresh start's load context, on a server stand-in of its own.
+        private static void StartWithActivePin()
+        {
+            using (var server = new ServerStandIn())
+            {
+                server.Post("next", "{\"action\": \"initApp\", \"result\": {\"hasActivePin\": true, \"token\": \"stand-in-device-token\"}}");
+                Scenes.Register();
+                EngineHost.LoadScene(Scenes.BOOT);
+                Assert.True(EngineHost.RunUntil(() => Scenes.TownShown() && GameFixture.Page<EnterPin>("enterPin").isActiveAndEnabled, 30f));
+                var page = GameFixture.Page<EnterPin>("enterPin");
+                page.pinInput.text = "1234";
+                page.OnPinValueChanged();
+                page.OnSubmitClick();
+                Assert.True(EngineHost.RunUntil(() => !page.gameObject.activeSelf));
+                Assert.Contains("\"pin\":\"1234\"", server.Get("requests"));
+            }
         }
     }
 }
