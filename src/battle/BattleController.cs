@@ -40,6 +40,9 @@ namespace battle {
       if (result.IsOutpost()) {
         return new OutpostTownController.BattlePlayState(result);
       }
+      if (result.IsHalloweenBoss()) {
+        return new HalloweenTownController.BattlePlayState(result);
+      }
       throw new InvalidOperationException("unkown battle play location for sectorID = " + result.sectorID);
     }
 

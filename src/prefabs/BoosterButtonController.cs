@@ -21,22 +21,20 @@ public class BoosterButtonController : MonoBehaviour {
 
     private BoosterController _controller;
     private Constants.BoosterItem _booster;
-    private bool _saved;
 
     public bool active { get; private set; }
 
     /// <summary>
-    /// True when the toggle differs from the saved town defense.
+    /// True when the toggle differs from the town defense as saved now.
     /// </summary>
     public bool dirty {
-        get { return active != _saved; }
+        get { return _booster != null && active != IsSaved(); }
     }
 
     public void Init(BoosterController controller, Constants.BoosterItem booster) {
         _controller = controller;
         _booster = booster;
-        _saved = Models.town.defenseBoosters.Contains(booster.type);
-        active = _saved;
+        active = IsSaved();
         icon.sprite = booster.icon;
         Refresh();
     }
@@ -57,6 +55,10 @@ public class BoosterButtonController : MonoBehaviour {
         if(Changed != null) {
             Changed();
         }
+    }
+
+    private bool IsSaved() {
+        return Models.town.defenseBoosters.Contains(_booster.type);
     }
 
     private int GetCount() {

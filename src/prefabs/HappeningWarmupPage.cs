@@ -25,12 +25,9 @@ namespace prefabs
 
 		private void OnEnable()
 		{
-			// The happening is stored on first enable and kept, so later enables count down to the
-			// same event.
-			if (_happening == null)
-			{
-				_happening = Models.all.happening;
-			}
+			// The current happening is taken on every enable, so the page counts down to the one
+			// the map shows.
+			_happening = Models.all.happening;
 			
 			SetDescription((_happening.dtEnd - App.ServerNow).TotalSeconds);
 			

@@ -14,6 +14,7 @@ namespace scene
         void Start()
         {
             ChangeEventSource<User>.Changed += OnUserChanged;
+            ChangeEventSource<Map>.Changed += OnMapChanged;
 		}
 
         /// <summary>
@@ -23,6 +24,14 @@ namespace scene
         {
             SetXmas(Models.user.xmasEvent);
             SetHalloween(Models.user.halloweenEvent);
+        }
+
+        /// <summary>
+        /// The Halloween boss comes and goes with its sector on the map.
+        /// </summary>
+        void OnMapChanged()
+        {
+            halloween.SetData(_hw);
         }
 
         void SetXmas(User.XmasEvent e)

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Threading;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
@@ -236,6 +237,33 @@ namespace Game.Tests
             report.OnCloseClick();
             Assert.True(GameFixture.Until(() => Settled() && Scenes.TownShown()));
             SetModels(_game, "{\"user\": {\"numUnreadBattles\": " + unread + "}}");
+        }
+
+        // A data file's result as the server sends it, its "@now-N" dates resolved.
+        private static JObject Result(string action) => JObject.Parse(Regex.Replace(
+            File.ReadAllText(Path.Combine(ServerStandIn.Root, "stubs", "server", "data", "results", action + ".json")),
+            "@now-(\\d+)", m => DateTime.UtcNow.AddSeconds(-int.Parse(m.Groups[1].Value)).ToString("o")));
+
+        [Fact]
+        public void BossBattleReportReplaysInTheHalloweenViewAndEndsInItsReport()
+        {
+            var battles = Result("getBattles");
+            var info = Result("getBattleInfo");
+            battles["battles"][0]["battleID"] = info["battleID"] = 9003;
+            battles["battles"][0]["sectorID"] = info["sectorID"] = 300;
+            _game.server.Post("next", new JObject { ["action"] = "getBattles", ["result"] = battles }.ToString());
+            _game.server.Post("next", new JObject { ["action"] = "getBattleInfo", ["result"] = info }.ToString());
+            Window.Show("battleReports");
+            var page = GameFixture.Page<BattleReportsPage>("battleReports");
+            BattleEntry boss = null;
+            Assert.True(GameFixture.Until(() => (boss = page.reportScroller.GetComponentsInChildren<BattleEntry>().FirstOrDefault(e => e.battleID == 9003)) != null));
+            page.OnBattleClicked(boss);
+            var play = GameController.instance.views.OfType<HalloweenTownController>().First().battleController.battlePlay;
+            Assert.True(GameFixture.Until(() => play.isActiveAndEnabled && !Window.IsVisible()));
+            var report = GameFixture.Page<BattleReport>("battleReport");
+            Assert.True(Play(() => report.isActiveAndEnabled));
+            report.OnCloseClick();
+            Assert.True(GameFixture.Until(() => Settled() && Scenes.TownShown()));
         }
 
         [Fact]

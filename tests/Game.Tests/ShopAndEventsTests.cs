@@ -244,11 +244,12 @@ namespace Game.Tests
             Assert.True(GameFixture.Until(() => page.bats.text == "1/5"));
             Assert.False(page.batsButton.interactable);
 
-            SetModels("{\"user\": {\"halloweenEvent\": {\"bats\": 5, \"batsNeeded\": 5, \"pumpkins\": 2, \"pumpkinsNeeded\": 5, \"spiders\": 0, \"spidersNeeded\": 5}},"
-                + " \"map\": {\"bossSectors\": [{\"sectorID\": 300, \"units\": {\"trooper2\": 5, \"gunner\": 3}, \"positions\": {\"trooper2\": 0, \"gunner\": 1}, \"state\": 1}]}}");
+            SetModels("{\"user\": {\"halloweenEvent\": {\"bats\": 5, \"batsNeeded\": 5, \"pumpkins\": 2, \"pumpkinsNeeded\": 5, \"spiders\": 0, \"spidersNeeded\": 5}}}");
             Assert.True(page.batsButton.interactable);
             page.OnClaimBatsClick();
             Assert.Equal("bat", (string)_game.AwaitRequest("claimHalloweenReward")["tokenType"]);
+            // the boss comes with its sector on the map
+            SetModels("{\"map\": {\"bossSectors\": [{\"sectorID\": 300, \"units\": {\"trooper2\": 5, \"gunner\": 3}, \"positions\": {\"trooper2\": 0, \"gunner\": 1}, \"state\": 1}]}}");
             Assert.True(halloween.bossObject.activeSelf);
             Window.Show("halloweenBoss");
             var boss = GameFixture.Page<HalloweenBossPage>("halloweenBoss");
@@ -258,9 +259,11 @@ namespace Game.Tests
             var view = GameController.instance.views.OfType<HalloweenTownController>().First();
             Assert.True(GameFixture.Until(() => view.battleController.battleStart.isActiveAndEnabled && view.battleController.defenseUnits.Count == 2));
             MapAndBattleTests.BackToTown();
+            SetModels("{\"map\": {\"bossSectors\": []}}");
+            Assert.False(halloween.bossObject.activeSelf);
 
             Window.Show("halloweenEvent");
-            SetModels("{\"user\": {\"halloweenEvent\": null}, \"map\": {\"bossSectors\": []}}");
+            SetModels("{\"user\": {\"halloweenEvent\": null}}");
             Assert.True(GameFixture.Until(() => !Window.IsVisible()));
             Assert.False(halloween.eventObject.activeSelf || halloween.bossObject.activeSelf);
             SetModels("{\"user\": {\"halloweenEvent\": {\"bats\": 1, \"batsNeeded\": 5, \"pumpkins\": 2, \"pumpkinsNeeded\": 5, \"spiders\": 0, \"spidersNeeded\": 5}}}");
@@ -289,6 +292,11 @@ namespace Game.Tests
             region.HandleClick();
             Assert.True(GameFixture.Until(() => App.instance.dialog.gameObject.activeSelf && App.instance.dialog.message.text == Models.i18n.Get("happening.inactive.text")));
             App.instance.dialog.btn1.onClick.Invoke();
+            // a new happening: the page counts down to it
+            SetModels("{\"all\": {\"happening\": {\"id\": 2, \"type\": \"texas\", \"status\": \"warmup\", \"dtEnd\": \"@now+172800\"}}}");
+            region.HandleClick();
+            Assert.True(GameFixture.Until(() => GameFixture.Page<HappeningWarmupPage>("happeningWarmup").description.text.Contains("01d 23h")));
+            Window.Hide();
             SetModels("{\"all\": {\"happening\": {\"id\": 1, \"type\": \"texas\", \"status\": \"warmup\", \"dtEnd\": \"@now+86400\"}}}");
             game.ToggleMap();
             Assert.True(GameFixture.Until(() => game.town.isActiveAndEnabled && !App.instance.dialog.gameObject.activeSelf));

@@ -476,8 +476,15 @@ namespace Game.Tests
             barricades.OnClick();
             Assert.True(barricades.activeMark.activeSelf);
             Assert.False(defense.saveStateImage.activeSelf);
+            Answer("setTownDefense", ("town", Model("town", t => t["defenseBoosters"] = new JArray("powerDefensive"))));
             var saved = JObject.Parse((string)Sent("setTownDefense", defense.OnSaveDefenseClick)["params"]);
             Assert.Equal(new[] { "powerDefensive" }, saved["_boosters"].Values<string>());
+            Assert.True(Until(() => defense.saveStateImage.activeSelf));
+            // reopened, the saved booster is still on and saved
+            CloseDefense();
+            OpenDefense();
+            Assert.True(barricades.activeMark.activeSelf);
+            Assert.True(defense.saveStateImage.activeSelf);
             CloseDefense();
             Resync();
         }

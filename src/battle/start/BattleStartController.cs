@@ -5,7 +5,6 @@ using drataVio.core;
 using drataVio.core.actions;
 using drataVio.models;
 using drataVio.models.profiles;
-using drataVio.town;
 using prefabs;
 using scene;
 using scene.audio;
@@ -199,17 +198,8 @@ namespace battle.start
 				_target.originalBattleID
 			).Run(result => {
 				// Replacing the start keeps its units for the play and makes back leave the battle.
-				Transitions.PanReplace(GetBattlePlay(result));
+				Transitions.PanReplace(Controllers.battle.GetBattlePlay(result));
 			});
-		}
-
-		private static IViewState GetBattlePlay(GetBattleInfo.Result result)
-		{
-			if (result.IsHalloweenBoss())
-			{
-				return new HalloweenTownController.BattlePlayState(result);
-			}
-			return Controllers.battle.GetBattlePlay(result);
 		}
 
 		void Update()
