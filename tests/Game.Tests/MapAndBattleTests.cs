@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Text.RegularExpressions;
 using System.Threading;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
@@ -239,16 +238,11 @@ namespace Game.Tests
             SetModels(_game, "{\"user\": {\"numUnreadBattles\": " + unread + "}}");
         }
 
-        // A data file's result as the server sends it, its "@now-N" dates resolved.
-        private static JObject Result(string action) => JObject.Parse(Regex.Replace(
-            File.ReadAllText(Path.Combine(ServerStandIn.Root, "stubs", "server", "data", "results", action + ".json")),
-            "@now-(\\d+)", m => DateTime.UtcNow.AddSeconds(-int.Parse(m.Groups[1].Value)).ToString("o")));
-
         [Fact]
         public void BossBattleReportReplaysInTheHalloweenViewAndEndsInItsReport()
         {
-            var battles = Result("getBattles");
-            var info = Result("getBattleInfo");
+            var battles = Data("results/getBattles");
+            var info = Data("results/getBattleInfo");
             battles["battles"][0]["battleID"] = info["battleID"] = 9003;
             battles["battles"][0]["sectorID"] = info["sectorID"] = 300;
             _game.server.Post("next", new JObject { ["action"] = "getBattles", ["result"] = battles }.ToString());
