@@ -61,9 +61,9 @@ namespace battle
 		}
 
 		public void ApplyDamage (drataVio.models.Constants.Unit origin, int damage) {
-			// Damage is not clamped, so the amount can go below zero; listeners checking for
-			// exactly zero then see no death.
-			this.amount -= damage;
+			// Damage beyond the units left stops at zero, so listeners checking for exactly zero
+			// see the death.
+			this.amount = Math.Max (0, this.amount - damage);
 			if (DamageEvent != null) {
 				DamageEvent (origin, damage);
 			}

@@ -184,6 +184,10 @@ namespace Game.Tests
             Assert.Equal(start.positions[1], ground.battleUnits.First(u => u.model.type == "trooper").position);
 
             _game.ClearRequests();
+            // the last shot on support2 is more than its 3 units left
+            var result = Data("results/startBattle");
+            result["battle"]["turns"][2]["a"][0][2] = 5;
+            _game.server.Post("next", new JObject { ["action"] = "startBattle", ["result"] = result }.ToString());
             start.OnStartBattleClick();
             var sent = JObject.Parse((string)_game.AwaitRequest("startBattle")["params"]);
             Assert.Equal(2, (int)sent["_sectorID"]);
@@ -198,6 +202,7 @@ namespace Game.Tests
             Assert.True(Play(() => report.isActiveAndEnabled));
             Assert.Equal(new[] { 3, 9 }, ground.battleUnits.OrderBy(u => u.model.type).Select(u => u.model.amount));
             Assert.True(ground.defenseUnits.Single(u => u.model.type == "support2").dead);
+            Assert.Equal(0, ground.defenseUnits.Single(u => u.model.type == "support2").model.amount);
             Assert.Equal("Victory", report.resultText.text);
             Assert.Equal("150", report.money.value.text);
             Assert.True(GameFixture.Shows("9/12"));
