@@ -74,8 +74,7 @@ namespace scene.audio {
 
             // add listeners for action triggered sounds
             ChangeEventSource<Group>.Changed += OnGroupChanged;
-            // These subscriptions are never removed, so the handlers hold this instance for as
-            // long as the event sources live.
+            // OnDestroy removes these subscriptions again.
             ChangeEventSource<drataVio.models.User>.Changed += OnUserChanged;
             Settings.SOUND.Changed += OnSoundSettingChanged;
             Settings.MUSIC.Changed += OnMusicSettingChanged;
@@ -94,6 +93,13 @@ namespace scene.audio {
             // PlayMusic returns early when music is disabled, so the default track starts only if
             // the setting is on.
             scene.audio.MusicTrack.DEFAULT.Play();
+        }
+
+        void OnDestroy() {
+            ChangeEventSource<Group>.Changed -= OnGroupChanged;
+            ChangeEventSource<drataVio.models.User>.Changed -= OnUserChanged;
+            Settings.SOUND.Changed -= OnSoundSettingChanged;
+            Settings.MUSIC.Changed -= OnMusicSettingChanged;
         }
 
 
