@@ -17,6 +17,12 @@ namespace scene
             ChangeEventSource<Map>.Changed += OnMapChanged;
 		}
 
+        void OnDestroy()
+        {
+            ChangeEventSource<User>.Changed -= OnUserChanged;
+            ChangeEventSource<Map>.Changed -= OnMapChanged;
+        }
+
         /// <summary>
         /// Passes the user's event data to its handlers on every user change.
         /// </summary>
