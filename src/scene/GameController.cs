@@ -307,7 +307,7 @@ public class GameController : MonoBehaviour
 		}
 		if (target.Updated != null)
 		{
-			thenChain = thenChain.Then(() => { ReplaceUpdated(target); });
+			thenChain = thenChain.Then(() => ReplaceUpdated(target));
 		}
 		// The deferred update runs after the push, so it sees the new top of the history.
 		thenChain = thenChain.Then (() => UpdateViewDeferred != null ? UpdateViewDeferred () : Promise.Resolved ());
