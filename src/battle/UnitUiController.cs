@@ -126,8 +126,9 @@ namespace battle
 			o.SetData (origin, damage);
 
 			// Each still-present label staggers the new one by 500 ms; with two labels already
-			// there the new one waits 1 second.
-			StartCoroutine (FadeOutDamage (o, 500 * (damageContainer.Children().Count() - 1)));
+			// there the new one waits 1 second. Faded labels are destroyed only at the frame's end,
+			// so they are not counted.
+			StartCoroutine (FadeOutDamage (o, 500 * (damageContainer.Children().Count(c => c.GetComponent<CanvasGroup>().alpha != 0) - 1)));
 		}
 
 		IEnumerator FadeOutDamage (UnitUiDamage damageUi, int waitForMillis) {
