@@ -109,6 +109,7 @@ public class ResourceHolder : MonoBehaviour
 	public static Texture2D hitOverlay;
 
 	private static ResourceHolder _instance;
+	private readonly ChangeEventSource<Constants>.ChangeHandlerSimple _constantsChanged = () => Models.con.InitializeResources();
 
 	public void Awake ()
 	{
@@ -154,7 +155,12 @@ public class ResourceHolder : MonoBehaviour
 		hitOverlay = _hitOverlay;
 
 		// Resources in the constants are rebuilt every time the constants model changes.
-		ChangeEventSource<Constants>.Changed += () => Models.con.InitializeResources();
+		ChangeEventSource<Constants>.Changed += _constantsChanged;
+	}
+
+	public void OnDestroy ()
+	{
+		ChangeEventSource<Constants>.Changed -= _constantsChanged;
 	}
 	
 	private static void TranslateSprites (Sprite[] origin, out Bundle<string, Sprite> target)
