@@ -28,6 +28,7 @@ namespace battle {
     private bool _animationSound;
 
     private System.Random _random = new System.Random();
+    private Settings.SettingChanged _soundChanged;
 
     void Start() {
       _camShaker = Camera.main.GetComponent<CameraShaker>();
@@ -35,7 +36,12 @@ namespace battle {
         throw new Exception("illegal state: no CameraShaker found");
       }
       _animationSound = Settings.SOUND.IsEnabled();
-      Settings.SOUND.Changed += isEnabled => _animationSound = isEnabled;
+      _soundChanged = isEnabled => _animationSound = isEnabled;
+      Settings.SOUND.Changed += _soundChanged;
+    }
+
+    void OnDestroy() {
+      Settings.SOUND.Changed -= _soundChanged;
     }
 
     public void Seed(int seed) {
