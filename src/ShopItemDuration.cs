@@ -79,6 +79,13 @@ public class ShopItemDuration : AShopItem {
         }
     }
 
+    // A running countdown would otherwise keep writing the destroyed label until the expiry.
+    private void OnDestroy() {
+        if (_timer != null) {
+            TimerController.DeregisterTimer(_timer);
+        }
+    }
+
     private void OnSecondTick(double remaining) {
         endDuration.text = Utilities.FormatTime(remaining);
     }

@@ -143,6 +143,13 @@ namespace Game.Tests
             Assert.Equal("Your buildings earn more money while it lasts.", detail.description.text);
             detail.OnBuyClick();
             Assert.Equal("moneyBoost", (string)_game.AwaitRequest("buyDurationItem")["type"]);
+            // a destroyed item's countdown stops with it
+            var boost = UnityEngine.Object.Instantiate(shop.GetComponentInChildren<ShopPageDurationItems>().itemPrefab);
+            boost.Init(new DurationItemModel(Models.con.durationItems["moneyBoost"]));
+            UnityEngine.Object.Destroy(boost.gameObject);
+            boost.endDuration.text = "";
+            GameFixture.Frames(1.2f);
+            Assert.Equal("", boost.endDuration.text);
 
             // skins are listed from the highest sort; a bought skin is worn with the same button
             shop.OnTabClick("shop_skins");
