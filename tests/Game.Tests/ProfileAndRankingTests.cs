@@ -278,8 +278,10 @@ namespace Game.Tests
             GameFixture.Page<MenuPage>("menu").OnShowProfileClick();
             Find<ProfilePageController>().OnShowAvatarClick();
             var avatar = Find<AvatarPageController>();
+            Assert.Empty(avatar.cartItemList.GetComponentsInChildren<CartItemController>());
             avatar.GetComponentsInChildren<AvatarItemController>().First(i => i.item.id == 7).OnClick();
             Assert.True(GameFixture.Shows("Buy for 50 and save"));
+            Assert.Single(avatar.cartItemList.GetComponentsInChildren<CartItemController>());
 
             avatar.OnBuyAndSaveClick();
             Assert.Equal("This costs 50 coins.", App.instance.dialog.message.text);

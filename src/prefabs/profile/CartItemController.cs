@@ -24,8 +24,9 @@ namespace prefabs.profile
         public void Init(AvatarPageController pageController)
         {
             _pageController = pageController;
-            // invalidate
+            // invalidate; an empty row stays hidden until it gets an item
             _item = null;
+            gameObject.SetActive(false);
         }
 
         /// <summary>
@@ -35,8 +36,7 @@ namespace prefabs.profile
         {
             if (item == null)
             {
-                // Skips the hide call when already empty, so a freshly created row keeps its
-                // prefab active state until the first non-null item.
+                // Skips the hide call when already empty; Init hides a freshly created row.
                 if (_item == null)
                 {
                     return false;
