@@ -39,9 +39,9 @@ public class InvitationPopup : MonoBehaviour
     {
         Sound.BUTTON.Play();
         // Subject and body are URL-escaped so spaces and special characters survive in the mailto
-        // link.
-        var subject = WWW.EscapeURL(Models.i18n.Get("friends.inviteMailTitle"));
-        var body = WWW.EscapeURL(Models.i18n.Get("friends.inviteMailText", "name", Models.user.name, "storeUrl", Models.con.game.storeUrl));
+        // link; spaces become %20, as mail clients show a form-style + literally.
+        var subject = WWW.EscapeURL(Models.i18n.Get("friends.inviteMailTitle")).Replace("+", "%20");
+        var body = WWW.EscapeURL(Models.i18n.Get("friends.inviteMailText", "name", Models.user.name, "storeUrl", Models.con.game.storeUrl)).Replace("+", "%20");
         Application.OpenURL("mailto:?subject=" + subject + "&body=" + body);
     }
 

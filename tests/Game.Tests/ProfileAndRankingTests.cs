@@ -441,7 +441,7 @@ namespace Game.Tests
             Find<FriendlistPage>().OnAddFriendButtonClick();
             var invitation = Find<InvitationPopup>();
             invitation.OnMailInviteClick();
-            Assert.StartsWith("mailto:?subject=Join%20me&body=Dusty%20invites%20you", EngineHost.LastOpenedUrl.Replace("+", "%20"));
+            Assert.StartsWith("mailto:?subject=Join%20me&body=Dusty%20invites%20you", EngineHost.LastOpenedUrl);
             // without a Facebook login the invitation is refused
             invitation.OnFacebookInviteClick();
             Assert.True(GameFixture.Until(() => App.instance.dialog.message.text == "You are not logged in with Facebook."));
