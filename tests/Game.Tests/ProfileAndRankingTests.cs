@@ -248,7 +248,7 @@ namespace Game.Tests
             var page = Find<ProfilePageController>();
             Assert.Equal("Dusty", page.usernameText.text);
             Assert.True(GameFixture.Shows("Deputy") && GameFixture.Shows("[IRR] Iron Riders"));
-            Assert.True(GameFixture.Shows("Achievements (2 / 3)") && GameFixture.Shows("Medals (1 / 24)"));
+            Assert.True(GameFixture.Shows("Achievements (2 / 3)") && GameFixture.Shows("Medals (2 / 25)"));
             Assert.True(page.editUsernameButton.gameObject.activeSelf);
             Assert.False(page.addFriend.gameObject.activeSelf || page.removeFriend.gameObject.activeSelf || page.btnVisitTown.gameObject.activeSelf);
 
@@ -306,7 +306,7 @@ namespace Game.Tests
         public void AnotherPlayersProfileChangesFriendshipTakesMailAndVisitsTheTown()
         {
             var page = OpenFriendsProfile();
-            Assert.True(GameFixture.Shows("Marshal") && GameFixture.Shows("Medals (2 / 24)"));
+            Assert.True(GameFixture.Shows("Marshal") && GameFixture.Shows("Medals (3 / 25)"));
             Assert.True(page.removeFriend.gameObject.activeSelf && page.btnVisitTown.gameObject.activeSelf);
             Assert.False(page.addFriend.gameObject.activeSelf || page.editUsernameButton.gameObject.activeSelf);
 

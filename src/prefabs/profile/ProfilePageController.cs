@@ -151,14 +151,14 @@ namespace prefabs.profile
 		{
 			// iteration is the next landmark, not the last achieved; subtract 1
 			var last = _parent.user.iteration - 1;
-			// The shown count is capped at 24, the highest medal id. For example, iteration 30
-			// gives 29, which is capped to 24.
+			// last is capped at 24, the highest medal id, so the shown count of unlocked medals
+			// runs from 0 to 25. For example, iteration 30 gives 29, which is capped to 24.
 			if (last > 24) last = 24;
 
 			medalTitle.text = string.Format("{0} ({1} / {2})",
 				Models.i18n.Get("profileNewMedals"),
-				last,
-				24
+				last + 1,
+				25
 			);
 
 			_medalPool.Mark();
