@@ -248,7 +248,7 @@ namespace Game.Tests
             var page = Find<ProfilePageController>();
             Assert.Equal("Dusty", page.usernameText.text);
             Assert.True(GameFixture.Shows("Deputy") && GameFixture.Shows("[IRR] Iron Riders"));
-            Assert.True(GameFixture.Shows("Achievements (2 / 3)") && GameFixture.Shows("Medals (1 / 24)"));
+            Assert.True(GameFixture.Shows("Achievements (2 / 3)") && GameFixture.Shows("Medals (2 / 25)"));
             Assert.True(page.editUsernameButton.gameObject.activeSelf);
             Assert.False(page.addFriend.gameObject.activeSelf || page.removeFriend.gameObject.activeSelf || page.btnVisitTown.gameObject.activeSelf);
 
@@ -278,8 +278,10 @@ namespace Game.Tests
             GameFixture.Page<MenuPage>("menu").OnShowProfileClick();
             Find<ProfilePageController>().OnShowAvatarClick();
             var avatar = Find<AvatarPageController>();
+            Assert.Empty(avatar.cartItemList.GetComponentsInChildren<CartItemController>());
             avatar.GetComponentsInChildren<AvatarItemController>().First(i => i.item.id == 7).OnClick();
             Assert.True(GameFixture.Shows("Buy for 50 and save"));
+            Assert.Single(avatar.cartItemList.GetComponentsInChildren<CartItemController>());
 
             avatar.OnBuyAndSaveClick();
             Assert.Equal("This costs 50 coins.", App.instance.dialog.message.text);
@@ -304,7 +306,7 @@ namespace Game.Tests
         public void AnotherPlayersProfileChangesFriendshipTakesMailAndVisitsTheTown()
         {
             var page = OpenFriendsProfile();
-            Assert.True(GameFixture.Shows("Marshal") && GameFixture.Shows("Medals (2 / 24)"));
+            Assert.True(GameFixture.Shows("Marshal") && GameFixture.Shows("Medals (3 / 25)"));
             Assert.True(page.removeFriend.gameObject.activeSelf && page.btnVisitTown.gameObject.activeSelf);
             Assert.False(page.addFriend.gameObject.activeSelf || page.editUsernameButton.gameObject.activeSelf);
 
@@ -439,7 +441,7 @@ namespace Game.Tests
             Find<FriendlistPage>().OnAddFriendButtonClick();
             var invitation = Find<InvitationPopup>();
             invitation.OnMailInviteClick();
-            Assert.StartsWith("mailto:?subject=Join%20me&body=Dusty%20invites%20you", EngineHost.LastOpenedUrl.Replace("+", "%20"));
+            Assert.StartsWith("mailto:?subject=Join%20me&body=Dusty%20invites%20you", EngineHost.LastOpenedUrl);
             // without a Facebook login the invitation is refused
             invitation.OnFacebookInviteClick();
             Assert.True(GameFixture.Until(() => App.instance.dialog.message.text == "You are not logged in with Facebook."));
