@@ -266,6 +266,9 @@ namespace prefabs {
 
     	void OnResetAllReturn (DefaultResult result) {
     		CloneTownTraining();
+    		// No local edits are left, so the free points are the town's, which OnTownChange kept
+    		// in _baseFreePoints.
+    		_freePoints = _baseFreePoints;
     		RefreshDisplay();
     		RefreshNavigation();
     	}
@@ -289,9 +292,14 @@ namespace prefabs {
         }
 
     	void OnResetUnitReturn (DefaultResult result) {
-    		// After a paid reset, only this unit is re-cloned; free points are left for
-    		// OnTownChange to pick up.
+    		// After a paid reset, only this unit is re-cloned; the points the reset returned were
+    		// picked up by OnTownChange, so the free points are the town's less the edits still
+    		// pending on the other units.
     		_training[_currentUnitType] = Models.town.training[_currentUnitType].Clone();
+    		_freePoints = _baseFreePoints;
+    		foreach(KeyValuePair<string,Town.UnitTraining> training in Models.town.training) {
+    			_freePoints -= (_training[training.Key].total - training.Value.total);
+    		}
     		RefreshDisplay();
     	}
         public void OnResetUnitClick () {

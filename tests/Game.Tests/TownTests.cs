@@ -314,13 +314,25 @@ namespace Game.Tests
             skills.navigation[0].OnClick();
             // an hour's income is 300: a unit's reset costs 4 hours, all 10
             Assert.Equal(new[] { "1,200", "3,000" }, Texts(skills.resetUnitCosts.value, skills.resetAllCosts.value));
+            // a reset drops the unsaved points too: all five are free again
+            var untrained = Model("town", t => t["training"]["trooper"] = new JObject { ["power"] = 0, ["health"] = 0, ["medEvac"] = 0 });
+            skills.OnPowerUpClick();
+            Answer("buyTrainingReset", ("town", untrained));
             Assert.Equal("trooper", (string)Sent("buyTrainingReset", skills.OnResetUnitClick)["type"]);
+            Assert.True(Until(() => skills.powerDisplay.text == "--"));
+            Assert.Contains(">5<", skills.freePoints.text);
 
+            Resync();
+            skills.OnPowerUpClick();
             skills.OnResetAllClick();
             Assert.Equal("Reset now?", DialogBox.title.text);
             Assert.Equal("6", DialogBox.coinsNum.text);
+            Answer("buyAndStartTrainingReset", ("town", untrained));
             Assert.Equal("all", (string)Sent("buyAndStartTrainingReset", Confirm)["type"]);
+            Assert.True(Until(() => skills.powerDisplay.text == "--"));
+            Assert.Contains(">5<", skills.freePoints.text);
             Page<Training>("training").OnCloseClick();
+            Resync();
         }
 
         [Fact]
