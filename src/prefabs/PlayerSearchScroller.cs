@@ -30,9 +30,16 @@ namespace prefabs {
                 return;
             }
             _requestRunning = true;
+            // A page that answers after a new search has set its data belongs to the old search
+            // and is dropped.
+            var loaded = data;
             // The offset is the number of rows already loaded, e.g. 50 after two full pages.
             new SearchUsers(new ActionButton(), _searchTerm, data.Length).Run(result =>
             {
+                if (data != loaded)
+                {
+                    return;
+                }
                 _eod = result.users.Length < CHUNK_SIZE;
                 if (result.users.Length > 0)
                 {
@@ -42,6 +49,10 @@ namespace prefabs {
             },
             failure =>
             {
+                if (data != loaded)
+                {
+                    return;
+                }
                 // The flag is cleared on failure too, so a later scroll to the end can retry.
                 _requestRunning = false;
             });

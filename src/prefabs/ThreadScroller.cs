@@ -34,9 +34,15 @@ namespace prefabs {
       }
 
       _requestRunning = true;
+      // A page that answers after SetData has replaced the list belongs to the old list and is
+      // dropped.
+      var loaded = data;
       // The offset is the number of threads already loaded, so each page follows the last.
       new GetThreads(_readAs, _showIgnored, data.Length)
         .Run(delegate (GetThreads.Result result) {
+          if (data != loaded) {
+            return;
+          }
           _eod = result.threads.Length < CHUNK_SIZE;
           if (result.threads.Length > 0) {
             AddData(result.threads);
@@ -45,6 +51,9 @@ namespace prefabs {
 
         },
         delegate (GetThreads.Result a) {
+          if (data != loaded) {
+            return;
+          }
           // On failure the request flag is cleared but the end-of-data flag isn't set, so the next
           // scroll to the end retries.
           _requestRunning = false;

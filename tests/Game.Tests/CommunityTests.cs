@@ -132,6 +132,17 @@ namespace Game.Tests
             Until(() => Shown<ThreadItem>(Scenes.window).Length == 53);
             GameFixture.Frames(0.3f);
             Assert.Equal(2, _game.Requests("getThreads").Count);
+
+            // a page that answers after the list was loaded again is not added to it
+            _game.server.Post("next", new JObject { ["action"] = "getThreads", ["result"] = new JObject { ["threads"] = new JArray(page) } }.ToString());
+            _game.server.Post("next", new JObject { ["action"] = "getThreads", ["delayMs"] = 1000 }.ToString());
+            var list = Shown<ViewThreadsPage>(Scenes.window).Single();
+            list.OnToggleIgnoredClick();
+            Until(() => _game.Requests("getThreads").Count == 4);
+            list.OnToggleIgnoredClick();
+            Until(() => Shown<ThreadItem>(Scenes.window).Length == 3);
+            GameFixture.Frames(1.5f);
+            Assert.Equal(3, Shown<ThreadItem>(Scenes.window).Length);
             Window.Hide();
         }
 

@@ -403,6 +403,17 @@ namespace Game.Tests
             mabel.OnRemoveFriendClick();
             Assert.Equal("1002", (string)_game.AwaitRequest("removeFriend")["userID"]);
             Assert.True(GameFixture.Until(() => mabel.addFriend.gameObject.activeSelf && !mabel.removeFriend.gameObject.activeSelf));
+
+            // a page of the last search that answers after a new search is not added to its results
+            var user = JObject.Parse(System.IO.File.ReadAllText(System.IO.Path.Combine(ServerStandIn.Root, "stubs", "server", "data", "results", "searchUsers.json")))["users"][0];
+            _game.server.Post("next", new JObject { ["action"] = "searchUsers", ["result"] = new JObject { ["users"] = new JArray(Enumerable.Repeat(user, 25)) } }.ToString());
+            _game.server.Post("next", new JObject { ["action"] = "searchUsers", ["delayMs"] = 1000 }.ToString());
+            search.OnStartSearchClick();
+            Assert.True(GameFixture.Until(() => _game.Requests("searchUsers").Count == 3));
+            search.OnStartSearchClick();
+            Assert.True(GameFixture.Until(() => Scenes.window.GetComponentsInChildren<PlayerSearchResultEntry>().Length == 3));
+            GameFixture.Frames(1.5f);
+            Assert.Equal(3, Scenes.window.GetComponentsInChildren<PlayerSearchResultEntry>().Length);
             Window.Hide();
         }
 
