@@ -101,8 +101,8 @@ namespace prefabs
         private void SubmitUsername()
         {
             if (!usernameSubmit.interactable) return;
-            // The untrimmed input text is sent, unlike the trimmed value used for validation.
-            new ModifyUser(new ActionButton(usernameSubmit), "name", input.text).Run(a =>
+            // The trimmed text is sent, the value that validation checked.
+            new ModifyUser(new ActionButton(usernameSubmit), "name", input.text.Trim()).Run(a =>
             {
                 GameController.instance.intro.StartIntro();
                 Fullscreen.Hide();

@@ -179,6 +179,12 @@ namespace prefabs
             parser.bDecodeMiniEntities = true;
             parser.bCompressWhiteSpaceBeforeTag = true;
             parser.Init(html);
+            // A parse aborted earlier may have left list, span and link state behind.
+            _spanCount = 0;
+            _parsingColored = -1;
+            _parsingSized = -1;
+            _parsingListEntry = -1;
+            _linkUrl = string.Empty;
 
             string text = string.Empty;
             HTMLchunk chunk;

@@ -30,7 +30,7 @@ namespace prefabs {
         {
             // A search runs with an empty term the first time, or when the field differs from the
             // last search made.
-            if (_lastSearchTerm == null || searchInput.text != _lastSearchTerm)
+            if (_lastSearchTerm == null || searchInput.text.Trim() != _lastSearchTerm)
             {
                 searchInput.text = string.Empty;
                 Search();

@@ -237,7 +237,11 @@ namespace prefabs
                 SetLeaders(result);
                 result.player.Accept(myRankToggle);
                 highlighter.SetActive(_myRange);
-                SetTimer();
+                // A page disabled while the request ran keeps no timer; OnEnable refreshes again.
+                if (isActiveAndEnabled)
+                {
+                    SetTimer();
+                }
                 if (result.ranking.Length == 0)
                 {
                     noDataHint.SetActive(true);

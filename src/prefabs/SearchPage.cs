@@ -29,7 +29,7 @@ namespace prefabs
 			createGroup.SetActive(!Models.user.hasGroup);
 			// The search reruns only when the input differs from the last successful search term;
 			// the box is cleared first, so the rerun is an empty search.
-			if (_lastSearchTerm == null || _lastSearchTerm != searchInput.text)
+			if (_lastSearchTerm == null || _lastSearchTerm != searchInput.text.Trim())
 			{
 				searchInput.text = string.Empty;
 				Search();

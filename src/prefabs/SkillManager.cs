@@ -185,7 +185,6 @@ namespace prefabs {
 
     	void MaybeRefresh (int oldValue, int newValue) {
     		if(oldValue == newValue) return; // no change
-    		scene.audio.Sound.BUTTON.Play();
     		// Raising a skill costs one free point and lowering refunds one, e.g. 3 to 5 takes 2
     		// points.
     		_freePoints += (oldValue - newValue);
