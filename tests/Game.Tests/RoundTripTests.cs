@@ -85,12 +85,22 @@ namespace Game.Tests
         public void UndecodableAnswerIsReportedToTheServer()
         {
             Next(_game, "{\"action\": \"checkNameExists\", \"raw\": \"<html>not json\"}");
-            new CheckNameExists(new ActionButton(), "raw").Run();
+            int failed = 0, ended = 0;
+            new CheckNameExists(new ActionButton(), "raw").Run(r => { }, r => failed++);
             var report = _game.AwaitRequest("reportClientError");
+            Assert.Equal(1, failed);
             Assert.Equal("Action.OnJsonError", (string)report["error"]);
             Assert.Contains("<html>not json", (string)report["raw data"]);
             App.instance.dialog.btn1.onClick.Invoke();
             GameFixture.Until(() => !App.instance.dialog.gameObject.activeSelf);
+
+            // a failed transport ends the action too: its caller and the end event learn of it
+            System.Action end = () => ended++;
+            AbstractAction.OnEndAction += end;
+            Next(_game, "{\"action\": \"checkNameExists\", \"httpStatus\": 500}");
+            new CheckNameExists(new ActionButton(), "down").Run(r => { }, r => failed++);
+            Assert.True(GameFixture.Until(() => failed == 2 && ended > 0));
+            AbstractAction.OnEndAction -= end;
         }
 
         [Fact]

@@ -181,11 +181,24 @@ public abstract class AbstractAction<T> : AbstractAction, RequestAction<T>, Sock
 		return _httpMethod;
 	}
 
+	/// <summary>
+	/// A failed transport or an unreadable answer carries no result: the error delegate gets null,
+	/// then the end event runs.
+	/// </summary>
 	public virtual void OnHttpError(SocketConnection.HttpSocketResponse response) {
+		OnFailure();
 	}
 
 	public virtual void OnJsonError(Exception exception) {
 		Dialog.Error(@"Protocol error", null);
+		OnFailure();
+	}
+
+	private void OnFailure() {
+		if (_errorDelegate != null) {
+			_errorDelegate.Invoke(null);
+		}
+		SendEndEvent ();
 	}
 
 	/// <summary>
