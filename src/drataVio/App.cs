@@ -115,7 +115,8 @@ namespace drataVio
             essentials.Then(() =>
             {
                 baseCamera.enabled = false;
-                sceneController.StartGameScene().Then(() =>
+                // Returned, so a failed start or a throwing step reaches the Done below.
+                return sceneController.StartGameScene().Then(() =>
                 {
                     sceneController.HideLoadingScreen();
                     HandlePush();
