@@ -313,6 +313,13 @@ namespace Game.Tests
             Assert.True(intro.isRunning && intro.cutscene.activeSelf);
             Assert.True(hud.introUi.activeSelf && !hud.main.gameObject.activeSelf && !shopButton.activeSelf);
             Assert.False(game.town.cameraController.gameObject.activeSelf || intro.specialEvents.xmas.eventObject.activeSelf);
+            // a unit that dies on its run stays where it fell
+            var unit = intro.units.units[0];
+            var fell = unit.navMeshAgent.transform.position;
+            unit.RunToPosition(fell + new Vector3(5, 0, 0));
+            unit.Die();
+            GameFixture.Frames(0.2f);
+            Assert.Equal(fell, unit.navMeshAgent.transform.position);
 
             // the units wait through their actions, then the camera flies over the map
             Assert.True(GameFixture.Until(() => game.map.isActiveAndEnabled));

@@ -124,13 +124,14 @@ namespace drataVio.cutscene.unit {
 
 		/// <summary>
 		/// Clears every motion state so UpdateAnimator leaves only the dead flag set; it also stops
-		/// the run sound.
+		/// the run sound and the path, so the dead unit stays where it fell.
 		/// </summary>
 		public void Die()
 		{
 			if(running)
 			{
 				running = false;
+				navMeshAgent.ResetPath();
 			}
 			if(stopping)
 			{
