@@ -50,6 +50,8 @@ namespace drataVio.map {
 
 			if (Input.touchCount == 2) {
 				if (Input.GetTouch(1).phase == TouchPhase.Began) {
+					// The first finger may have moved since it landed, so both points are taken now.
+					_startTouchPoint0 = Input.GetTouch(0).position;
 					_startTouchPoint1 = Input.GetTouch(1).position;
 					_zoomStartFieldOfView = camera.fieldOfView;
 					// The squared distance avoids a square root here; it is taken once per frame
@@ -148,11 +150,11 @@ namespace drataVio.map {
 				return;
 			}
 
-			// Traces the centre ray back from the corrected ground point to put the camera at the
-			// same height and angle.
+			// Traces the centre ray back from the corrected ground point to the camera's height, to
+			// put the camera at the same height and angle.
 			camray.direction = -camray.direction;
 			camray.origin = centerIntersect;
-			var newPos = _moveGroundPlane.GetIntersection(camray);
+			var newPos = new Plane(Vector3.up, transform.position).GetIntersection(camray);
 			transform.position = newPos;
 			// Local z is always forced to 0, keeping the camera on its parent's plane.
 			transform.localPosition = new Vector3(transform.localPosition.x, transform.localPosition.y, 0);
