@@ -91,9 +91,10 @@ namespace drataVio.town {
           // give 0.5, halving the field of view.
           float factor = Mathf.Sqrt(_zoomStartSqrDistance / sqrMagnitude);
 
+          float fieldOfView = camera.fieldOfView;
           camera.fieldOfView = Mathf.Clamp(_zoomStartFieldOfView * factor, MIN_FIELD_OF_VIEW, MAX_FIELD_OF_VIEW);
 
-          _hasFovChanged = camera.fieldOfView != _zoomStartFieldOfView;
+          _hasFovChanged = camera.fieldOfView != fieldOfView;
           if (_hasFovChanged) {
             UpdateMoveScale();
           }
@@ -103,9 +104,9 @@ namespace drataVio.town {
 
       }
 
-      // Zooming ends only when the first touch lifts.
-      if (_isZooming && Input.touchCount >= 1) {
-        if (Input.GetTouch(0).phase == TouchPhase.Ended) {
+      // Zooming ends when the first touch lifts or is cancelled, or once no touch is left.
+      if (_isZooming) {
+        if (Input.touchCount == 0 || Input.GetTouch(0).phase == TouchPhase.Ended || Input.GetTouch(0).phase == TouchPhase.Canceled) {
           _isZooming = false;
         }
       }
