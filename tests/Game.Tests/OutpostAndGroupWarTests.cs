@@ -159,6 +159,14 @@ namespace Game.Tests
             Assert.True(GameFixture.Until(() => Settled() && outpost.outpostIcon.gameObject.activeSelf && icon.icon.sprite == icon.blocked));
             Assert.True(icon.gameObject.activeSelf);
             Assert.StartsWith("59m", outpost.outpostIcon.countdown.text);
+            // a destroyed icon's countdown stops
+            var copy = UnityEngine.Object.Instantiate(outpost.outpostIcon, outpost.transform);
+            copy.Init(Models.map.outpostSectors[0]);
+            UnityEngine.Object.Destroy(copy.gameObject);
+            GameFixture.Frames(0.1f);
+            copy.countdown.text = "";
+            GameFixture.Frames(1.2f);
+            Assert.Equal("", copy.countdown.text);
 
             // the outposts page sends the robbery to its sector and battle
             UiController.headUpDisplay.GetComponentInChildren<drataVio.scene.ui.MainHudTopRightController>(true).OnOpenOutpostPageClick("cattle");

@@ -31,6 +31,11 @@ namespace drataVio.map
             _timer = TimerController.RegisterTimer(sector.dtEnd, OnCountdownTick, 1);
         }
 
+        void OnDestroy()
+        {
+            ResetTimer();
+        }
+
         private void OnCountdownTick(double remaining)
         {
             countdown.text = Utilities.FormatTime(remaining);
