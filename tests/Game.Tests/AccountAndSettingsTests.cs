@@ -439,6 +439,18 @@ namespace Game.Tests
             row.OnButtonClick();
             Assert.True(Until(() => overlay.gameObject.activeSelf));
             Assert.Equal(Models.i18n.Get("on"), row.buttonText.text);
+
+            // building levels: the town's buildings follow the setting, a destroyed one no longer does
+            var building = Controllers.town.buildingList.First();
+            var copy = UnityEngine.Object.Instantiate(building, building.transform.parent);
+            GameFixture.Frames(0.1f);
+            UnityEngine.Object.Destroy(copy.gameObject);
+            SetSettings("buildingLevel");
+            Row<SettingsEntity>("buildingLevel").OnButtonClick();
+            Assert.True(Until(() => !building.infoText.gameObject.activeSelf) && copy.infoText.gameObject.activeSelf);
+            SetSettings();
+            Row<SettingsEntity>("buildingLevel").OnButtonClick();
+            Assert.True(Until(() => building.infoText.gameObject.activeSelf));
             Window.Hide();
         }
 

@@ -39,13 +39,21 @@ namespace drataVio.town
         //We save the original material so we can revert it later
         Material[][] _originalMaterials;
 
+        Settings.SettingChanged _onBuildingLevelChanged;
+
         void Start()
         {
             _originalMaterials = Array.ConvertAll(hoverRenderers, rend => rend.sharedMaterials);
 
-            // The handler is never removed, so it can still run after this object is disabled or
-            // destroyed.
-            Settings.BUILDING_LEVEL.Changed += a => SetInfoTextVisibility();
+            // The handler stays while this object lives, also when it is disabled; OnDestroy
+            // removes it.
+            _onBuildingLevelChanged = a => SetInfoTextVisibility();
+            Settings.BUILDING_LEVEL.Changed += _onBuildingLevelChanged;
+        }
+
+        void OnDestroy()
+        {
+            Settings.BUILDING_LEVEL.Changed -= _onBuildingLevelChanged;
         }
 
         void OnEnable()
