@@ -300,6 +300,10 @@ namespace Game.Tests
             SetModels("{\"all\": {\"happening\": {\"id\": 1, \"type\": \"texas\", \"status\": \"warmup\", \"dtEnd\": \"@now+86400\"}}}");
             game.ToggleMap();
             Assert.True(GameFixture.Until(() => game.town.isActiveAndEnabled && !App.instance.dialog.gameObject.activeSelf));
+            // hidden with the map, the region's countdown stands still
+            region.countdown.text = "";
+            GameFixture.Frames(1.2f);
+            Assert.Equal("", region.countdown.text);
         }
 
         [Fact]

@@ -29,8 +29,16 @@ namespace drataVio.map {
 			models.All.Changed += OnAllChanged;
 		}
 
+		/// <summary>
+		/// The countdown stops with the region; adding the handler in OnEnable refreshes the region
+		/// at once and starts it again.
+		/// </summary>
 		void OnDisable() {
 			models.All.Changed -= OnAllChanged;
+			if (_timer != null) {
+				TimerController.DeregisterTimer(_timer);
+				_timer = null;
+			}
 		}
 
 		private void OnAllChanged() {
