@@ -115,7 +115,8 @@ public static class Utilities
 			// form.
 			return signed && num > 0 ? "+" + res : res;
 		}
-		var number = num;
+		// The magnitude is scaled and floored; a negative value gets its sign back at the end.
+		var number = absNum;
 		string c;
 		if (absNum < 1000000) {
 			number *= 0.001;
@@ -137,7 +138,7 @@ public static class Utilities
 		} else {
 			sNumber = Math.Floor(number).ToString("F0") + c;
 		}
-		return (signed && num > 0 ? "+" : "") + sNumber;
+		return (num < 0 ? "-" : signed && num > 0 ? "+" : "") + sNumber;
 	}
 
 	public static ColorBlock SimpleColorBlock(Color normal, Color? highlighted = null, Color? pressed = null, Color? disabled = null) {
