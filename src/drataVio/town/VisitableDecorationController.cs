@@ -27,6 +27,11 @@ namespace drataVio.town
             ChangeEventSource<Constants>.Changed += OnConstantsChanged;
         }
 
+        void OnDestroy()
+        {
+            ChangeEventSource<Constants>.Changed -= OnConstantsChanged;
+        }
+
         void OnConstantsChanged()
         {
             _townDecoration =  Models.con.townDecorations[decorationID];
