@@ -445,6 +445,7 @@ namespace Game.Tests
             var copy = UnityEngine.Object.Instantiate(building, building.transform.parent);
             GameFixture.Frames(0.1f);
             UnityEngine.Object.Destroy(copy.gameObject);
+            GameFixture.Frames(0.1f);
             SetSettings("buildingLevel");
             Row<SettingsEntity>("buildingLevel").OnButtonClick();
             Assert.True(Until(() => !building.infoText.gameObject.activeSelf) && copy.infoText.gameObject.activeSelf);
