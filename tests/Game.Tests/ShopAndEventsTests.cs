@@ -307,6 +307,10 @@ namespace Game.Tests
             SetModels("{\"all\": {\"happening\": {\"id\": 1, \"type\": \"texas\", \"status\": \"warmup\", \"dtEnd\": \"@now+86400\"}}}");
             game.ToggleMap();
             Assert.True(GameFixture.Until(() => game.town.isActiveAndEnabled && !App.instance.dialog.gameObject.activeSelf));
+            // hidden with the map, the region's countdown stands still
+            region.countdown.text = "";
+            GameFixture.Frames(1.2f);
+            Assert.Equal("", region.countdown.text);
         }
 
         [Fact]
@@ -320,6 +324,13 @@ namespace Game.Tests
             Assert.True(intro.isRunning && intro.cutscene.activeSelf);
             Assert.True(hud.introUi.activeSelf && !hud.main.gameObject.activeSelf && !shopButton.activeSelf);
             Assert.False(game.town.cameraController.gameObject.activeSelf || intro.specialEvents.xmas.eventObject.activeSelf);
+            // a unit that dies on its run stays where it fell
+            var unit = intro.units.units[0];
+            var fell = unit.navMeshAgent.transform.position;
+            unit.RunToPosition(fell + new Vector3(5, 0, 0));
+            unit.Die();
+            GameFixture.Frames(0.2f);
+            Assert.Equal(fell, unit.navMeshAgent.transform.position);
 
             // the units wait through their actions, then the camera flies over the map
             Assert.True(GameFixture.Until(() => game.map.isActiveAndEnabled));
