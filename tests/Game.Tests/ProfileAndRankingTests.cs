@@ -407,7 +407,7 @@ namespace Game.Tests
             Assert.True(GameFixture.Until(() => mabel.addFriend.gameObject.activeSelf && !mabel.removeFriend.gameObject.activeSelf));
 
             // a page of the last search that answers after a new search is not added to its results
-            var user = JObject.Parse(System.IO.File.ReadAllText(System.IO.Path.Combine(ServerStandIn.Root, "stubs", "server", "data", "results", "searchUsers.json")))["users"][0];
+            var user = MapAndBattleTests.Data("results/searchUsers")["users"][0];
             _game.server.Post("next", new JObject { ["action"] = "searchUsers", ["result"] = new JObject { ["users"] = new JArray(Enumerable.Repeat(user, 25)) } }.ToString());
             _game.server.Post("next", new JObject { ["action"] = "searchUsers", ["delayMs"] = 1000 }.ToString());
             search.OnStartSearchClick();
