@@ -18,14 +18,14 @@ namespace Assets.scripts.models {
 		/// whatever battleID holds.
 		/// </summary>
 		public bool IsBattleActive() {
-			return Models.map.activeBattles.ContainsKey(501);
+			return Models.map.activeBattles.ContainsKey(Constants.Sector.REVENGE_SECTOR_ID);
 		}
 
 		public Map.ActiveBattle GetActiveBattle() {
 			if (!IsBattleActive()) {
 				return null;
 			}
-			return Models.map.activeBattles[501];
+			return Models.map.activeBattles[Constants.Sector.REVENGE_SECTOR_ID];
 		}
 	}
 }
