@@ -53,7 +53,7 @@ public class GroupMember : UnityEngine.MonoBehaviour {
         UnityEngine.Events.UnityAction callback;
 
         // Accepting is offered only under the 20-member cap; a full group can only reject.
-        if (group.numMembers < 20) {
+        if (group.numMembers < Group.MAX_MEMBERS) {
             // During a group war accepting is blocked and the applicant gets an explanation
             // dialog.
             if (group.groupWar != null)
