@@ -134,7 +134,7 @@ public class RanksPage : prefabs.Page
             return;
         }
 
-        progress.value    = (float) user.rankProgress;
+        progress.value    = user.rankProgress;
         var rLowerBound = user.rank == 0 ? 0 : ranks[user.rank - 1];
         var rUpperBound = ranks[user.rank];
         var rPoints     = user.rankPoints;
