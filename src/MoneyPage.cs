@@ -91,8 +91,7 @@ public class MoneyPage : Page
         var  money     = Models.town.wares.money;
         int  maxMoney  = Models.town.maxWares.money;
         var  percent   = (float)money / maxMoney;
-        var  display   = percent;
-        storageDisplay.fillAmount = display;
+        storageDisplay.fillAmount = percent;
         storageText.text = money.ToString("N0") + " / " + maxMoney.ToString("N0");
         storagePercent.text = percent.ToString("P0");
     }
