@@ -16,7 +16,7 @@ namespace battle {
     }
 
     public BattleTargetModel(Revenge revenge) {
-      this.sectorID = 501; // revenge !
+      this.sectorID = Constants.Sector.REVENGE_SECTOR_ID;
       this.originalBattleID = revenge.battleID;
       this.profile = revenge.opponent;
       this.units = revenge.units;
