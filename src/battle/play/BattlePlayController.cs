@@ -195,7 +195,7 @@ namespace battle.play
 			// An already-finished battle shortens the track by the time units take to run in. For
 			// example, a 2 s run gives 12 - 2 = 10 s.
 			var skipDelay = _battle.dtEnd >= App.ServerNow ? 0f : battleController.GetUnitsRunToPositionDuration();
-			var time = 12f - skipDelay;
+			var time = MusicTrack.BATTLE_RIFF_POSITION - skipDelay;
         	SoundController.PlayMusic(MusicTrack.BATTLE, time);
 		}
 
