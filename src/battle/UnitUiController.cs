@@ -66,10 +66,10 @@ namespace battle
 			typeIcon.color = _model.partyType == BattlePartyType.OPPONENT ? opponentIconColor : ownIconColor;
 
 			sliderSmall.minValue = 0f;
-			sliderSmall.maxValue = (float)model.startAmount;
+			sliderSmall.maxValue = model.startAmount;
 
 			sliderFull.minValue = 0f;
-			sliderFull.maxValue = (float)model.startAmount;
+			sliderFull.maxValue = model.startAmount;
 
 			UpdateAmountValue ();
 
