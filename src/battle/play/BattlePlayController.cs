@@ -98,7 +98,7 @@ namespace battle.play
 					var battleShoot = turn.a.GroupBy(e => e[0], e => Shoot(battleUnitsByIndex[e[0]], defenseUnitsByIndex[e[1]], e[2]));
 					var defenseShoot = turn.d.GroupBy(e => e[0], e => Shoot(defenseUnitsByIndex[e[0]], battleUnitsByIndex[e[1]], e[2]));
 
-					var unitPlays = battleShoot.Concat(defenseShoot).Select(e => Promise.Sequence(e.Select(v => v)));
+					var unitPlays = battleShoot.Concat(defenseShoot).Select(e => Promise.Sequence(e));
 					if (i == switchStageTurn1 || i == switchStageTurn2) {
 						turns.Add(() => Promise.All(unitPlays).Then(SwitchStage));
 					} else {
