@@ -56,10 +56,6 @@ namespace battle
 			new Keyframe (1f, 0f, -5.65f, -5.65f)
 		);
 
-		/// <summary>
-		/// Pumps all of this unit's promise waits; without this call no run, turn or shot promise
-		/// ever settles.
-		/// </summary>
 		public static readonly float SHOOT = 0f;
 
 		public void SetData (UnitModel model) {
@@ -343,6 +339,10 @@ namespace battle
 			deathOverlay.Init ();
 		}
 
+		/// <summary>
+		/// Pumps all of this unit's promise waits; without this call no run, turn or shot promise
+		/// ever settles.
+		/// </summary>
 		void Update () {
 			_promiseTimer.Update (Time.deltaTime);
 
