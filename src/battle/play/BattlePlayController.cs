@@ -98,7 +98,7 @@ namespace battle.play
 					var battleShoot = turn.a.GroupBy(e => e[0], e => Shoot(battleUnitsByIndex[e[0]], defenseUnitsByIndex[e[1]], e[2]));
 					var defenseShoot = turn.d.GroupBy(e => e[0], e => Shoot(defenseUnitsByIndex[e[0]], battleUnitsByIndex[e[1]], e[2]));
 
-					var unitPlays = battleShoot.Concat(defenseShoot).Select(e => Promise.Sequence(e.Select(v => v)));
+					var unitPlays = battleShoot.Concat(defenseShoot).Select(e => Promise.Sequence(e));
 					if (i == switchStageTurn1 || i == switchStageTurn2) {
 						turns.Add(() => Promise.All(unitPlays).Then(SwitchStage));
 					} else {
@@ -195,7 +195,7 @@ namespace battle.play
 			// An already-finished battle shortens the track by the time units take to run in. For
 			// example, a 2 s run gives 12 - 2 = 10 s.
 			var skipDelay = _battle.dtEnd >= App.ServerNow ? 0f : battleController.GetUnitsRunToPositionDuration();
-			var time = 12f - skipDelay;
+			var time = MusicTrack.BATTLE_RIFF_POSITION - skipDelay;
         	SoundController.PlayMusic(MusicTrack.BATTLE, time);
 		}
 
