@@ -87,7 +87,7 @@ namespace prefabs {
             if (_battleEntry.IsChallenge())
             {
                 // For example, sector 1012 is shown as 12.
-                stateText.text = (_battleEntry.sectorID - 1000).ToString();
+                stateText.text = (_battleEntry.sectorID - Constants.Sector.CHALLENGE_SECTOR_START_ID).ToString();
             }
             opponentName.text = profile.name;
             opponentLogo.SetData(profile, true);

@@ -72,7 +72,7 @@ namespace prefabs {
 			Town.FailureReason flag = Models.town.MayUpgrade(building);
 			// The info button stays fully opaque when upgrading is allowed or already in progress,
 			// and is half transparent for any other blocking reason.
-			c.a = (flag == 0 || flag == Town.FailureReason.Upgrading) ? 1.0f : 0.5f;
+			c.a = (flag == Town.FailureReason.None || flag == Town.FailureReason.Upgrading) ? 1.0f : 0.5f;
 			_btnInfo.image.color = c;
 			_btnBarracks.SetActive(_type == "barracks");
 			_btnDefense.SetActive(_type == "defense");

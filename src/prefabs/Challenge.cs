@@ -224,9 +224,9 @@ namespace prefabs
             {
                 tacticsToPositions.Add(orderedUnit.Key, positions[c++].position);
             }
-            // Battle ID is offset by 1000 plus the level; the callback reopens this window after
-            // the battle.
-            BattleTargetModel target = new BattleTargetModel(1000 + _level, new NpcProfile("wildBunchGang"), units, tacticsToPositions, "default");
+            // The sector ID is the first challenge sector ID plus the level; the callback reopens this
+            // window after the battle.
+            BattleTargetModel target = new BattleTargetModel(Constants.Sector.CHALLENGE_SECTOR_START_ID + _level, new NpcProfile("wildBunchGang"), units, tacticsToPositions, "default");
             Transitions.FadeTo(new ChallengeTownController.BattleStartState(target), () =>
             {
                 Fullscreen.Show("challenge");

@@ -60,13 +60,13 @@ namespace prefabs
 			var groupTag = tagInput.text.Trim();
 
 			// Name must be 3 to 31 characters after trimming, tag 2 to 4.
-			if (groupName.Length < 3 || groupName.Length > 31)
+			if (groupName.Length < Group.MIN_NAME_LENGTH || groupName.Length > Group.MAX_NAME_LENGTH)
 			{
 				Dialog.Error(Models.i18n.Get("group.create.nameLengthError"));
 				return;
 			}
 
-			if (groupTag.Length < 2 || groupTag.Length > 4)
+			if (groupTag.Length < Group.MIN_TAG_LENGTH || groupTag.Length > Group.MAX_TAG_LENGTH)
 			{
 				Dialog.Error(Models.i18n.Get("group.create.tagLengthError"));
 				return;

@@ -29,9 +29,9 @@ namespace prefabs
 
 			groupText.text = GroupHelpers.GroupText(group);
 			groupBoss.text = Models.i18n.Get("groupListBoss",    "boss", group.bossName);
-			// The member cap of 20 is fixed here, matching the value used on the profile and
-			// applicant screens.
-			groupMembers.text = Models.i18n.Get("groupListMembers", "members", group.numMembers, "maxMembers", 20);
+			// The member cap is the fixed group maximum, the same as on the profile and applicant
+			// screens.
+			groupMembers.text = Models.i18n.Get("groupListMembers", "members", group.numMembers, "maxMembers", Group.MAX_MEMBERS);
 			groupScore.text = group.score.ToString("N0");
 			logo.SetData(group, true);
 		}

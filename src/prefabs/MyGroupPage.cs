@@ -145,8 +145,8 @@ namespace prefabs
 			points.text = Models.i18n.Get("group.points", "points", Models.group.rankPoints);
 
 			memberCount.text = Models.group.members.Count.ToString();
-			// The cap is fixed here and is not taken from the group model.
-			maxMembers.text = 20.ToString();
+			// The cap is the fixed group maximum, not a value sent with the group.
+			maxMembers.text = Group.MAX_MEMBERS.ToString();
 			
 			if (string.IsNullOrEmpty(Models.group.profileText)) {
 				profileText.text = Models.i18n.Get("group.noProfileText").Italic();
@@ -345,12 +345,12 @@ namespace prefabs
 
 			// Names must be 3 to 31 characters and tags 2 to 4 characters after trimming. If
 			// either check fails, nothing is sent and the editor stays open.
-			if (name.Length < 3 || name.Length > 31) {
+			if (name.Length < Group.MIN_NAME_LENGTH || name.Length > Group.MAX_NAME_LENGTH) {
 				Dialog.Error(Models.i18n.Get("group.create.nameLengthError"));
 				return;
 			}
 
-			if (tag.Length < 2 || tag.Length > 4) {
+			if (tag.Length < Group.MIN_TAG_LENGTH || tag.Length > Group.MAX_TAG_LENGTH) {
 				Dialog.Error(Models.i18n.Get("group.create.tagLengthError"));
 				return;
 			}

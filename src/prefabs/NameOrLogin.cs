@@ -59,7 +59,7 @@ namespace prefabs
             hintContainer.SetActive(false);
             string username = input.text.Trim();
             // Trimmed length must be 3 to 31 characters before the server is asked at all.
-            if (username.Length < 3 || username.Length > 31)
+            if (username.Length < User.MIN_USERNAME_LENGTH || username.Length > User.MAX_USERNAME_LENGTH)
             {
                 usernameSubmit.interactable = false;
             }

@@ -41,7 +41,7 @@ namespace prefabs {
         {
             var text = searchInput.text.Trim();
             // Search terms longer than 31 characters after trimming disable the button.
-            searchButton.interactable = text.Length <= 31;
+            searchButton.interactable = text.Length <= User.MAX_USERNAME_LENGTH;
         }
 
         public void OnSearchInputEndEdit()

@@ -108,8 +108,8 @@ namespace prefabs {
 		public void OnStartBattleClick() {
 			Sound.BUTTON.Play();
 			
-			// The battle target uses the fixed ID 500 here instead of a sector ID.
-			battle.BattleTargetModel battle = new battle.BattleTargetModel(500, _opponent, _opponentUnits, _opponentPositions, _skin);
+			// A duel is always fought on the fixed duel sector ID.
+			battle.BattleTargetModel battle = new battle.BattleTargetModel(Constants.Sector.DUEL_SECTOR_ID, _opponent, _opponentUnits, _opponentPositions, _skin);
 			Transitions.FadeAndPanTo(new TownController.BattleStartState(battle));
 		}
 		

@@ -99,7 +99,7 @@ namespace prefabs
             }
 
             if (textBottom != null)
-                textBottom.text = Models.i18n.Get("groupMembers") + ": " + user.numMembers + "/20";
+                textBottom.text = Models.i18n.Get("groupMembers") + ": " + user.numMembers + "/" + Group.MAX_MEMBERS;
         }
 
         public void Visit(INpcProfile profile)
@@ -363,7 +363,7 @@ namespace prefabs
             _imgRank.gameObject.SetActive(false);
 
             if (_textBottom != null)
-                _textBottom.text = Models.i18n.Get("groupMembers") + ": " + user.numMembers + "/20";
+                _textBottom.text = Models.i18n.Get("groupMembers") + ": " + user.numMembers + "/" + Group.MAX_MEMBERS;
         }
 
         public override void Visit(IAdminProfile profile)
@@ -503,7 +503,7 @@ namespace prefabs
             _imgChallengeRank.SetActive(false);
 
             if (_textBottom != null)
-                _textBottom.text = Models.i18n.Get("groupMembers") + ": " + user.numMembers + "/20";
+                _textBottom.text = Models.i18n.Get("groupMembers") + ": " + user.numMembers + "/" + Group.MAX_MEMBERS;
         }
 
         public override void Visit(IAdminProfile profile)

@@ -70,7 +70,7 @@ namespace prefabs
 			var searchTerm = searchInput.text.Trim();
 			// Searches longer than 31 characters are disabled, matching the maximum group name
 			// length.
-			searchButton.interactable = searchTerm.Length <= 31;
+			searchButton.interactable = searchTerm.Length <= Group.MAX_NAME_LENGTH;
 		}
 
 		public void OnSearchInputEndEdit()

@@ -83,7 +83,7 @@ namespace prefabs
 			groupName.text = "[" + _group.tag + "] " + _group.name;
 			points.text    = Models.i18n.Get("group.points", "points", _group.rankPoints.ToString("N0"));
 			memberCount.text = _group.members.Count.ToString("N0");
-			maxMembers.text  = 20.ToString("N0");
+			maxMembers.text  = Group.MAX_MEMBERS.ToString("N0");
 
 			if (_group.profileText.Trim() != string.Empty)
 			{

@@ -308,7 +308,7 @@ namespace prefabs.profile
 
 			// Length is checked after trimming, and 3 to 31 characters are accepted. Both limits
 			// report the same min-length message.
-			if (username.Length < 3 || username.Length > 31)
+			if (username.Length < User.MIN_USERNAME_LENGTH || username.Length > User.MAX_USERNAME_LENGTH)
 			{
 				Dialog.Error(Models.i18n.Get("username.minLengthError"));
 				return;
