@@ -157,7 +157,7 @@ namespace prefabs
 
             int[] unitNums = Models.con.challengeUnits[_level - 1];
             // Integer average of the level's unit counts, used to colour each unit relative to it.
-            int avg = unitNums.Sum(num => num) / unitNums.Length;
+            int avg = unitNums.Sum() / unitNums.Length;
             for (int i = 0, count = units.Length; i < count; i++)
             {
                 units[i].SetData(unitNums[i], avg);

@@ -24,7 +24,7 @@ public class DamageMatrix: MonoBehaviour {
             int ocp = u.power[unit.type];
             // Ratio is this unit's power against u over u's power against it; a zero ocp gives
             // infinity or NaN.
-            float ratio = (float) ucp / (float) ocp;
+            float ratio = (float) ucp / ocp;
             ratios.Add(u.type, ratio);
             if(ratio < min) min = ratio;
             if(ratio > max) max = ratio;

@@ -60,10 +60,9 @@ namespace prefabs
 				regText.transform.parent.gameObject.SetActive(false);
 			} else
 			{
-				var member = Models.i18n.Get("groupWar.registration.memberText",
+				regText.text = Models.i18n.Get("groupWar.registration.memberText",
 					"name", reg.member.name.Bold().Color("#01ADEFFF"),
 					"time", reg.dt.ToLocalTime().ToString("t").Bold().Color("#00AA3DFF"));
-				regText.text = member;
 				
 				registerButton.SetActive(false);
 				unregisterButton.SetActive(Models.group.CanUnregisterFromGroupWar());

@@ -140,7 +140,6 @@ namespace prefabs {
 			detailsText.text = Models.i18n.Get("groupWar.sectorDetails.user", "name", profile.name.Bold().Color("#01AA98"), "duration", Utilities.FormatTime((App.ServerNow - _sector.dtConquer).TotalSeconds).Bold().Color("#00AA3D"), "points", _sector.points.ToString("N0").Bold().Color("#00AA3D"));
 			// Counts up from the conquer time; UpdateView deregisters it on the next refresh.
 			_conquerTimer = TimerController.RegisterUpTimer(_sector.dtConquer, (double elapsed) => {
-				detailsText.text = Utilities.FormatTime(elapsed);
 				detailsText.text = Models.i18n.Get("groupWar.sectorDetails.user", "name", profile.name.Bold().Color("#01AA98"), "duration", Utilities.FormatTime(elapsed).Bold().Color("#00AA3D"), "points", _sector.points.ToString("N0").Bold().Color("#00AA3D"));
 			});
 

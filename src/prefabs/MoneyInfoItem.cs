@@ -11,8 +11,8 @@ namespace prefabs {
     public Text storageText;
     public Text levelText;
 
-    private readonly Color white = (Color32)new Color32(235, 235, 235, 255);
-    private readonly Color lightGrey = (Color32)new Color32(157, 157, 157, 128);
+    private readonly Color white = new Color32(235, 235, 235, 255);
+    private readonly Color lightGrey = new Color32(157, 157, 157, 128);
 
     public void Init(Town.Building building) {
       Constants.Building buildingRef = building.GetCon();

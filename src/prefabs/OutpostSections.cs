@@ -273,8 +273,8 @@ namespace prefabs
             }
 
             additional.SetActive(_model.level > 0);
-            var wares = (int) buildingWares.wares;
-            var maxWares = (int) buildingWares.maxWares;
+            var wares = buildingWares.wares;
+            var maxWares = buildingWares.maxWares;
             var info = wares.ToString("N0") + " | " + maxWares.ToString("N0");
             SetAdditionalSlider(wares, maxWares, info);
         }

@@ -144,7 +144,7 @@ namespace prefabs
 			if (style)
 			{
 				var obj = _quest.objectives[0];
-				progress.maxValue = (float)obj.required;
+				progress.maxValue = obj.required;
 				progress.value = obj.progress;
 				// Progress may be fractional and shows up to two decimals, for example
 				// "1,234.5/2,000".

@@ -35,7 +35,7 @@ public class RankBar : MonoBehaviour {
     private void Refresh() {
         User user = Models.user;
         image.sprite = Models.con.GetRankSprite(user.rank);
-        slider.value = (float) user.rankProgress;
+        slider.value = user.rankProgress;
     }
 }
 }

@@ -40,8 +40,8 @@ namespace prefabs
       .Npc(n => n.name)
       .User(u => u.name);
 
-    private static readonly Color unreadColor = (Color32)new Color32(90, 177, 122, 255);
-    private static readonly Color readColor = (Color32)new Color32(171, 171, 171, 255);
+    private static readonly Color unreadColor = new Color32(90, 177, 122, 255);
+    private static readonly Color readColor = new Color32(171, 171, 171, 255);
 
     public override void Init(InfiniteScroller scroller) {
       // Assumes the row sits in a ThreadScroller; any other scroller makes the cast null.

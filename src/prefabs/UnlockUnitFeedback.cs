@@ -28,11 +28,10 @@ public sealed class UnlockUnitFeedback : AbstractFeedback<UnlockUnitEvent> {
     /// Shows the unit and its mirrored counterpart, both drawn with the player's current skin.
     /// </summary>
     private void SetData(Constants.Unit unit) {
-        Image iconImageRef = iconImage;
         Sprite icon = unit.typeIcon;
 
         mirroredIcon.sprite = icon;
-        iconImageRef.sprite = icon;
+        iconImage.sprite = icon;
         titleText.text = unit.GetTitle().ToUpper();
 
         Constants.SkinItem skin = Models.con.skinItems[Models.user.currentSkin];

@@ -109,7 +109,7 @@ namespace prefabs
             {
                 // The shortfall is the ware cost minus the money on hand; a cost of 1500 with 1000
                 // money gives 500.
-                int resourcesNeeded = (int)_decoration.wares[_wareType] - Models.town.wares.money;
+                int resourcesNeeded = _decoration.wares[_wareType] - Models.town.wares.money;
                 message = Models.i18n.Get("buyAndStart.visit.resources", "num", resourcesNeeded.ToString("N0")) + " " + message;
                 message = message + "\n" + Models.i18n.Get("buy.confirm.text", "price", _coinsNeeded.ToString("N0"));
                 // A shortfall needs a confirm dialog for the coin spend; otherwise the visit is

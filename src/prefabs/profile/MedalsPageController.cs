@@ -14,7 +14,7 @@ namespace prefabs.profile
 
 		private void Awake()
 		{
-			_medals = new System.Collections.Generic.List<Medal>();;
+			_medals = new System.Collections.Generic.List<Medal>();
 
 			// Creates 25 medals, ids 0 to 24 inclusive. This must stay in step with the cap of 24
 			// in ProfilePageController.RefreshMedals.
