@@ -69,10 +69,10 @@ namespace prefabs {
 			Town.Building building = Models.town.buildings[type];
 			_textTitle.text = building.GetName() + " (" + Models.i18n.Get("level") + " " + building.level + ")";
 			Color c = _btnInfo.image.color;
-			Town.FailureReason flag = Models.town.MayUpgrade(building);
+			Town.FailureReason reason = Models.town.MayUpgrade(building);
 			// The info button stays fully opaque when upgrading is allowed or already in progress,
 			// and is half transparent for any other blocking reason.
-			c.a = (flag == Town.FailureReason.None || flag == Town.FailureReason.Upgrading) ? 1.0f : 0.5f;
+			c.a = (reason == Town.FailureReason.None || reason == Town.FailureReason.Upgrading) ? 1.0f : 0.5f;
 			_btnInfo.image.color = c;
 			_btnBarracks.SetActive(_type == "barracks");
 			_btnDefense.SetActive(_type == "defense");

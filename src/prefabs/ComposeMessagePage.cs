@@ -241,9 +241,9 @@ namespace prefabs {
 
     void UpdateSendButton() {
       // Uses the untrimmed text, so spaces alone enable the button.
-      var n = _recipients.Count > 0 && !string.IsNullOrEmpty(message.text);
-      submitButton.interactable = n;
-      submitButtonDisabled.SetActive(!n);
+      var canSend = _recipients.Count > 0 && !string.IsNullOrEmpty(message.text);
+      submitButton.interactable = canSend;
+      submitButtonDisabled.SetActive(!canSend);
     }
 
     public void ShowSearchResults() {

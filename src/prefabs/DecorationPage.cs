@@ -16,9 +16,9 @@ namespace prefabs {
 		private void Awake() {
 			// Position 4 sorts last (false before true), then by position and id for a stable
 			// order.
-			var b = Models.con.townDecorations.Values.Where(v => v.price != -1 || Models.user.townDecorationInventory.ContainsKey(v.id))
+			var decorations = Models.con.townDecorations.Values.Where(v => v.price != -1 || Models.user.townDecorationInventory.ContainsKey(v.id))
 				.OrderBy(v => v.position == 4).ThenBy(v => v.position).ThenBy(v => v.id);
-			foreach (Constants.TownDecoration decoration in b) {
+			foreach (Constants.TownDecoration decoration in decorations) {
 				DecorationItem item = container.AddInstance(prefab);
 				item.Init(decoration);
 			}

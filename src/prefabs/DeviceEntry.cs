@@ -120,18 +120,17 @@ namespace prefabs
         {
             Sound.BUTTON.Play();
 
-            // Despite its name, this variable holds the trimmed text, and the length check applies
-            // to that trimmed text.
-            var newNameUntrimmed = newName.text.Trim();
+            // The length check applies to the trimmed text.
+            var trimmedName = newName.text.Trim();
 
             // Only names of 3 to 32 characters are accepted, ends included.
-            if( ( newNameUntrimmed.Length < 3 ) || ( newNameUntrimmed.Length > 32 ) )
+            if( ( trimmedName.Length < 3 ) || ( trimmedName.Length > 32 ) )
             {
                 Dialog.Ok( Models.i18n.Get( "error" ), Models.i18n.Get( "deviceName.minLengthError" ) );
                 return;
             }
 
-            new RenameDevice( new ActionButton( buttonRename ), _device, newNameUntrimmed ).Run( r =>
+            new RenameDevice( new ActionButton( buttonRename ), _device, trimmedName ).Run( r =>
             {
                 editContainer.SetActive( false );
                 // The whole list is reloaded after the change instead of updating this row alone.

@@ -90,8 +90,8 @@ namespace prefabs
 
 		public void OnUnregisterClick()
 		{
-			var register = new UnregisterFromGroupWar(new ActionButton(unregisterButton));
-			register.Run(result =>
+			var unregister = new UnregisterFromGroupWar(new ActionButton(unregisterButton));
+			unregister.Run(result =>
 			{
 				Refresh();
 			});

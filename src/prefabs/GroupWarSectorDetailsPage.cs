@@ -102,11 +102,11 @@ namespace prefabs {
 			} else if (_sector.dtBattleEnd.HasValue && _sector.dtBattleEnd > App.ServerNow) {
 				activeBattleIndicator.SetActive(true);
 				_timer = TimerController.RegisterTimer(_sector.dtBattleEnd.Value, (double remaining) => {
-					var active = Utilities.FormatTime(remaining);
+					var countdownText = Utilities.FormatTime(remaining);
 						// Only assigns when the formatted text changes, avoiding a text rebuild on
 						// ticks that show the same value.
-						if (active != activeBattleCountdown.text)
-							activeBattleCountdown.text = active;
+						if (countdownText != activeBattleCountdown.text)
+							activeBattleCountdown.text = countdownText;
 				});
 				startBattle.GetComponent<CanvasGroup>().alpha = 0.35f;
 				startBattle.interactable = false;

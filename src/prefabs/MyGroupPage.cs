@@ -209,9 +209,9 @@ namespace prefabs
 		private void PrepareAchievements()
 		{
 			_acvPool.Mark();
-			foreach (var group_acv in Models.group.achievements) {
+			foreach (var acv in Models.group.achievements) {
 				var go = _acvPool.AddTo(acvContainer);
-				go.Init(group_acv.acvID, group_acv.stage);
+				go.Init(acv.acvID, acv.stage);
 			}
 			_acvPool.Trim();
 		}

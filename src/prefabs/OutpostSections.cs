@@ -207,18 +207,18 @@ namespace prefabs
             // Progress is elapsed over total duration, e.g. 600 s total with 150 s remaining shows
             // 75%.
             var totalTime = (_nextBuilding.dtEnd - _nextBuilding.dtStart).TotalSeconds;
-            var leftMillis = 1.0d - remaining / totalTime;
+            var progress = 1.0d - remaining / totalTime;
 
-            var leftMillisString = leftMillis.ToString("P0");
-            if (leftMillisString != upgradeText.text)
+            var progressText = progress.ToString("P0");
+            if (progressText != upgradeText.text)
             {
-                upgradeText.text = leftMillisString;
+                upgradeText.text = progressText;
             }
 
-            var leftSeconds = drataVio.core.Utilities.FormatTime(remaining);
-            if (leftSeconds != countdown.text)
+            var remainingText = drataVio.core.Utilities.FormatTime(remaining);
+            if (remainingText != countdown.text)
             {
-                countdown.text = leftSeconds;
+                countdown.text = remainingText;
             }
         }
 

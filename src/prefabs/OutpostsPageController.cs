@@ -91,8 +91,8 @@ namespace prefabs
 
             // With no transport for this ware yet, the header names the region of the next outpost
             // instead.
-            int oponeID = Models.map.transports.ContainsKey(_currentType)?Models.map.transports[_currentType].outpostID:Models.map.GetNextOutpostID();
-            string origin = Models.i18n.Get("map.region."+oponeID).Color("#01ADEF").Bold();
+            int outpostID = Models.map.transports.ContainsKey(_currentType)?Models.map.transports[_currentType].outpostID:Models.map.GetNextOutpostID();
+            string origin = Models.i18n.Get("map.region."+outpostID).Color("#01ADEF").Bold();
 
             header.text = Models.i18n.Get("outpost.title","ware",ware,"origin",origin).Size(40);
         }

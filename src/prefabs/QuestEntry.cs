@@ -138,10 +138,10 @@ namespace prefabs
 		{
 			// The bar appears only for a single objective that needs more than one unit, such as
 			// 3/10. Multi-objective quests use the list instead.
-			var style = _quest.objectives.Length == 1 && _quest.objectives[0].required > 1;
-			progress.SetActive(style);
+			var showBar = _quest.objectives.Length == 1 && _quest.objectives[0].required > 1;
+			progress.SetActive(showBar);
 
-			if (style)
+			if (showBar)
 			{
 				var obj = _quest.objectives[0];
 				progress.maxValue = obj.required;

@@ -80,16 +80,16 @@ namespace prefabs
 
         public void Visit(IGroupProfile profile)
         {
-            var user       = profile as GetRanking.GroupRankProfile;
-            textScore.text = user.score.ToString("N0");
+            var group      = profile as GetRanking.GroupRankProfile;
+            textScore.text = group.score.ToString("N0");
             logo.gameObject.SetActive(true);
             // A group ID of 0 marks players without a group: the logo is hidden and a "no group"
             // label is shown instead.
-            if (user.groupID != 0)
+            if (group.groupID != 0)
             {
-                logo.SetData(user, true);
-                textTop.text    = user.name;
-                textMiddle.text = Models.i18n.Get("founder") + ": " + user.bossName;
+                logo.SetData(group, true);
+                textTop.text    = group.name;
+                textMiddle.text = Models.i18n.Get("founder") + ": " + group.bossName;
             }
             else
             {
@@ -99,7 +99,7 @@ namespace prefabs
             }
 
             if (textBottom != null)
-                textBottom.text = Models.i18n.Get("groupMembers") + ": " + user.numMembers + "/" + Group.MAX_MEMBERS;
+                textBottom.text = Models.i18n.Get("groupMembers") + ": " + group.numMembers + "/" + Group.MAX_MEMBERS;
         }
 
         public void Visit(INpcProfile profile)
@@ -341,15 +341,15 @@ namespace prefabs
 
         public override void Visit(IGroupProfile profile)
         {
-            var user       = profile as GetRanking.GroupRankProfile;
-            SetPosition(user.position);
-            _textScore.text = user.score.ToString("N0");
+            var group      = profile as GetRanking.GroupRankProfile;
+            SetPosition(group.position);
+            _textScore.text = group.score.ToString("N0");
             _logo.gameObject.SetActive(true);
-            if (user.groupID != 0)
+            if (group.groupID != 0)
             {
-                _logo.SetData(user, true);
-                _textTop.text    = user.name;
-                _textMiddle.text = Models.i18n.Get("founder") + ": " + user.bossName;
+                _logo.SetData(group, true);
+                _textTop.text    = group.name;
+                _textMiddle.text = Models.i18n.Get("founder") + ": " + group.bossName;
             }
             else
             {
@@ -363,7 +363,7 @@ namespace prefabs
             _imgRank.gameObject.SetActive(false);
 
             if (_textBottom != null)
-                _textBottom.text = Models.i18n.Get("groupMembers") + ": " + user.numMembers + "/" + Group.MAX_MEMBERS;
+                _textBottom.text = Models.i18n.Get("groupMembers") + ": " + group.numMembers + "/" + Group.MAX_MEMBERS;
         }
 
         public override void Visit(IAdminProfile profile)
@@ -482,15 +482,15 @@ namespace prefabs
 
         public override void Visit(IGroupProfile profile)
         {
-            var user       = profile as GetRanking.GroupRankProfile;
-            SetPosition(user.position);
-            _textScore.text = user.score.ToString("N0");
+            var group      = profile as GetRanking.GroupRankProfile;
+            SetPosition(group.position);
+            _textScore.text = group.score.ToString("N0");
             _logo.gameObject.SetActive(true);
-            if (user.groupID != 0)
+            if (group.groupID != 0)
             {
-                _logo.SetData(user, true);
-                _textTop.text    = user.name;
-                _textMiddle.text = Models.i18n.Get("founder") + ": " + user.bossName;
+                _logo.SetData(group, true);
+                _textTop.text    = group.name;
+                _textMiddle.text = Models.i18n.Get("founder") + ": " + group.bossName;
             }
             else
             {
@@ -503,7 +503,7 @@ namespace prefabs
             _imgChallengeRank.SetActive(false);
 
             if (_textBottom != null)
-                _textBottom.text = Models.i18n.Get("groupMembers") + ": " + user.numMembers + "/" + Group.MAX_MEMBERS;
+                _textBottom.text = Models.i18n.Get("groupMembers") + ": " + group.numMembers + "/" + Group.MAX_MEMBERS;
         }
 
         public override void Visit(IAdminProfile profile)

@@ -277,13 +277,13 @@ namespace prefabs {
 	        	// The amount the player is short, shown in the confirmation.
 	        	int moneyDiff = _resetAllMoney - Models.town.wares.money;
 	        	string title = Models.i18n.Get("buyAndStart.training.title");
-	        	string b0 = Models.i18n.Get("buyAndStart.training.resources", "num", moneyDiff.ToString("N0"));
-	        	b0 += "\n" + Models.i18n.Get("buy.confirm.text", "price", _resetAllCoins.ToString("N0"));
+	        	string message = Models.i18n.Get("buyAndStart.training.resources", "num", moneyDiff.ToString("N0"));
+	        	message += "\n" + Models.i18n.Get("buy.confirm.text", "price", _resetAllCoins.ToString("N0"));
 	        	Dialog.ConfirmBuy<DefaultResult>(
 	        		 _resetAllCoins,
 	        		 new actions.BuyAndStartTrainingReset(new actions.ActionButton(resetAllButton), "all", _resetAllCoins).SetOnSuccess(OnResetAllReturn),
 	        		 title,
-	        		 b0);
+	        		 message);
         	} else {
         		new BuyTrainingReset(new actions.ActionButton(resetAllButton), "all")
 					.Run(OnResetAllReturn);
@@ -306,13 +306,13 @@ namespace prefabs {
         	if(_resetUnitCoins > 0) {
 	        	int moneyDiff = _resetUnitMoney - Models.town.wares.money;
 	        	string title = Models.i18n.Get("buyAndStart.training.title");
-	        	string b0 = Models.i18n.Get("buyAndStart.training.resources", "num", moneyDiff.ToString("N0"));
-	        	b0 += "\n" + Models.i18n.Get("buy.confirm.text", "price", _resetUnitCoins.ToString("N0"));
+	        	string message = Models.i18n.Get("buyAndStart.training.resources", "num", moneyDiff.ToString("N0"));
+	        	message += "\n" + Models.i18n.Get("buy.confirm.text", "price", _resetUnitCoins.ToString("N0"));
 	        	Dialog.ConfirmBuy<DefaultResult>(
 	        		_resetUnitCoins,
 	        		new actions.BuyAndStartTrainingReset(new actions.ActionButton(resetUnitButton), _currentUnitType, _resetUnitCoins).SetOnSuccess(OnResetUnitReturn),
 	        		title,
-	        		 b0);
+	        		 message);
         	} else {
         		new BuyTrainingReset(new actions.ActionButton(resetUnitButton), _currentUnitType)
 					.Run(OnResetUnitReturn);

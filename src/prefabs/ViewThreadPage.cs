@@ -71,9 +71,9 @@ namespace prefabs
     }
 
     public void OnReplyValueChanged() {
-      var n = !string.IsNullOrEmpty(replyInput.text);
-      replyButton.interactable = n;
-      replyButtonDisable.SetActive(!n);
+      var canReply = !string.IsNullOrEmpty(replyInput.text);
+      replyButton.interactable = canReply;
+      replyButtonDisable.SetActive(!canReply);
     }
 
     public void OnReplyButtonClick() {

@@ -45,27 +45,27 @@ namespace prefabs.profile
 
             // Items already on the active sex; the avatar entry is dropped so a body can be added
             // later per preview.
-            var maleC = actives.Where(e => e.Value.slot != "avatar").ToDictionary(e => e.Key, e => e.Value);
-            var femaleC = new Dictionary<string, AvatarItem>();
-            foreach (var item in maleC.Values)
+            var activeSexItems = actives.Where(e => e.Value.slot != "avatar").ToDictionary(e => e.Key, e => e.Value);
+            var otherSexItems = new Dictionary<string, AvatarItem>();
+            foreach (var item in activeSexItems.Values)
             {
-                var female = findAnyCandidate(item);
-                if (female != null)
+                var candidate = findAnyCandidate(item);
+                if (candidate != null)
                 {
                     // Add throws if two source items map to the same slot; the source dictionary
                     // has one item per slot key.
-                    femaleC.Add(female.slot, female);
+                    otherSexItems.Add(candidate.slot, candidate);
                 }
             }
             if (activeAvatar.sex == "male")
             {
-                _maleItems = maleC;
-                _femaleItems = femaleC;
+                _maleItems = activeSexItems;
+                _femaleItems = otherSexItems;
             }
             else
             {
-                _femaleItems = maleC;
-                _maleItems = femaleC;
+                _femaleItems = activeSexItems;
+                _maleItems = otherSexItems;
             }
         }
 

@@ -74,13 +74,13 @@ namespace prefabs.profile
                 // throw.
                 userItems.Add(item.slot, item);
             }
-            var userFemale = new Dictionary<string, AvatarItem>();
+            var userOtherSex = new Dictionary<string, AvatarItem>();
             foreach (var item in userItems.Values)
             {
-                var female = findUserCandidate(item);
-                if (female != null)
+                var candidate = findUserCandidate(item);
+                if (candidate != null)
                 {
-                    userFemale.Add(female.slot, female);
+                    userOtherSex.Add(candidate.slot, candidate);
                 }
             }
             // Throws if the user owns no avatar item.
@@ -88,11 +88,11 @@ namespace prefabs.profile
             if (userItems["avatar"].sex == "male")
             {
                 _maleOriginals = userItems;
-                _femaleOriginals = userFemale;
+                _femaleOriginals = userOtherSex;
             }
             else
             {
-                _maleOriginals = userFemale;
+                _maleOriginals = userOtherSex;
                 _femaleOriginals = userItems;
             }
             // only if actives are not initalized, at the next user refresh, unsaved avatar is preserved
@@ -251,10 +251,10 @@ namespace prefabs.profile
 
         private void ResetItems()
         {
-            var male = _actives["avatar"];
+            var avatar = _actives["avatar"];
             // Restores saved items of the current sex but keeps the currently chosen avatar body.
             _actives = new Dictionary<string, AvatarItem>(_originals);
-            _actives["avatar"] = male;
+            _actives["avatar"] = avatar;
             Refresh();
         }
 

@@ -30,13 +30,13 @@ namespace prefabs.profile
 			var horseInfo = Models.con.avatarItems[arr[(int)AvatarItemSlot.horse]];
 			// The horse's sex picks the layout: "male" gives the male positions, and any other
 			// value gives the female ones.
-			var range = horseInfo.sex == "male" ? AvatarItemPositions.male : AvatarItemPositions.female;
+			var positions = horseInfo.sex == "male" ? AvatarItemPositions.male : AvatarItemPositions.female;
 
-			horse.rectTransform.anchoredPosition = range.horse;
+			horse.rectTransform.anchoredPosition = positions.horse;
 			horse.sprite = ResourceHolder.avatarItemsNamed[arr[(int)AvatarItemSlot.horse]];
 
 			// Positions are set before images, matching the order in ProfileImage.SetData.
-			SetAllPositions(range);
+			SetAllPositions(positions);
 			SetAllImages(arr);
 		}
 	}

@@ -16,12 +16,12 @@ namespace prefabs.profile
 			var horseInfo = Models.con.avatarItems[arr[(int)AvatarItemSlot.horse]];
 			// Same layout choice as PreviewImageController: "male" gives the male positions and
 			// anything else the female ones.
-			var range = horseInfo.sex == "male" ? AvatarItemPositions.male : AvatarItemPositions.female;
+			var positions = horseInfo.sex == "male" ? AvatarItemPositions.male : AvatarItemPositions.female;
 
-			horse.rectTransform.anchoredPosition = range.horse;
+			horse.rectTransform.anchoredPosition = positions.horse;
 			horse.sprite = ResourceHolder.avatarItemsNamed[arr[(int)AvatarItemSlot.horse]];
 
-			SetAllPositions(range);
+			SetAllPositions(positions);
 			SetAllImages(arr);
 		}
 	}
