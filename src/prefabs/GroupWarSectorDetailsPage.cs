@@ -102,11 +102,11 @@ namespace prefabs {
 			} else if (_sector.dtBattleEnd.HasValue && _sector.dtBattleEnd > App.ServerNow) {
 				activeBattleIndicator.SetActive(true);
 				_timer = TimerController.RegisterTimer(_sector.dtBattleEnd.Value, (double remaining) => {
-					var active = Utilities.FormatTime(remaining);
+					var countdownText = Utilities.FormatTime(remaining);
 						// Only assigns when the formatted text changes, avoiding a text rebuild on
 						// ticks that show the same value.
-						if (active != activeBattleCountdown.text)
-							activeBattleCountdown.text = active;
+						if (countdownText != activeBattleCountdown.text)
+							activeBattleCountdown.text = countdownText;
 				});
 				startBattle.GetComponent<CanvasGroup>().alpha = 0.35f;
 				startBattle.interactable = false;
@@ -140,7 +140,6 @@ namespace prefabs {
 			detailsText.text = Models.i18n.Get("groupWar.sectorDetails.user", "name", profile.name.Bold().Color("#01AA98"), "duration", Utilities.FormatTime((App.ServerNow - _sector.dtConquer).TotalSeconds).Bold().Color("#00AA3D"), "points", _sector.points.ToString("N0").Bold().Color("#00AA3D"));
 			// Counts up from the conquer time; UpdateView deregisters it on the next refresh.
 			_conquerTimer = TimerController.RegisterUpTimer(_sector.dtConquer, (double elapsed) => {
-				detailsText.text = Utilities.FormatTime(elapsed);
 				detailsText.text = Models.i18n.Get("groupWar.sectorDetails.user", "name", profile.name.Bold().Color("#01AA98"), "duration", Utilities.FormatTime(elapsed).Bold().Color("#00AA3D"), "points", _sector.points.ToString("N0").Bold().Color("#00AA3D"));
 			});
 
