@@ -89,11 +89,11 @@ namespace drataVio.models {
         /// MaybeUpdate will ignore it.
         /// </summary>
         public static Constants TryReadFromFile() {
-            Constants a = new drataVio.core.FileSerializer<Constants>().Load(SERIALIZATION_FILE);
-            if (a == null) {
+            Constants constants = new drataVio.core.FileSerializer<Constants>().Load(SERIALIZATION_FILE);
+            if (constants == null) {
                 return new Constants();
             }
-            return a;
+            return constants;
         }
         public void SaveToFile() {
             // The wildcard pattern lets the serializer handle constants files other than the
@@ -112,75 +112,63 @@ namespace drataVio.models {
         /// </summary>
         [System.Runtime.Serialization.OnDeserializedAttribute]
         private void OnDeserialized(System.Runtime.Serialization.StreamingContext ctx) {
-            battleUnits = System.Linq.Enumerable.ToArray<Constants.Unit>(System.Linq.Enumerable.Join<string, Constants.Unit, string, Constants.Unit>((System.Collections.Generic.IEnumerable<string>)_battleUnits, (System.Collections.Generic.IEnumerable<Constants.Unit>)units.Values, new System.Func<string, string>((string type) => {
-                return type;
-            } ), new System.Func<Constants.Unit, string>((Constants.Unit u) => {
-                return u.type;
-            } ), new System.Func<string, Constants.Unit, Constants.Unit>((string type, Constants.Unit u) => {
-                return u;
-            } )));
-            defenseUnits = System.Linq.Enumerable.ToArray<Constants.Unit>(System.Linq.Enumerable.Join<string, Constants.Unit, string, Constants.Unit>((System.Collections.Generic.IEnumerable<string>)_defenseUnits, (System.Collections.Generic.IEnumerable<Constants.Unit>)units.Values, new System.Func<string, string>((string type) => {
-                return type;
-            } ), new System.Func<Constants.Unit, string>((Constants.Unit u) => {
-                return u.type;
-            } ), new System.Func<string, Constants.Unit, Constants.Unit>((string type, Constants.Unit u) => {
-                return u;
-            } )));
+            battleUnits = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Join(_battleUnits, units.Values, type => type, u => u.type, (type, u) => u));
+            defenseUnits = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Join(_defenseUnits, units.Values, type => type, u => u.type, (type, u) => u));
         }
         /// <summary>
         /// Must run after deserialization and after ResourceHolder is filled. Any sprite key that
         /// has no matching constant throws KeyNotFoundException.
         /// </summary>
         public void InitializeResources() {
-            foreach (System.Collections.Generic.KeyValuePair<string, UnityEngine.Sprite> a in global::scene.ResourceHolder.unitIconsNamed) {
-                units[a.Key].typeIcon = a.Value;
+            foreach (System.Collections.Generic.KeyValuePair<string, UnityEngine.Sprite> unitIcon in global::scene.ResourceHolder.unitIconsNamed) {
+                units[unitIcon.Key].typeIcon = unitIcon.Value;
                 // The defense counterpart shares the icon of its battle unit, so every key in
                 // unitIconsNamed must be a battle unit type.
-                units[_battleUnit2defenseUnit[a.Key]].typeIcon = a.Value;
+                units[_battleUnit2defenseUnit[unitIcon.Key]].typeIcon = unitIcon.Value;
             }
-            foreach (System.Collections.Generic.KeyValuePair<string, UnityEngine.Sprite> d in global::scene.ResourceHolder.buildingsNamed) {
-                buildings[d.Key].image = d.Value;
-                string f = buildings[d.Key].resource;
-                if (!string.IsNullOrEmpty(f)) {
+            foreach (System.Collections.Generic.KeyValuePair<string, UnityEngine.Sprite> buildingImage in global::scene.ResourceHolder.buildingsNamed) {
+                buildings[buildingImage.Key].image = buildingImage.Value;
+                string resource = buildings[buildingImage.Key].resource;
+                if (!string.IsNullOrEmpty(resource)) {
                     // Production buildings show the resource icon and its "Depot" variant, storage
                     // buildings only the depot. Other classes use the icon named after the
                     // building.
-                    if (buildings[d.Key].clazz == "production") {
-                        buildings[d.Key].primaryEffectIcon = global::scene.ResourceHolder.resourcesNamed[f];
-                        buildings[d.Key].secondaryEffectIcon = global::scene.ResourceHolder.resourcesNamed[f + "Depot"];
-                    } else if (buildings[d.Key].clazz == "storage") {
-                        buildings[d.Key].primaryEffectIcon = global::scene.ResourceHolder.resourcesNamed[f + "Depot"];
+                    if (buildings[buildingImage.Key].clazz == "production") {
+                        buildings[buildingImage.Key].primaryEffectIcon = global::scene.ResourceHolder.resourcesNamed[resource];
+                        buildings[buildingImage.Key].secondaryEffectIcon = global::scene.ResourceHolder.resourcesNamed[resource + "Depot"];
+                    } else if (buildings[buildingImage.Key].clazz == "storage") {
+                        buildings[buildingImage.Key].primaryEffectIcon = global::scene.ResourceHolder.resourcesNamed[resource + "Depot"];
                     } else {
-                        buildings[d.Key].primaryEffectIcon = global::scene.ResourceHolder.resourcesNamed[d.Key];
+                        buildings[buildingImage.Key].primaryEffectIcon = global::scene.ResourceHolder.resourcesNamed[buildingImage.Key];
                     }
                 }
             }
-            foreach (Constants.Building g in buildings.Values) {
-                g.icon = global::scene.ResourceHolder.buildingIconsNamed[g.type];
+            foreach (Constants.Building building in buildings.Values) {
+                building.icon = global::scene.ResourceHolder.buildingIconsNamed[building.type];
             }
             rankIcons = new System.Collections.Generic.Dictionary<int, UnityEngine.Sprite>(global::scene.ResourceHolder.ranksNamed.Count);
-            foreach (System.Collections.Generic.KeyValuePair<int, UnityEngine.Sprite> k in global::scene.ResourceHolder.ranksNamed) {
-                rankIcons.Add(k.Key, k.Value);
+            foreach (System.Collections.Generic.KeyValuePair<int, UnityEngine.Sprite> rankIcon in global::scene.ResourceHolder.ranksNamed) {
+                rankIcons.Add(rankIcon.Key, rankIcon.Value);
             }
             // Sets the battle unit icons again; this repeats the first loop and leaves defense
             // units unchanged.
-            foreach (System.Collections.Generic.KeyValuePair<string, UnityEngine.Sprite> m in global::scene.ResourceHolder.unitIconsNamed) {
-                units[m.Key].typeIcon = m.Value;
+            foreach (System.Collections.Generic.KeyValuePair<string, UnityEngine.Sprite> unitIcon in global::scene.ResourceHolder.unitIconsNamed) {
+                units[unitIcon.Key].typeIcon = unitIcon.Value;
             }
-            foreach (System.Collections.Generic.KeyValuePair<string, UnityEngine.Sprite> p in global::scene.ResourceHolder.boosterIconsNamed) {
-                boosterItems[p.Key].icon = p.Value;
+            foreach (System.Collections.Generic.KeyValuePair<string, UnityEngine.Sprite> boosterIcon in global::scene.ResourceHolder.boosterIconsNamed) {
+                boosterItems[boosterIcon.Key].icon = boosterIcon.Value;
             }
             // Index order is online, offline, applicant; callers index this array by that status.
             groupMemberStatusIcons = new UnityEngine.Sprite[]{global::scene.ResourceHolder.groupMemberStatusNamed["online"], global::scene.ResourceHolder.groupMemberStatusNamed["offline"], global::scene.ResourceHolder.groupMemberStatusNamed["applicant"]};
-            foreach (Constants.PremiumItem r in premiumItems.Values) {
-                r.icon = global::scene.ResourceHolder.premiumIconsNamed[r.type];
+            foreach (Constants.PremiumItem premiumItem in premiumItems.Values) {
+                premiumItem.icon = global::scene.ResourceHolder.premiumIconsNamed[premiumItem.type];
             }
-            foreach (Constants.DurationItem t in durationItems.Values) {
-                t.icon = global::scene.ResourceHolder.durationIconsNamed[t.type];
+            foreach (Constants.DurationItem durationItem in durationItems.Values) {
+                durationItem.icon = global::scene.ResourceHolder.durationIconsNamed[durationItem.type];
             }
-            foreach (Constants.SkinItem v in skinItems.Values) {
-                v.image = global::scene.ResourceHolder.skinImagesNamed[v.type];
-                v.icon = global::scene.ResourceHolder.skinIconsNamed[v.type];
+            foreach (Constants.SkinItem skinItem in skinItems.Values) {
+                skinItem.image = global::scene.ResourceHolder.skinImagesNamed[skinItem.type];
+                skinItem.icon = global::scene.ResourceHolder.skinIconsNamed[skinItem.type];
             }
         }
         [System.Serializable]
@@ -224,8 +212,7 @@ namespace drataVio.models {
                 // Any platform other than Android gets the iOS store link, including wpAppStore
                 // platforms.
                 get {
-                    UnityEngine.RuntimePlatform a = UnityEngine.Application.platform;
-                    if (a == UnityEngine.RuntimePlatform.Android) {
+                    if (UnityEngine.Application.platform == UnityEngine.RuntimePlatform.Android) {
                         return androidAppStore;
                     }
                     return iosAppStore;
@@ -317,31 +304,29 @@ namespace drataVio.models {
             /// value is preferred over the generic one.
             /// </summary>
             public string GetDescription(int stage) {
-                string a = "acv_" + acvID + "_text";
+                string key = "acv_" + acvID + "_text";
                 if (stage < 1) {
                     stage = 1;
                 }
                 if (stage > stages.Length) {
                     stage = stages.Length;
                 }
-                int b = stages[stage - 1];
-                string d = b.ToString("N0");
-                string e = Models.i18n.TryGet(a + "_" + b, new object[]{"stageNum", d});
-                return e ?? Models.i18n.Get(a, new object[]{"stageNum", d});
+                int stageValue = stages[stage - 1];
+                string stageNum = stageValue.ToString("N0");
+                string text = Models.i18n.TryGet(key + "_" + stageValue, new object[]{"stageNum", stageNum});
+                return text ?? Models.i18n.Get(key, new object[]{"stageNum", stageNum});
             }
             public int GetReward(int stage) {
                 // A single entry applies to every stage. Otherwise the index is the stage itself,
                 // not stage-1 as in GetDescription.
-                int a = coinRewards.Length == 1 ? coinRewards[0] : coinRewards[stage];
-                return a;
+                return coinRewards.Length == 1 ? coinRewards[0] : coinRewards[stage];
             }
             public int GetScore(int stage) {
-                int a = scores.Length == 1 ? scores[0] : scores[stage];
-                return a;
+                return scores.Length == 1 ? scores[0] : scores[stage];
             }
             public string GetScoreText(int stage) {
-                int a = GetScore(stage);
-                return a.ToString("N0") + " " + (a == 1 ? Models.i18n.Get("acv.points.sg") : Models.i18n.Get("acv.points.pl"));
+                int score = GetScore(stage);
+                return score.ToString("N0") + " " + (score == 1 ? Models.i18n.Get("acv.points.sg") : Models.i18n.Get("acv.points.pl"));
             }
             public UnityEngine.Sprite GetIcon() {
                 return global::scene.ResourceHolder.achievementsNamed[acvID];
@@ -526,9 +511,9 @@ namespace drataVio.models {
             public PaymentItem() {
             }
             public string GetPriceByCurrency(string currency) {
-                string a;
+                string price;
                 // Falls back to the USD price; throws if USD is also missing.
-                return prices.TryGetValue(currency, out a) ? a : prices["USD"];
+                return prices.TryGetValue(currency, out price) ? price : prices["USD"];
             }
         }
         /// <summary>
