@@ -9,8 +9,6 @@ namespace drataVio.models {
             get;
         }
         public int version = -1;
-        protected ChangeEventSource() {
-        }
         public static T instance {
             get;
             protected set;

@@ -40,8 +40,6 @@ namespace drataVio.models {
         private static readonly string[] _defenseUnits = new string[]{"trooper2", "gunner", "support2", "assault2", "sniper", "response"};
         private static readonly System.Collections.Generic.Dictionary<string, string> _battleUnit2defenseUnit = new System.Collections.Generic.Dictionary<string, string>(){{ "trooper", "trooper2" }, { "engineer", "gunner" }, { "support", "support2" }, { "assault", "assault2" }, { "recon", "sniper" }, { "specops", "response" }};
         private static readonly System.Collections.Generic.Dictionary<string, string> _defenseUnit2battleUnit = new System.Collections.Generic.Dictionary<string, string>(){{ "trooper2", "trooper" }, { "gunner", "engineer" }, { "support2", "support" }, { "assault2", "assault" }, { "sniper", "recon" }, { "response", "specops" }};
-        public Constants() {
-        }
         public override Models.Types type {
             get {
                 return Models.Types.con;
@@ -205,8 +203,6 @@ namespace drataVio.models {
             public string androidAppStore;
             public string iosAppStore;
             public string wpAppStore;
-            public Game() {
-            }
             [Newtonsoft.Json.JsonIgnoreAttribute]
             public string storeUrl {
                 // Any platform other than Android gets the iOS store link, including wpAppStore
@@ -225,8 +221,6 @@ namespace drataVio.models {
             public int maxLevel;
             public string clazz = string.Empty;
             public string resource = string.Empty;
-            public Building() {
-            }
             [Newtonsoft.Json.JsonIgnoreAttribute]
             public UnityEngine.Sprite image {
                 get;
@@ -257,8 +251,6 @@ namespace drataVio.models {
             public int duration;
             public int health;
             public System.Collections.Generic.Dictionary<string, int> power;
-            public Unit() {
-            }
             [Newtonsoft.Json.JsonIgnoreAttribute]
             public UnityEngine.Sprite typeIcon {
                 get;
@@ -294,8 +286,6 @@ namespace drataVio.models {
             public int[] stages;
             public int[] scores;
             public int[] coinRewards;
-            public Achievement() {
-            }
             public string GetTitle() {
                 return Models.i18n.Get("acv_" + acvID + "_title");
             }
@@ -339,8 +329,6 @@ namespace drataVio.models {
             public bool isDaily;
             public int trackSort;
             public Constants.Quest.QuestReward reward;
-            public Quest() {
-            }
             public string GetTitle() {
                 return Models.i18n.Get("quest." + questID);
             }
@@ -351,8 +339,6 @@ namespace drataVio.models {
                 public string clazz;
                 public string type;
                 public float amount;
-                public QuestReward() {
-                }
             }
         }
         public sealed class SkinItem {
@@ -360,8 +346,6 @@ namespace drataVio.models {
             public int coin;
             public System.Collections.Generic.Dictionary<string, double> effects;
             public int sort;
-            public SkinItem() {
-            }
             [Newtonsoft.Json.JsonIgnoreAttribute]
             public System.Collections.Generic.Dictionary<string, UnityEngine.Sprite> effectIcons {
                 get;
@@ -383,8 +367,6 @@ namespace drataVio.models {
             public int charges;
             public int coin;
             public System.Collections.Generic.Dictionary<string, double> effects;
-            public BoosterItem() {
-            }
             [Newtonsoft.Json.JsonIgnoreAttribute]
             public string title {
                 get {
@@ -408,8 +390,6 @@ namespace drataVio.models {
             public int coin;
             public System.Collections.Generic.Dictionary<string, double> effects;
             public int sort;
-            public PremiumItem() {
-            }
             [Newtonsoft.Json.JsonIgnoreAttribute]
             public UnityEngine.Sprite icon {
                 get;
@@ -421,8 +401,6 @@ namespace drataVio.models {
             public int duration;
             public int coin;
             public int sort;
-            public DurationItem() {
-            }
             [Newtonsoft.Json.JsonIgnoreAttribute]
             public UnityEngine.Sprite icon {
                 get;
@@ -432,23 +410,17 @@ namespace drataVio.models {
         public sealed class UnitPosition {
             public int position;
             public double effectValue;
-            public UnitPosition() {
-            }
         }
         public sealed class TradeWare {
             public int risk;
             public int revenue;
             public double average;
-            public TradeWare() {
-            }
         }
         public class Outpost {
             public int outpostID;
             public string name;
             public int duration;
             public int speed;
-            public Outpost() {
-            }
         }
         public class AvatarItem {
             public int id;
@@ -459,8 +431,6 @@ namespace drataVio.models {
             public int price;
             public System.Nullable<System.DateTime> dtStart;
             public System.Nullable<System.DateTime> dtEnd;
-            public AvatarItem() {
-            }
             public bool Equals(Constants.AvatarItem item) {
                 return id == item.id;
             }
@@ -499,8 +469,6 @@ namespace drataVio.models {
             public string currency;
             public int price;
             public System.Collections.Generic.Dictionary<string, int> wares;
-            public TownDecoration() {
-            }
             public string GetName() {
                 return Models.i18n.Get("townDecoration_" + id + "_name");
             }
@@ -508,8 +476,6 @@ namespace drataVio.models {
         public class PaymentItem {
             public string productID;
             public System.Collections.Generic.Dictionary<string, string> prices;
-            public PaymentItem() {
-            }
             public string GetPriceByCurrency(string currency) {
                 string price;
                 // Falls back to the USD price; throws if USD is also missing.

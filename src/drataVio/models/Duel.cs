@@ -5,8 +5,6 @@ namespace drataVio.models {
         public System.Collections.Generic.Dictionary<string, int> positions;
         public drataVio.models.types.Ware wares;
         public string skin;
-        public Duel() {
-        }
         public bool IsBattleActive() {
             // The key 500 is Sector.DUEL_SECTOR_ID.
             return Models.map.activeBattles.ContainsKey(500);

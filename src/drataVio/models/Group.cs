@@ -15,8 +15,6 @@ namespace drataVio.models {
         public Group.GroupWarRegistration groupWarRegistration;
         public Group.GroupWar groupWar;
         public Group.Rights userRights;
-        public Group() {
-        }
         public override Models.Types type {
             get {
                 return Models.Types.group;
@@ -106,16 +104,12 @@ namespace drataVio.models {
             public int numActive;
             public int offensiveUnits;
             public int defensiveUnits;
-            public MemberStats() {
-            }
         }
         public class Member : drataVio.models.profiles.UserProfile {
             public bool online;
             public bool applicant;
             public System.Nullable<System.DateTime> dtJoin;
             public Group.MemberStats stats;
-            public Member() {
-            }
             /// <summary>
             /// A groupRank of 1 is the boss and 2 is the vice.
             /// </summary>
@@ -132,14 +126,10 @@ namespace drataVio.models {
         }
         public sealed class Applicant : drataVio.models.profiles.UserProfile {
             public string message;
-            public Applicant() {
-            }
         }
         public class GroupWarRegistration {
             public drataVio.models.profiles.IUserProfile member;
             public System.DateTime dt;
-            public GroupWarRegistration() {
-            }
         }
         public class GroupWar {
             public const int MIN_MEMBERS = 3;
@@ -149,8 +139,6 @@ namespace drataVio.models {
             public int points;
             public int opponentPoints;
             public Group.GroupWar.Sector[] sectors;
-            public GroupWar() {
-            }
             [Newtonsoft.Json.JsonIgnoreAttribute]
             public System.DateTime dtEnd {
                 get {
@@ -168,8 +156,6 @@ namespace drataVio.models {
                 public System.Collections.Generic.Dictionary<string, int> positions;
                 public System.Nullable<System.DateTime> dtBattleEnd;
                 public System.DateTime dtConquer;
-                public Sector() {
-                }
                 /// <summary>
                 /// Counts as active only while the battle end time lies in the future and the map
                 /// also lists the sector as an active battle.

@@ -146,9 +146,6 @@ namespace drataVio.models {
 			Upgrading = 1 << 3,
 		}
 
-		public Town() {
-		}
-
 		override public Models.Types type {
 			get {
 				return Models.Types.town;

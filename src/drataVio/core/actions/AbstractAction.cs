@@ -77,9 +77,6 @@ public abstract class AbstractAction {
 
 	protected static readonly System.Runtime.Serialization.SerializationBinder DEFAULT_BINDER = new Binder(DEFAULT_MAPPINGS);
 	
-	protected AbstractAction() {
-	}
-	
 	protected void SendEndEvent(){
 		if (OnEndAction != null)
 			OnEndAction ();

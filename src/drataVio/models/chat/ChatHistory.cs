@@ -6,8 +6,6 @@ namespace drataVio.models.chat {
         /// 51st arrives.
         /// </summary>
         private readonly System.Collections.Generic.Queue<Message> messages = new System.Collections.Generic.Queue<Message>(50);
-        public ChatHistory() {
-        }
         public void AddMessage(Message msg) {
             messages.Enqueue(msg);
             if (messages.Count > MAX_ENTRIES) {
