@@ -97,7 +97,7 @@ public static class Utilities
 	/// Addresses shorter than 5 or longer than 63 characters are refused before the regex runs.
 	/// </summary>
 	public static bool IsValidEmail(string email) {
-		if (email.Length < 5 || email.Length > 63) {
+		if (email.Length < User.MIN_EMAIL_LENGTH || email.Length > User.MAX_EMAIL_LENGTH) {
 			return false;
 		}
 		return Regex.IsMatch(email, VALID_EMAIL_REGEX, RegexOptions.IgnoreCase);

@@ -261,7 +261,7 @@ namespace drataVio.map
                     break;
                 case "challengeRegion":
                     // The challenge region reacts only once iteration is above 24.
-                    if (Models.user.iteration > 24)
+                    if (Models.user.iteration > Map.ITERATIONS_PER_MAP)
                         challengeRegion.HandleClick();
                     break;
                 case "groupWarRegion":

@@ -6,14 +6,13 @@ namespace drataVio.models {
         public drataVio.models.types.Ware wares;
         public string skin;
         public bool IsBattleActive() {
-            // The key 500 is Sector.DUEL_SECTOR_ID.
-            return Models.map.activeBattles.ContainsKey(500);
+            return Models.map.activeBattles.ContainsKey(Constants.Sector.DUEL_SECTOR_ID);
         }
         public Map.ActiveBattle GetActiveBattle() {
             if (!IsBattleActive()) {
                 return null;
             }
-            return Models.map.activeBattles[500];
+            return Models.map.activeBattles[Constants.Sector.DUEL_SECTOR_ID];
         }
     }
 }

@@ -89,8 +89,7 @@ namespace drataVio.models {
             return (userRights & right) == right;
         }
         public bool CanRegisterForGroupWar() {
-            // The 3 matches GroupWar.MIN_MEMBERS.
-            return numMembers >= 3 && HasUserRight(Group.Rights.QUEUE_WAR);
+            return numMembers >= Group.GroupWar.MIN_MEMBERS && HasUserRight(Group.Rights.QUEUE_WAR);
         }
         public bool CanUnregisterFromGroupWar() {
             return HasUserRight(Group.Rights.QUEUE_WAR);

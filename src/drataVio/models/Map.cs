@@ -129,7 +129,7 @@ namespace drataVio.models {
 			public int GetOutpostID() {
 				// Transport sector IDs are offset by 600 from the outpost ID, so sector 603
 				// belongs to outpost 3.
-				return sectorID - 600;
+				return sectorID - Constants.Sector.TRANSPORT_SECTOR_START_ID;
 			}
 		}
 
@@ -139,7 +139,7 @@ namespace drataVio.models {
 			public int GetOutpostID() {
 				// Outpost sector IDs are offset by 700 from the outpost ID, so sector 703 belongs
 				// to outpost 3.
-				return sectorID - 700;
+				return sectorID - Constants.Sector.OUTPOST_SECTOR_START_ID;
 			}
 		}
 
@@ -195,7 +195,7 @@ namespace drataVio.models {
 
 		public BossSector GetHalloweenBossSector() {
 			foreach (BossSector b in bossSectors) {
-				if (b.sectorID == 300) {
+				if (b.sectorID == Constants.Sector.HALLOWEEN_BOSS_SECTOR_ID) {
 					return b;
 				}
 			}

@@ -5,7 +5,7 @@ namespace drataVio.models.chat {
         /// FIFO buffer holding at most MAX_ENTRIES messages. The oldest message is dropped when the
         /// 51st arrives.
         /// </summary>
-        private readonly System.Collections.Generic.Queue<Message> messages = new System.Collections.Generic.Queue<Message>(50);
+        private readonly System.Collections.Generic.Queue<Message> messages = new System.Collections.Generic.Queue<Message>(MAX_ENTRIES);
         public void AddMessage(Message msg) {
             messages.Enqueue(msg);
             if (messages.Count > MAX_ENTRIES) {
