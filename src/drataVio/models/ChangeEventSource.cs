@@ -13,83 +13,83 @@ namespace drataVio.models {
             get;
             protected set;
         }
-        private static event ChangeEventSource<T>.ChangeHandlerSimple _changed;
-        public static event ChangeEventSource<T>.ChangeHandlerSimple Changed {
+        private static event ChangeHandlerSimple _changed;
+        public static event ChangeHandlerSimple Changed {
             add {
-                ChangeEventSource<T>._changed += value;
+                _changed += value;
                 // A handler added after data has arrived runs at once, so late subscribers do not
                 // wait for the next update.
-                if ((object)ChangeEventSource<T>.instance != null && ChangeEventSource<T>.instance.version != -1) {
-                    value.Invoke();
+                if (instance != null && instance.version != -1) {
+                    value();
                 }
             }
             remove {
-                ChangeEventSource<T>._changed -= value;
+                _changed -= value;
             }
         }
         public static Models.Types CanFire() {
-            if ((object)ChangeEventSource<T>.instance == null || ChangeEventSource<T>.instance.version == -1) {
+            if (instance == null || instance.version == -1) {
                 return Models.Types.none;
             }
-            return ChangeEventSource<T>.instance.type;
+            return instance.type;
         }
         /// <summary>
         /// Stores a newer snapshot and marks it as pending for FireIfUpdated. A null object or one
         /// with version -1 is ignored.
         /// </summary>
         public static void MaybeUpdate(T now) {
-            if ((object)now == null || now.version == -1) {
+            if (now == null || now.version == -1) {
                 return;
             }
             // A snapshot passed in must not already be pending; the same object should not be
             // handed in twice.
             UnityEngine.Debug.Assert(!now.updated);
-            if ((object)ChangeEventSource<T>.instance == null) {
-                ChangeEventSource<T>.instance = now;
-                ChangeEventSource<T>.instance.updated = true;
+            if (instance == null) {
+                instance = now;
+                instance.updated = true;
                 return;
             }
             // Older versions are dropped, except version 0, which always replaces the current one.
             // For example, with the current version 5, version 3 is dropped but 0 or 7 replaces
             // it.
-            if (now.version < ChangeEventSource<T>.instance.version && now.version != 0) {
+            if (now.version < instance.version && now.version != 0) {
                 return;
             }
-            ChangeEventSource<T>.instance = now;
-            ChangeEventSource<T>.instance.updated = true;
+            instance = now;
+            instance.updated = true;
         }
         /// <summary>
         /// Fires once per MaybeUpdate. The flag is cleared before the handlers run, so a handler
         /// that calls this again does not fire twice.
         /// </summary>
         public static Models.Types FireIfUpdated() {
-            if ((object)ChangeEventSource<T>.instance == null || ChangeEventSource<T>.instance.version == -1) {
+            if (instance == null || instance.version == -1) {
                 return Models.Types.none;
             }
-            if (!ChangeEventSource<T>.instance.updated) {
+            if (!instance.updated) {
                 return Models.Types.none;
             }
-            ChangeEventSource<T>.instance.updated = false;
+            instance.updated = false;
             // Copies the delegate to a local first, so a handler that unsubscribes during the call
             // cannot null it out.
-            ChangeEventSource<T>.ChangeHandlerSimple a = ChangeEventSource<T>._changed;
-            if (a != null) {
-                a.Invoke();
+            ChangeHandlerSimple handler = _changed;
+            if (handler != null) {
+                handler();
             }
-            return ChangeEventSource<T>.instance.type;
+            return instance.type;
         }
         /// <summary>
         /// Fires whenever data exists, whether or not it changed since the last fire.
         /// </summary>
         public static Models.Types MaybeFire() {
-            if ((object)ChangeEventSource<T>.instance == null || ChangeEventSource<T>.instance.version == -1) {
+            if (instance == null || instance.version == -1) {
                 return Models.Types.none;
             }
-            ChangeEventSource<T>.ChangeHandlerSimple a = ChangeEventSource<T>._changed;
-            if (a != null) {
-                a.Invoke();
+            ChangeHandlerSimple handler = _changed;
+            if (handler != null) {
+                handler();
             }
-            return ChangeEventSource<T>.instance.type;
+            return instance.type;
         }
         public delegate void ChangeHandlerSimple();
     }
