@@ -17,7 +17,7 @@ namespace drataVio.models.chat {
         private Chat() {
             // The server subscription is made once, in the constructor. Init throws on a second
             // call, so the handler is never attached twice.
-            drataVio.core.serverEvent.ChatMessageEvent.On += new drataVio.core.serverEvent.ChatMessageEvent.OnChatMessageEventDelegate(OnChatMessage);
+            drataVio.core.serverEvent.ChatMessageEvent.On += OnChatMessage;
         }
         public static event Chat.OnChatMessageBroadcast OnBroadcast;
         public static void Init() {
@@ -36,7 +36,7 @@ namespace drataVio.models.chat {
         }
         private void Broadcast(Message msg) {
             if (OnBroadcast != null) {
-                OnBroadcast.Invoke(msg);
+                OnBroadcast(msg);
             }
         }
         private void AddMessage(string type, Message msg) {
@@ -65,11 +65,11 @@ namespace drataVio.models.chat {
             if (_instance == null) {
                 throw new System.InvalidOperationException("instance is null");
             }
-            ChatHistory a;
-            if (!_instance.channels.TryGetValue(type, out a)) {
+            ChatHistory channel;
+            if (!_instance.channels.TryGetValue(type, out channel)) {
                 throw new System.ArgumentException("chat channel " + type + " doesn't exist");
             }
-            return a;
+            return channel;
         }
     }
 }

@@ -18,13 +18,11 @@ namespace drataVio.models.chat {
             return messages;
         }
         public System.Collections.Generic.IEnumerable<Message> GetLastMessages(int num) {
-            return global::drataVio.core.Extensions.TakeLast<Message>(messages, num);
+            return drataVio.core.Extensions.TakeLast(messages, num);
         }
         public int GetMaxMessageID() {
             // An empty channel yields 0 through DefaultIfEmpty, where Max would otherwise throw.
-            return System.Linq.Enumerable.Max(System.Linq.Enumerable.DefaultIfEmpty<int>(System.Linq.Enumerable.Select<Message, int>((System.Collections.Generic.IEnumerable<Message>)messages, new System.Func<Message, int>((Message m) => {
-                return m.messageID;
-            } ))));
+            return System.Linq.Enumerable.Max(System.Linq.Enumerable.DefaultIfEmpty(System.Linq.Enumerable.Select(messages, m => m.messageID)));
         }
     }
 }
