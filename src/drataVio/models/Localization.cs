@@ -64,7 +64,7 @@ namespace drataVio.models {
 		}
 
 		public string TryGet(string key) {
-			string @value;
+			string value;
 			return texts.TryGetValue(key, out value) ? value : null;
 		}
 		

@@ -189,8 +189,7 @@ namespace drataVio.models {
 		/// </summary>
 		public int GetNextOutpostID() {
 			int assigned = transports.Values.Select(t => t.outpostID).DefaultIfEmpty().Max();
-			int min = Models.con.outposts.Keys.Where(id => (id > assigned)).DefaultIfEmpty().Min();
-			return min;
+			return Models.con.outposts.Keys.Where(id => (id > assigned)).DefaultIfEmpty().Min();
 		}
 
 		public BossSector GetHalloweenBossSector() {
