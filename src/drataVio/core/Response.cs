@@ -24,8 +24,6 @@ namespace drataVio.core {
 		public StatusCode statusCode;
 		public string msg;
 
-		protected Response() { }
-
 		public sealed class Models {
 			public User user;
 			public Town town;

@@ -305,8 +305,6 @@ namespace drataVio.core
             public Dictionary<string, string> headers;
             public byte[] response;
 
-		    public HttpSocketResponse() { }
-
 		    public DateTime? GetServerIn() {
 				if(serverIn == null) return null;
 

@@ -14,8 +14,6 @@ namespace drataVio.core {
 
 		private Coroutine _tickCoroutine = null;
 
-		public TimerController() { }
-
 		private static TimerController Instance() {
 			if(_instance == null) _instance = new TimerController();
 			return _instance;

@@ -2,8 +2,6 @@ namespace drataVio.models.profiles
 {
     public class AdminProfile : IAdminProfile
     {
-        public AdminProfile() { }
-        
         public void Accept(IProfileView view) { view.Visit(this); }
         
         public string name { get { return Models.i18n.Get("admin"); } set { } }

@@ -5,10 +5,6 @@ public class Quest
 {
     public int questID;
 
-    public Quest ()
-    {
-    }
-
     public Constants.Quest GetCon()
     {
         // This indexes the constants table by questID, so the ID must be a valid key in
