@@ -29,7 +29,7 @@ namespace drataVio.models {
             set;
         }
         public void Accept(drataVio.models.profiles.IProfileView view) {
-            view.Visit((drataVio.models.profiles.IGroupProfile)this);
+            view.Visit(this);
         }
         public int groupID {
             get;

@@ -96,8 +96,7 @@ namespace drataVio.models.manager
                 // Fire change events only when the completed count moves, not on every tick.
                 if (model.completed != prevCompleted)
                 {
-                    var t = Town.MaybeFire();
-                    Models.MaybeFire(t);
+                    Models.MaybeFire(Town.MaybeFire());
                 }
 
                 // All units done; release the timer so the next entry can be picked up.

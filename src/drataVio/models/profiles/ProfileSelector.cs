@@ -41,9 +41,9 @@ namespace drataVio.models.profiles
         /// one Select call at a time.
         /// </summary>
         public T Select(IProfile profile) { profile.Accept(this); return _selected; }
-        public void Visit(IUserProfile profile) { _selected = _userSelector.Invoke(profile); }
-        public void Visit(INpcProfile profile) { _selected = _npcSelector.Invoke(profile); }
-        public void Visit(IGroupProfile profile) { _selected = _groupSelector.Invoke(profile); }
-        public void Visit(IAdminProfile profile) { _selected = _adminSelector.Invoke(profile); }
+        public void Visit(IUserProfile profile) { _selected = _userSelector(profile); }
+        public void Visit(INpcProfile profile) { _selected = _npcSelector(profile); }
+        public void Visit(IGroupProfile profile) { _selected = _groupSelector(profile); }
+        public void Visit(IAdminProfile profile) { _selected = _adminSelector(profile); }
     }
 }

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 namespace drataVio.models.types
 {
-using ConChange = ChangeEventSource<User>;
+using UserChange = ChangeEventSource<User>;
 
 /// <summary>
 /// A named on/off user setting whose value mirrors the user model. Instances exist only as the
@@ -39,7 +39,7 @@ public class Settings
 		this._value = false;
 		
 		// Each setting stays subscribed to user changes for the life of the program.
-		ConChange.Changed += UserChanged;
+		UserChange.Changed += UserChanged;
 		instance[name] = this;
 	}
 
