@@ -41,8 +41,8 @@ namespace drataVio.core {
 
 			public virtual void ReportAchievements(PlayPlatformAchievement[] achievements) {
 				foreach (PlayPlatformAchievement achievement in achievements) {
-					var a = achievement.ToSocialAchievement();
-					a.ReportProgress((success) => { });
+					var socialAchievement = achievement.ToSocialAchievement();
+					socialAchievement.ReportProgress((success) => { });
 				}
 			}
 

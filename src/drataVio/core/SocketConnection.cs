@@ -167,12 +167,12 @@ namespace drataVio.core
 
 			// set up callbacks for delayed and timed out requests
 			RSG.Promise requestEndPromise = new RSG.Promise();
-			RSG.Promise.Race(App.promiseTimer.WaitFor((float) Request.REQUEST_SLOW.Seconds), requestEndPromise).Then(() => {
+			RSG.Promise.Race(App.promiseTimer.WaitFor(Request.REQUEST_SLOW.Seconds), requestEndPromise).Then(() => {
 				if(requestEndPromise.CurState == RSG.PromiseState.Resolved) return;
 				if(OnSlowRequest != null) OnSlowRequest(requestID);
 			}).Done();
 
-			RSG.Promise.Race(App.promiseTimer.WaitFor((float)Request.REQUEST_TIMEOUT.Seconds), requestEndPromise).Then(() => {
+			RSG.Promise.Race(App.promiseTimer.WaitFor(Request.REQUEST_TIMEOUT.Seconds), requestEndPromise).Then(() => {
 				_waitingRequests.Remove(requestID);
 
 				if(requestEndPromise.CurState == RSG.PromiseState.Resolved) {
