@@ -117,26 +117,26 @@ public static class Utilities
 		}
 		// The magnitude is scaled and floored; a negative value gets its sign back at the end.
 		var number = absNum;
-		string c;
+		string suffix;
 		if (absNum < 1000000) {
 			number *= 0.001;
-			c = Models.i18n.Get("shortNum_thousand");
+			suffix = Models.i18n.Get("shortNum_thousand");
 		} else if (absNum < 1000000000) {
 			number *= 0.000001;
-			c = Models.i18n.Get("shortNum_million");
+			suffix = Models.i18n.Get("shortNum_million");
 		} else {
 			number *= 0.000000001;
-			c = Models.i18n.Get("shortNum_billion");
+			suffix = Models.i18n.Get("shortNum_billion");
 		}
 		string sNumber;
 		// Precision shrinks as the scaled value grows, so the label stays at three significant
 		// digits.
 		if (number < 10) {
-			sNumber = (Math.Floor(number*100)*0.01).ToString("F2") + c;
+			sNumber = (Math.Floor(number*100)*0.01).ToString("F2") + suffix;
 		} else if (number < 100) {
-			sNumber = (Math.Floor(number*10)*0.1).ToString("F1") + c;
+			sNumber = (Math.Floor(number*10)*0.1).ToString("F1") + suffix;
 		} else {
-			sNumber = Math.Floor(number).ToString("F0") + c;
+			sNumber = Math.Floor(number).ToString("F0") + suffix;
 		}
 		return (num < 0 ? "-" : signed && num > 0 ? "+" : "") + sNumber;
 	}
