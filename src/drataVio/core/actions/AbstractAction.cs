@@ -193,7 +193,7 @@ public abstract class AbstractAction<T> : AbstractAction, RequestAction<T>, Sock
 
 	private void OnFailure() {
 		if (_errorDelegate != null) {
-			_errorDelegate.Invoke(null);
+			_errorDelegate(null);
 		}
 		SendEndEvent ();
 	}
@@ -212,7 +212,7 @@ public abstract class AbstractAction<T> : AbstractAction, RequestAction<T>, Sock
 		}
 
 		if (_errorDelegate != null) {
-			_errorDelegate.Invoke(response.result);
+			_errorDelegate(response.result);
 		}
 		SendEndEvent ();
 	}
@@ -225,7 +225,7 @@ public abstract class AbstractAction<T> : AbstractAction, RequestAction<T>, Sock
 		OnResponse(response);
 		OnSuccess(response.result);
 		if (_successDelegate != null) {
-			_successDelegate.Invoke(response.result);
+			_successDelegate(response.result);
 		}
 		SendEndEvent ();
 	}

@@ -37,17 +37,17 @@ namespace drataVio.core.serverEvent
 
             // Uses |= rather than || so every source still fires after an earlier one has.
             // Models.MaybeFire then learns whether any of them did.
-            var feedback = ChangeEventSource<Localization>.FireIfUpdated();
-            feedback |= ChangeEventSource<Constants>.FireIfUpdated();
-            feedback |= ChangeEventSource<All>.FireIfUpdated();
-            feedback |= ChangeEventSource<User>.FireIfUpdated();
-            feedback |= ChangeEventSource<Town>.FireIfUpdated();
-            feedback |= ChangeEventSource<Map>.FireIfUpdated();
-            feedback |= ChangeEventSource<Group>.FireIfUpdated();
-            feedback |= ChangeEventSource<Wares>.FireIfUpdated();
-            feedback |= ChangeEventSource<Payment>.FireIfUpdated();
+            var fires = ChangeEventSource<Localization>.FireIfUpdated();
+            fires |= ChangeEventSource<Constants>.FireIfUpdated();
+            fires |= ChangeEventSource<All>.FireIfUpdated();
+            fires |= ChangeEventSource<User>.FireIfUpdated();
+            fires |= ChangeEventSource<Town>.FireIfUpdated();
+            fires |= ChangeEventSource<Map>.FireIfUpdated();
+            fires |= ChangeEventSource<Group>.FireIfUpdated();
+            fires |= ChangeEventSource<Wares>.FireIfUpdated();
+            fires |= ChangeEventSource<Payment>.FireIfUpdated();
 
-            Models.MaybeFire(feedback);
+            Models.MaybeFire(fires);
         }
     }
 }
