@@ -58,18 +58,18 @@ namespace drataVio
 
         void CheckConnectionHandler(double elapsedSeconds)
         {
-            bool onLine = Application.internetReachability != NetworkReachability.NotReachable;
-            bool online = SocketConnection.IsOpen();
+            bool networkReachable = Application.internetReachability != NetworkReachability.NotReachable;
+            bool socketOpen = SocketConnection.IsOpen();
             // With the device online but the socket closed, a reconnect is tried each check.
-            if (onLine && !online)
+            if (networkReachable && !socketOpen)
             {
                 SocketConnection.Reconnect();
             }
             // The counter resets on a good check, so the dialog shows again only after a fresh run
             // of ten failures.
-            _noConnectionSeconds = (onLine && online ? 0 : (_noConnectionSeconds + 1));
-            bool showNoConnection = onLine && online && _timeoutTicks == 0;
-            noConnection.SetActive(!showNoConnection);
+            _noConnectionSeconds = (networkReachable && socketOpen ? 0 : (_noConnectionSeconds + 1));
+            bool connectionOk = networkReachable && socketOpen && _timeoutTicks == 0;
+            noConnection.SetActive(!connectionOk);
             if (_timeoutTicks > 0)
             {
                 _timeoutTicks--;
