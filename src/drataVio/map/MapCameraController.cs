@@ -154,8 +154,7 @@ namespace drataVio.map {
 			// put the camera at the same height and angle.
 			camray.direction = -camray.direction;
 			camray.origin = centerIntersect;
-			var newPos = new Plane(Vector3.up, transform.position).GetIntersection(camray);
-			transform.position = newPos;
+			transform.position = new Plane(Vector3.up, transform.position).GetIntersection(camray);
 			// Local z is always forced to 0, keeping the camera on its parent's plane.
 			transform.localPosition = new Vector3(transform.localPosition.x, transform.localPosition.y, 0);
 		}

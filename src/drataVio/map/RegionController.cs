@@ -18,8 +18,7 @@ namespace drataVio.map
             // bring the region to the centre.
             var pt = transform.InverseTransformPoint(region.mesh.bounds.center)*-1;
             // position of model is not in the center
-            var state = new CameraState(new Vector3(pt.x, pt.z + 5, 0), MapCameraController.STATE_DEFAULT.rotation, 33, 1.9f, false);
-            return state;
+            return new CameraState(new Vector3(pt.x, pt.z + 5, 0), MapCameraController.STATE_DEFAULT.rotation, 33, 1.9f, false);
         }
 
         public void SetDisplayMode(RegionDisplayMode mode)
