@@ -119,9 +119,7 @@ namespace drataVio.town {
       if (_hasFovChanged) {
         SetFovFactor();
       }
-      var clampedPos = new Vector3(Mathf.Clamp(pos.x, _minClamp.x, _maxClamp.x), Mathf.Clamp(pos.y, _minClamp.y, _maxClamp.y), OFFSET.z);
-      
-      transform.localPosition = clampedPos;
+      transform.localPosition = new Vector3(Mathf.Clamp(pos.x, _minClamp.x, _maxClamp.x), Mathf.Clamp(pos.y, _minClamp.y, _maxClamp.y), OFFSET.z);
     }
 
     void SetFovFactor() {
