@@ -15,10 +15,6 @@ namespace drataVio.town
 		public TransportBattleController battleController;
 		public UnityEngine.GameObject standaloneFX;
 
-		public TransportTownController()
-		{
-		}
-
 		protected override void DoInit()
 		{
 			// The standalone effect starts hidden and the camera starts in the battle-start state

@@ -10,11 +10,11 @@ namespace drataVio.town
         public void AdjustWaresIcon(string buildingType)
         {
             var resource = Models.con.buildings[buildingType].resource;
-            var ware = Models.town.maxProduction[resource];
+            var maxProduction = Models.town.maxProduction[resource];
             var buildingWares = Models.wares.buildings[buildingType];
             // Shown only when the stored wares exceed 1% of max production. With a production of
             // 500, more than 5 is needed.
-            waresIcon.SetActive(buildingWares.wares > 0.01 * ware);
+            waresIcon.SetActive(buildingWares.wares > 0.01 * maxProduction);
             waresIcon.transform.localScale = UnityEngine.Vector3.one;
 
             waresIcon.AdjustRotation(buildingWares);
