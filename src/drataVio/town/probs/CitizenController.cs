@@ -69,10 +69,10 @@ namespace drataVio.town.probs
         /// </summary>
         private RSG.IPromise WalkToNextWayPoint()
         {
-            var new_wayPoint = _currentWayPoint.GetNextWayPoint(_previousWayPoint);
+            var nextWayPoint = _currentWayPoint.GetNextWayPoint(_previousWayPoint);
             _previousWayPoint = _currentWayPoint;
-            _currentWayPoint = new_wayPoint;
-            navMeshAgent.SetDestination(new_wayPoint.transform.position);
+            _currentWayPoint = nextWayPoint;
+            navMeshAgent.SetDestination(nextWayPoint.transform.position);
 
             // Waits for a path before starting the walk animation, so the agent does not animate
             // while the path is still being computed.

@@ -19,12 +19,12 @@ namespace drataVio.town.probs
         {
             // Waypoints are removed from this list as they are taken, so there must be at least as
             // many waypoints as citizens or the indexing fails.
-            var listChecker = new List<CitizenWayPoint>(wayPoints);
+            var freeWayPoints = new List<CitizenWayPoint>(wayPoints);
             foreach (var citizen in citizens)
             {
-                int randomIndex = Random.Range(0, listChecker.Count);
-                citizen.Init(this, listChecker[randomIndex]);
-                listChecker.RemoveAt(randomIndex);
+                int randomIndex = Random.Range(0, freeWayPoints.Count);
+                citizen.Init(this, freeWayPoints[randomIndex]);
+                freeWayPoints.RemoveAt(randomIndex);
             }
         }
 
