@@ -7,10 +7,6 @@ namespace drataVio.tutorial
 {
 	public abstract class ATutorialStep
 	{
-		protected ATutorialStep ()
-		{
-		}
-
 		protected string name { get; set; }
 
 		public string text { get; protected set; }

@@ -13,10 +13,6 @@ namespace drataVio.tutorial
 		private static bool _initialized = false;
 		private static Dictionary<string, ATutorialStep> _steps;
 
-		public Tutorial()
-		{
-		}
-
 		/// <summary>
 		/// Steps are built once, on first access, so each step's text is read from i18n at that
 		/// moment and never reloaded.
