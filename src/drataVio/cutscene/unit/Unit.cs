@@ -87,9 +87,7 @@ namespace drataVio.cutscene.unit {
 		/// </summary>
 		public IPromise Begin(ACutscene parent)
 		{
-			var promise = Promise.All(PrepareActions(parent));
-
-			return promise;
+			return Promise.All(PrepareActions(parent));
 		}
 
 		/// <summary>
@@ -213,13 +211,13 @@ namespace drataVio.cutscene.unit {
 
 			rotating = true;
 
-			var _rotationProgress = 0f;
-			while (_rotationProgress < 1.0f)
+			var rotationProgress = 0f;
+			while (rotationProgress < 1.0f)
 			{
 				// At 0.6 per second a turn takes about 1.67 seconds. Slerp starts from the current
 				// rotation each frame, so the turn eases out.
-				_rotationProgress += ROTATION_SPEED * Time.deltaTime;
-				transform.rotation = Quaternion.Slerp(transform.rotation, rotation, Math.Min(1f, _rotationProgress));
+				rotationProgress += ROTATION_SPEED * Time.deltaTime;
+				transform.rotation = Quaternion.Slerp(transform.rotation, rotation, Math.Min(1f, rotationProgress));
 
 				yield return 0;
 			}

@@ -14,9 +14,7 @@ namespace drataVio.cutscene.unit {
 		public IPromise StartEffects(ACutscene parent) {
 			_parent = parent;
 
-			var promise = Promise.All(PrepareAll());
-
-			return promise;
+			return Promise.All(PrepareAll());
 		}
 
 		private List<IPromise> PrepareAll() {
@@ -35,9 +33,7 @@ namespace drataVio.cutscene.unit {
 		public IPromise Go(ACutscene parent) {
 			_parent = parent;
 
-			var promise = Promise.All(PrepareAll());
-
-			return promise;
+			return Promise.All(PrepareAll());
 		}
 	}
 }
