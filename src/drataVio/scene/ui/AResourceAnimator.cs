@@ -26,8 +26,8 @@ namespace drataVio.scene.ui {
             // deactivate flyer and setup its text
             flyer.SetActive(false);
             Text flyerText = flyer.flyerText;
-            // Passing true probably makes ShortNum include a sign, so the flyer shows a gain or a
-            // loss. For example, -1500 might read "-1.5K".
+            // Passing true gives a gain its "+" sign, so the flyer shows a gain or a loss. For
+            // example, -1500 reads "-1.50" followed by the thousand suffix.
             flyerText.text = value.ShortNum(true);
             flyerText.color = value > 0 ? _resourceColorGain : _resourceColorLoss;
 

@@ -53,7 +53,7 @@ namespace drataVio.scene.ui {
             money.color = town.wares.money < town.maxWares.money ? Color.white : Color.red;
 
             // animation
-            if (_prevWares != null && (object)town.wares != (object)_prevWares) {
+            if (_prevWares != null && town.wares != _prevWares) {
                 AnimateWares(town.wares - _prevWares);
             }
             _prevWares = town.wares;

@@ -67,7 +67,7 @@ namespace drataVio.scene.ui {
 			woodContainer.SetActive(Models.map.transports.ContainsKey("wood"));
 
             // animation
-            if (_prevWares != null && (object)town.wares != (object)_prevWares) {
+            if (_prevWares != null && town.wares != _prevWares) {
                 AnimateWares(town.wares - _prevWares);
             }
             _prevWares = town.wares;
