@@ -45,39 +45,39 @@ namespace drataVio.models {
                 return Models.Types.con;
             }
         }
-        [Newtonsoft.Json.JsonIgnoreAttribute]
+        [Newtonsoft.Json.JsonIgnore]
         public System.Collections.Generic.Dictionary<string, string> battleUnit2defenseUnit {
             get {
                 return _battleUnit2defenseUnit;
             }
         }
-        [Newtonsoft.Json.JsonIgnoreAttribute]
+        [Newtonsoft.Json.JsonIgnore]
         public System.Collections.Generic.Dictionary<string, string> defenseUnit2battleUnit {
             get {
                 return _defenseUnit2battleUnit;
             }
         }
-        [Newtonsoft.Json.JsonIgnoreAttribute]
+        [Newtonsoft.Json.JsonIgnore]
         public Constants.Unit[] battleUnits {
             get;
             internal set;
         }
-        [Newtonsoft.Json.JsonIgnoreAttribute]
+        [Newtonsoft.Json.JsonIgnore]
         public Constants.Unit[] defenseUnits {
             get;
             internal set;
         }
-        [Newtonsoft.Json.JsonIgnoreAttribute]
+        [Newtonsoft.Json.JsonIgnore]
         public UnityEngine.Sprite[] groupMemberStatusIcons {
             get;
             internal set;
         }
-        [Newtonsoft.Json.JsonIgnoreAttribute]
+        [Newtonsoft.Json.JsonIgnore]
         public System.Collections.Generic.Dictionary<int, UnityEngine.Sprite> rankIcons {
             get;
             internal set;
         }
-        [Newtonsoft.Json.JsonIgnoreAttribute]
+        [Newtonsoft.Json.JsonIgnore]
         public System.Collections.Generic.Dictionary<string, UnityEngine.Sprite> effectIcons {
             get;
             internal set;
@@ -108,7 +108,7 @@ namespace drataVio.models {
         /// Rebuilds the ordered unit arrays after JSON load. Join keeps the order of the type lists
         /// and silently skips types missing from units.
         /// </summary>
-        [System.Runtime.Serialization.OnDeserializedAttribute]
+        [System.Runtime.Serialization.OnDeserialized]
         private void OnDeserialized(System.Runtime.Serialization.StreamingContext ctx) {
             battleUnits = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Join(_battleUnits, units.Values, type => type, u => u.type, (type, u) => u));
             defenseUnits = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Join(_defenseUnits, units.Values, type => type, u => u.type, (type, u) => u));
@@ -203,7 +203,7 @@ namespace drataVio.models {
             public string androidAppStore;
             public string iosAppStore;
             public string wpAppStore;
-            [Newtonsoft.Json.JsonIgnoreAttribute]
+            [Newtonsoft.Json.JsonIgnore]
             public string storeUrl {
                 // Any platform other than Android gets the iOS store link, including wpAppStore
                 // platforms.
@@ -221,22 +221,22 @@ namespace drataVio.models {
             public int maxLevel;
             public string clazz = string.Empty;
             public string resource = string.Empty;
-            [Newtonsoft.Json.JsonIgnoreAttribute]
+            [Newtonsoft.Json.JsonIgnore]
             public UnityEngine.Sprite image {
                 get;
                 internal set;
             }
-            [Newtonsoft.Json.JsonIgnoreAttribute]
+            [Newtonsoft.Json.JsonIgnore]
             public UnityEngine.Sprite icon {
                 get;
                 internal set;
             }
-            [Newtonsoft.Json.JsonIgnoreAttribute]
+            [Newtonsoft.Json.JsonIgnore]
             public UnityEngine.Sprite primaryEffectIcon {
                 get;
                 internal set;
             }
-            [Newtonsoft.Json.JsonIgnoreAttribute]
+            [Newtonsoft.Json.JsonIgnore]
             public UnityEngine.Sprite secondaryEffectIcon {
                 get;
                 internal set;
@@ -251,12 +251,12 @@ namespace drataVio.models {
             public int duration;
             public int health;
             public System.Collections.Generic.Dictionary<string, int> power;
-            [Newtonsoft.Json.JsonIgnoreAttribute]
+            [Newtonsoft.Json.JsonIgnore]
             public UnityEngine.Sprite typeIcon {
                 get;
                 internal set;
             }
-            [Newtonsoft.Json.JsonIgnoreAttribute]
+            [Newtonsoft.Json.JsonIgnore]
             public UnityEngine.Sprite image {
                 get;
                 internal set;
@@ -346,17 +346,17 @@ namespace drataVio.models {
             public int coin;
             public System.Collections.Generic.Dictionary<string, double> effects;
             public int sort;
-            [Newtonsoft.Json.JsonIgnoreAttribute]
+            [Newtonsoft.Json.JsonIgnore]
             public System.Collections.Generic.Dictionary<string, UnityEngine.Sprite> effectIcons {
                 get;
                 internal set;
             }
-            [Newtonsoft.Json.JsonIgnoreAttribute]
+            [Newtonsoft.Json.JsonIgnore]
             public UnityEngine.Sprite image {
                 get;
                 internal set;
             }
-            [Newtonsoft.Json.JsonIgnoreAttribute]
+            [Newtonsoft.Json.JsonIgnore]
             public UnityEngine.Sprite icon {
                 get;
                 internal set;
@@ -367,19 +367,19 @@ namespace drataVio.models {
             public int charges;
             public int coin;
             public System.Collections.Generic.Dictionary<string, double> effects;
-            [Newtonsoft.Json.JsonIgnoreAttribute]
+            [Newtonsoft.Json.JsonIgnore]
             public string title {
                 get {
                     return Models.i18n.Get("booster_" + type + "_title");
                 }
             }
-            [Newtonsoft.Json.JsonIgnoreAttribute]
+            [Newtonsoft.Json.JsonIgnore]
             public string description {
                 get {
                     return Models.i18n.Get("booster_" + type + "_description");
                 }
             }
-            [Newtonsoft.Json.JsonIgnoreAttribute]
+            [Newtonsoft.Json.JsonIgnore]
             public UnityEngine.Sprite icon {
                 get;
                 internal set;
@@ -390,7 +390,7 @@ namespace drataVio.models {
             public int coin;
             public System.Collections.Generic.Dictionary<string, double> effects;
             public int sort;
-            [Newtonsoft.Json.JsonIgnoreAttribute]
+            [Newtonsoft.Json.JsonIgnore]
             public UnityEngine.Sprite icon {
                 get;
                 internal set;
@@ -401,7 +401,7 @@ namespace drataVio.models {
             public int duration;
             public int coin;
             public int sort;
-            [Newtonsoft.Json.JsonIgnoreAttribute]
+            [Newtonsoft.Json.JsonIgnore]
             public UnityEngine.Sprite icon {
                 get;
                 internal set;
@@ -429,8 +429,8 @@ namespace drataVio.models {
             public int slotID;
             public string name;
             public int price;
-            public System.Nullable<System.DateTime> dtStart;
-            public System.Nullable<System.DateTime> dtEnd;
+            public System.DateTime? dtStart;
+            public System.DateTime? dtEnd;
             public bool Equals(Constants.AvatarItem item) {
                 return id == item.id;
             }

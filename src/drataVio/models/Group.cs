@@ -95,7 +95,7 @@ namespace drataVio.models {
             return HasUserRight(Group.Rights.QUEUE_WAR);
         }
         public class MemberStats {
-            public System.Nullable<System.DateTime> lastOnline;
+            public System.DateTime? lastOnline;
             public int numWars;
             public int numSectors;
             public int numBest;
@@ -107,7 +107,7 @@ namespace drataVio.models {
         public class Member : drataVio.models.profiles.UserProfile {
             public bool online;
             public bool applicant;
-            public System.Nullable<System.DateTime> dtJoin;
+            public System.DateTime? dtJoin;
             public Group.MemberStats stats;
             /// <summary>
             /// A groupRank of 1 is the boss and 2 is the vice.
@@ -138,7 +138,7 @@ namespace drataVio.models {
             public int points;
             public int opponentPoints;
             public Group.GroupWar.Sector[] sectors;
-            [Newtonsoft.Json.JsonIgnoreAttribute]
+            [Newtonsoft.Json.JsonIgnore]
             public System.DateTime dtEnd {
                 get {
                     // The end is derived from the server constant and is not stored, so it follows
@@ -153,7 +153,7 @@ namespace drataVio.models {
                 public int points;
                 public System.Collections.Generic.Dictionary<string, int> units;
                 public System.Collections.Generic.Dictionary<string, int> positions;
-                public System.Nullable<System.DateTime> dtBattleEnd;
+                public System.DateTime? dtBattleEnd;
                 public System.DateTime dtConquer;
                 /// <summary>
                 /// Counts as active only while the battle end time lies in the future and the map
@@ -174,7 +174,7 @@ namespace drataVio.models {
         /// Bit flags that can be combined. Values must stay powers of two to keep HasUserRight
         /// correct.
         /// </summary>
-        [System.FlagsAttribute]
+        [System.Flags]
         public enum Rights : int {
             NONE = 0,
             WRITE_MAIL = 1,

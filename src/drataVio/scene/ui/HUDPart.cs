@@ -4,7 +4,7 @@ namespace drataVio.scene.ui {
 	/// <summary>
 	/// Flags, so parts combine with bitwise OR; TOP_LEFT | BOTTOM_RIGHT equals 17.
 	/// </summary>
-	[FlagsAttribute]
+	[Flags]
 	public enum HUDPart {
 		NONE = 0,
 		TOP_LEFT = 1 << 0,
