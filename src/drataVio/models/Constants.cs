@@ -30,7 +30,7 @@ namespace drataVio.models {
         /// The file name includes the app version, so a cache written by another build is not
         /// loaded.
         /// </summary>
-        private static readonly string SERIALIZATION_FILE = string.Concat("constants-", App.APP_VERSION, ".data");
+        private static readonly string SERIALIZATION_FILE = "constants-" + App.APP_VERSION + ".data";
         private static readonly string ALL_SERIALIZATION_FILES = "constants*.data";
         /// <summary>
         /// Both arrays fix the display order of battleUnits and defenseUnits. Entry i of each forms
@@ -303,8 +303,8 @@ namespace drataVio.models {
                 }
                 int stageValue = stages[stage - 1];
                 string stageNum = stageValue.ToString("N0");
-                string text = Models.i18n.TryGet(key + "_" + stageValue, new object[]{"stageNum", stageNum});
-                return text ?? Models.i18n.Get(key, new object[]{"stageNum", stageNum});
+                string text = Models.i18n.TryGet(key + "_" + stageValue, "stageNum", stageNum);
+                return text ?? Models.i18n.Get(key, "stageNum", stageNum);
             }
             public int GetReward(int stage) {
                 // A single entry applies to every stage. Otherwise the index is the stage itself,

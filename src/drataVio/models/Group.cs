@@ -175,7 +175,7 @@ namespace drataVio.models {
         /// correct.
         /// </summary>
         [System.Flags]
-        public enum Rights : int {
+        public enum Rights {
             NONE = 0,
             WRITE_MAIL = 1,
             QUEUE_WAR = 2,
