@@ -129,9 +129,9 @@ namespace drataVio.models {
 			if (types == Types.none) {
 				return;
 			}
-			var h = _changed;
-			if (h != null) {
-				h(types);
+			var handler = _changed;
+			if (handler != null) {
+				handler(types);
 			}
 		}
 
