@@ -1,3 +1,6 @@
+using System.Collections.Generic;
+using System.Linq;
+
 namespace drataVio.models {
     /// <summary>
     /// Game rule constants from the server, cached on disk per app version. Sprite fields are
@@ -5,26 +8,26 @@ namespace drataVio.models {
     /// </summary>
     public sealed class Constants : ChangeEventSource<Constants> {
         public Constants.Game game;
-        public System.Collections.Generic.Dictionary<string, Constants.Building> buildings;
-        public System.Collections.Generic.Dictionary<string, Constants.Unit> units;
-        public System.Collections.Generic.Dictionary<int, Constants.Achievement> achievements;
-        public System.Collections.Generic.Dictionary<int, Constants.Quest> quests;
+        public Dictionary<string, Constants.Building> buildings;
+        public Dictionary<string, Constants.Unit> units;
+        public Dictionary<int, Constants.Achievement> achievements;
+        public Dictionary<int, Constants.Quest> quests;
         public int[] ranks;
-        public System.Collections.Generic.Dictionary<string, Constants.SkinItem> skinItems;
-        public System.Collections.Generic.Dictionary<string, Constants.BoosterItem> boosterItems;
-        public System.Collections.Generic.Dictionary<string, Constants.PremiumItem> premiumItems;
-        public System.Collections.Generic.Dictionary<string, Constants.DurationItem> durationItems;
+        public Dictionary<string, Constants.SkinItem> skinItems;
+        public Dictionary<string, Constants.BoosterItem> boosterItems;
+        public Dictionary<string, Constants.PremiumItem> premiumItems;
+        public Dictionary<string, Constants.DurationItem> durationItems;
         public Constants.UnitPosition[] battlePositions;
         public Constants.UnitPosition[] defensePositions;
-        public System.Collections.Generic.Dictionary<string, Constants.TradeWare> tradeWares;
-        public System.Collections.Generic.Dictionary<int, Constants.Outpost> outposts;
-        public System.Collections.Generic.Dictionary<int, Constants.AvatarItem> avatarItems;
-        public System.Collections.Generic.Dictionary<int, Constants.TownDecoration> townDecorations;
-        public System.Collections.Generic.Dictionary<int, System.Collections.Generic.Dictionary<string, int>> townMapLoot;
+        public Dictionary<string, Constants.TradeWare> tradeWares;
+        public Dictionary<int, Constants.Outpost> outposts;
+        public Dictionary<int, Constants.AvatarItem> avatarItems;
+        public Dictionary<int, Constants.TownDecoration> townDecorations;
+        public Dictionary<int, Dictionary<string, int>> townMapLoot;
         public int[] challengeRanks;
         public int[][] challengeUnits;
         public int[] challengeRankPoints;
-        public System.Collections.Generic.Dictionary<string, int>[] challengeAwards;
+        public Dictionary<string, int>[] challengeAwards;
         public Constants.PaymentItem[] paymentItems;
         /// <summary>
         /// The file name includes the app version, so a cache written by another build is not
@@ -38,21 +41,21 @@ namespace drataVio.models {
         /// </summary>
         private static readonly string[] _battleUnits = new string[]{"trooper", "engineer", "support", "assault", "recon", "specops"};
         private static readonly string[] _defenseUnits = new string[]{"trooper2", "gunner", "support2", "assault2", "sniper", "response"};
-        private static readonly System.Collections.Generic.Dictionary<string, string> _battleUnit2defenseUnit = new System.Collections.Generic.Dictionary<string, string>(){{ "trooper", "trooper2" }, { "engineer", "gunner" }, { "support", "support2" }, { "assault", "assault2" }, { "recon", "sniper" }, { "specops", "response" }};
-        private static readonly System.Collections.Generic.Dictionary<string, string> _defenseUnit2battleUnit = new System.Collections.Generic.Dictionary<string, string>(){{ "trooper2", "trooper" }, { "gunner", "engineer" }, { "support2", "support" }, { "assault2", "assault" }, { "sniper", "recon" }, { "response", "specops" }};
+        private static readonly Dictionary<string, string> _battleUnit2defenseUnit = new Dictionary<string, string>(){{ "trooper", "trooper2" }, { "engineer", "gunner" }, { "support", "support2" }, { "assault", "assault2" }, { "recon", "sniper" }, { "specops", "response" }};
+        private static readonly Dictionary<string, string> _defenseUnit2battleUnit = new Dictionary<string, string>(){{ "trooper2", "trooper" }, { "gunner", "engineer" }, { "support2", "support" }, { "assault2", "assault" }, { "sniper", "recon" }, { "response", "specops" }};
         public override Models.Types type {
             get {
                 return Models.Types.con;
             }
         }
         [Newtonsoft.Json.JsonIgnore]
-        public System.Collections.Generic.Dictionary<string, string> battleUnit2defenseUnit {
+        public Dictionary<string, string> battleUnit2defenseUnit {
             get {
                 return _battleUnit2defenseUnit;
             }
         }
         [Newtonsoft.Json.JsonIgnore]
-        public System.Collections.Generic.Dictionary<string, string> defenseUnit2battleUnit {
+        public Dictionary<string, string> defenseUnit2battleUnit {
             get {
                 return _defenseUnit2battleUnit;
             }
@@ -73,12 +76,12 @@ namespace drataVio.models {
             internal set;
         }
         [Newtonsoft.Json.JsonIgnore]
-        public System.Collections.Generic.Dictionary<int, UnityEngine.Sprite> rankIcons {
+        public Dictionary<int, UnityEngine.Sprite> rankIcons {
             get;
             internal set;
         }
         [Newtonsoft.Json.JsonIgnore]
-        public System.Collections.Generic.Dictionary<string, UnityEngine.Sprite> effectIcons {
+        public Dictionary<string, UnityEngine.Sprite> effectIcons {
             get;
             internal set;
         }
@@ -110,21 +113,21 @@ namespace drataVio.models {
         /// </summary>
         [System.Runtime.Serialization.OnDeserialized]
         private void OnDeserialized(System.Runtime.Serialization.StreamingContext ctx) {
-            battleUnits = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Join(_battleUnits, units.Values, type => type, u => u.type, (type, u) => u));
-            defenseUnits = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Join(_defenseUnits, units.Values, type => type, u => u.type, (type, u) => u));
+            battleUnits = _battleUnits.Join(units.Values, type => type, u => u.type, (type, u) => u).ToArray();
+            defenseUnits = _defenseUnits.Join(units.Values, type => type, u => u.type, (type, u) => u).ToArray();
         }
         /// <summary>
         /// Must run after deserialization and after ResourceHolder is filled. Any sprite key that
         /// has no matching constant throws KeyNotFoundException.
         /// </summary>
         public void InitializeResources() {
-            foreach (System.Collections.Generic.KeyValuePair<string, UnityEngine.Sprite> unitIcon in global::scene.ResourceHolder.unitIconsNamed) {
+            foreach (KeyValuePair<string, UnityEngine.Sprite> unitIcon in global::scene.ResourceHolder.unitIconsNamed) {
                 units[unitIcon.Key].typeIcon = unitIcon.Value;
                 // The defense counterpart shares the icon of its battle unit, so every key in
                 // unitIconsNamed must be a battle unit type.
                 units[_battleUnit2defenseUnit[unitIcon.Key]].typeIcon = unitIcon.Value;
             }
-            foreach (System.Collections.Generic.KeyValuePair<string, UnityEngine.Sprite> buildingImage in global::scene.ResourceHolder.buildingsNamed) {
+            foreach (KeyValuePair<string, UnityEngine.Sprite> buildingImage in global::scene.ResourceHolder.buildingsNamed) {
                 buildings[buildingImage.Key].image = buildingImage.Value;
                 string resource = buildings[buildingImage.Key].resource;
                 if (!string.IsNullOrEmpty(resource)) {
@@ -144,16 +147,16 @@ namespace drataVio.models {
             foreach (Constants.Building building in buildings.Values) {
                 building.icon = global::scene.ResourceHolder.buildingIconsNamed[building.type];
             }
-            rankIcons = new System.Collections.Generic.Dictionary<int, UnityEngine.Sprite>(global::scene.ResourceHolder.ranksNamed.Count);
-            foreach (System.Collections.Generic.KeyValuePair<int, UnityEngine.Sprite> rankIcon in global::scene.ResourceHolder.ranksNamed) {
+            rankIcons = new Dictionary<int, UnityEngine.Sprite>(global::scene.ResourceHolder.ranksNamed.Count);
+            foreach (KeyValuePair<int, UnityEngine.Sprite> rankIcon in global::scene.ResourceHolder.ranksNamed) {
                 rankIcons.Add(rankIcon.Key, rankIcon.Value);
             }
             // Sets the battle unit icons again; this repeats the first loop and leaves defense
             // units unchanged.
-            foreach (System.Collections.Generic.KeyValuePair<string, UnityEngine.Sprite> unitIcon in global::scene.ResourceHolder.unitIconsNamed) {
+            foreach (KeyValuePair<string, UnityEngine.Sprite> unitIcon in global::scene.ResourceHolder.unitIconsNamed) {
                 units[unitIcon.Key].typeIcon = unitIcon.Value;
             }
-            foreach (System.Collections.Generic.KeyValuePair<string, UnityEngine.Sprite> boosterIcon in global::scene.ResourceHolder.boosterIconsNamed) {
+            foreach (KeyValuePair<string, UnityEngine.Sprite> boosterIcon in global::scene.ResourceHolder.boosterIconsNamed) {
                 boosterItems[boosterIcon.Key].icon = boosterIcon.Value;
             }
             // Index order is online, offline, applicant; callers index this array by that status.
@@ -250,7 +253,7 @@ namespace drataVio.models {
             public int mainLevel;
             public int duration;
             public int health;
-            public System.Collections.Generic.Dictionary<string, int> power;
+            public Dictionary<string, int> power;
             [Newtonsoft.Json.JsonIgnore]
             public UnityEngine.Sprite typeIcon {
                 get;
@@ -344,10 +347,10 @@ namespace drataVio.models {
         public sealed class SkinItem {
             public string type;
             public int coin;
-            public System.Collections.Generic.Dictionary<string, double> effects;
+            public Dictionary<string, double> effects;
             public int sort;
             [Newtonsoft.Json.JsonIgnore]
-            public System.Collections.Generic.Dictionary<string, UnityEngine.Sprite> effectIcons {
+            public Dictionary<string, UnityEngine.Sprite> effectIcons {
                 get;
                 internal set;
             }
@@ -366,7 +369,7 @@ namespace drataVio.models {
             public string type;
             public int charges;
             public int coin;
-            public System.Collections.Generic.Dictionary<string, double> effects;
+            public Dictionary<string, double> effects;
             [Newtonsoft.Json.JsonIgnore]
             public string title {
                 get {
@@ -388,7 +391,7 @@ namespace drataVio.models {
         public sealed class PremiumItem {
             public string type;
             public int coin;
-            public System.Collections.Generic.Dictionary<string, double> effects;
+            public Dictionary<string, double> effects;
             public int sort;
             [Newtonsoft.Json.JsonIgnore]
             public UnityEngine.Sprite icon {
@@ -468,14 +471,14 @@ namespace drataVio.models {
             public int position;
             public string currency;
             public int price;
-            public System.Collections.Generic.Dictionary<string, int> wares;
+            public Dictionary<string, int> wares;
             public string GetName() {
                 return Models.i18n.Get("townDecoration_" + id + "_name");
             }
         }
         public class PaymentItem {
             public string productID;
-            public System.Collections.Generic.Dictionary<string, string> prices;
+            public Dictionary<string, string> prices;
             public string GetPriceByCurrency(string currency) {
                 string price;
                 // Falls back to the USD price; throws if USD is also missing.

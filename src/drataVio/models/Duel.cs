@@ -1,8 +1,10 @@
+using System.Collections.Generic;
+
 namespace drataVio.models {
     public sealed class Duel {
         public drataVio.models.profiles.IUserProfileable opponent;
-        public System.Collections.Generic.Dictionary<string, int> units;
-        public System.Collections.Generic.Dictionary<string, int> positions;
+        public Dictionary<string, int> units;
+        public Dictionary<string, int> positions;
         public drataVio.models.types.Ware wares;
         public string skin;
         public bool IsBattleActive() {

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 namespace drataVio.models {
     /// <summary>
     /// The player's own group. Rights and member counts gate the group war actions below.
@@ -51,7 +53,7 @@ namespace drataVio.models {
             get;
             set;
         }
-        public System.Collections.Generic.Dictionary<int, Group.Member> members {
+        public Dictionary<int, Group.Member> members {
             get;
             set;
         }
@@ -151,8 +153,8 @@ namespace drataVio.models {
                 public drataVio.models.profiles.IProfile owner;
                 public string skin;
                 public int points;
-                public System.Collections.Generic.Dictionary<string, int> units;
-                public System.Collections.Generic.Dictionary<string, int> positions;
+                public Dictionary<string, int> units;
+                public Dictionary<string, int> positions;
                 public System.DateTime? dtBattleEnd;
                 public System.DateTime dtConquer;
                 /// <summary>

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 namespace drataVio.models.chat {
     /// <summary>
     /// Singleton that keeps a bounded history per channel and relays incoming server chat messages
@@ -12,7 +14,7 @@ namespace drataVio.models.chat {
         /// Only the "global" and "group" channels exist. Any other type, including CHANNEL_NONE,
         /// makes GetChannel throw ArgumentException.
         /// </summary>
-        private System.Collections.Generic.Dictionary<string, ChatHistory> channels = new System.Collections.Generic.Dictionary<string, ChatHistory>(){{ "global", new ChatHistory() }, { "group", new ChatHistory() }};
+        private Dictionary<string, ChatHistory> channels = new Dictionary<string, ChatHistory>(){{ "global", new ChatHistory() }, { "group", new ChatHistory() }};
         public delegate void OnChatMessageBroadcast(Message msg);
         private Chat() {
             // The server subscription is made once, in the constructor. Init throws on a second
@@ -46,7 +48,7 @@ namespace drataVio.models.chat {
         /// A msgNum of -1 returns the whole history; any other value takes that many of the newest
         /// messages.
         /// </summary>
-        public static System.Collections.Generic.IEnumerable<Message> GetChannelMessages(string type, int msgNum = -1) {
+        public static IEnumerable<Message> GetChannelMessages(string type, int msgNum = -1) {
             if (msgNum == -1) {
                 return GetChannel(type).GetAllMessages();
             }
