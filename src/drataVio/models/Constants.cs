@@ -1,3 +1,6 @@
+using System.Collections.Generic;
+using System.Linq;
+
 namespace drataVio.models {
     /// <summary>
     /// Game rule constants from the server, cached on disk per app version. Sprite fields are
@@ -5,32 +8,32 @@ namespace drataVio.models {
     /// </summary>
     public sealed class Constants : ChangeEventSource<Constants> {
         public Constants.Game game;
-        public System.Collections.Generic.Dictionary<string, Constants.Building> buildings;
-        public System.Collections.Generic.Dictionary<string, Constants.Unit> units;
-        public System.Collections.Generic.Dictionary<int, Constants.Achievement> achievements;
-        public System.Collections.Generic.Dictionary<int, Constants.Quest> quests;
+        public Dictionary<string, Constants.Building> buildings;
+        public Dictionary<string, Constants.Unit> units;
+        public Dictionary<int, Constants.Achievement> achievements;
+        public Dictionary<int, Constants.Quest> quests;
         public int[] ranks;
-        public System.Collections.Generic.Dictionary<string, Constants.SkinItem> skinItems;
-        public System.Collections.Generic.Dictionary<string, Constants.BoosterItem> boosterItems;
-        public System.Collections.Generic.Dictionary<string, Constants.PremiumItem> premiumItems;
-        public System.Collections.Generic.Dictionary<string, Constants.DurationItem> durationItems;
+        public Dictionary<string, Constants.SkinItem> skinItems;
+        public Dictionary<string, Constants.BoosterItem> boosterItems;
+        public Dictionary<string, Constants.PremiumItem> premiumItems;
+        public Dictionary<string, Constants.DurationItem> durationItems;
         public Constants.UnitPosition[] battlePositions;
         public Constants.UnitPosition[] defensePositions;
-        public System.Collections.Generic.Dictionary<string, Constants.TradeWare> tradeWares;
-        public System.Collections.Generic.Dictionary<int, Constants.Outpost> outposts;
-        public System.Collections.Generic.Dictionary<int, Constants.AvatarItem> avatarItems;
-        public System.Collections.Generic.Dictionary<int, Constants.TownDecoration> townDecorations;
-        public System.Collections.Generic.Dictionary<int, System.Collections.Generic.Dictionary<string, int>> townMapLoot;
+        public Dictionary<string, Constants.TradeWare> tradeWares;
+        public Dictionary<int, Constants.Outpost> outposts;
+        public Dictionary<int, Constants.AvatarItem> avatarItems;
+        public Dictionary<int, Constants.TownDecoration> townDecorations;
+        public Dictionary<int, Dictionary<string, int>> townMapLoot;
         public int[] challengeRanks;
         public int[][] challengeUnits;
         public int[] challengeRankPoints;
-        public System.Collections.Generic.Dictionary<string, int>[] challengeAwards;
+        public Dictionary<string, int>[] challengeAwards;
         public Constants.PaymentItem[] paymentItems;
         /// <summary>
         /// The file name includes the app version, so a cache written by another build is not
         /// loaded.
         /// </summary>
-        private static readonly string SERIALIZATION_FILE = string.Concat("constants-", App.APP_VERSION, ".data");
+        private static readonly string SERIALIZATION_FILE = "constants-" + App.APP_VERSION + ".data";
         private static readonly string ALL_SERIALIZATION_FILES = "constants*.data";
         /// <summary>
         /// Both arrays fix the display order of battleUnits and defenseUnits. Entry i of each forms
@@ -38,49 +41,47 @@ namespace drataVio.models {
         /// </summary>
         private static readonly string[] _battleUnits = new string[]{"trooper", "engineer", "support", "assault", "recon", "specops"};
         private static readonly string[] _defenseUnits = new string[]{"trooper2", "gunner", "support2", "assault2", "sniper", "response"};
-        private static readonly System.Collections.Generic.Dictionary<string, string> _battleUnit2defenseUnit = new System.Collections.Generic.Dictionary<string, string>(){{ "trooper", "trooper2" }, { "engineer", "gunner" }, { "support", "support2" }, { "assault", "assault2" }, { "recon", "sniper" }, { "specops", "response" }};
-        private static readonly System.Collections.Generic.Dictionary<string, string> _defenseUnit2battleUnit = new System.Collections.Generic.Dictionary<string, string>(){{ "trooper2", "trooper" }, { "gunner", "engineer" }, { "support2", "support" }, { "assault2", "assault" }, { "sniper", "recon" }, { "response", "specops" }};
-        public Constants() {
-        }
+        private static readonly Dictionary<string, string> _battleUnit2defenseUnit = new Dictionary<string, string>(){{ "trooper", "trooper2" }, { "engineer", "gunner" }, { "support", "support2" }, { "assault", "assault2" }, { "recon", "sniper" }, { "specops", "response" }};
+        private static readonly Dictionary<string, string> _defenseUnit2battleUnit = new Dictionary<string, string>(){{ "trooper2", "trooper" }, { "gunner", "engineer" }, { "support2", "support" }, { "assault2", "assault" }, { "sniper", "recon" }, { "response", "specops" }};
         public override Models.Types type {
             get {
                 return Models.Types.con;
             }
         }
-        [Newtonsoft.Json.JsonIgnoreAttribute]
-        public System.Collections.Generic.Dictionary<string, string> battleUnit2defenseUnit {
+        [Newtonsoft.Json.JsonIgnore]
+        public Dictionary<string, string> battleUnit2defenseUnit {
             get {
                 return _battleUnit2defenseUnit;
             }
         }
-        [Newtonsoft.Json.JsonIgnoreAttribute]
-        public System.Collections.Generic.Dictionary<string, string> defenseUnit2battleUnit {
+        [Newtonsoft.Json.JsonIgnore]
+        public Dictionary<string, string> defenseUnit2battleUnit {
             get {
                 return _defenseUnit2battleUnit;
             }
         }
-        [Newtonsoft.Json.JsonIgnoreAttribute]
+        [Newtonsoft.Json.JsonIgnore]
         public Constants.Unit[] battleUnits {
             get;
             internal set;
         }
-        [Newtonsoft.Json.JsonIgnoreAttribute]
+        [Newtonsoft.Json.JsonIgnore]
         public Constants.Unit[] defenseUnits {
             get;
             internal set;
         }
-        [Newtonsoft.Json.JsonIgnoreAttribute]
+        [Newtonsoft.Json.JsonIgnore]
         public UnityEngine.Sprite[] groupMemberStatusIcons {
             get;
             internal set;
         }
-        [Newtonsoft.Json.JsonIgnoreAttribute]
-        public System.Collections.Generic.Dictionary<int, UnityEngine.Sprite> rankIcons {
+        [Newtonsoft.Json.JsonIgnore]
+        public Dictionary<int, UnityEngine.Sprite> rankIcons {
             get;
             internal set;
         }
-        [Newtonsoft.Json.JsonIgnoreAttribute]
-        public System.Collections.Generic.Dictionary<string, UnityEngine.Sprite> effectIcons {
+        [Newtonsoft.Json.JsonIgnore]
+        public Dictionary<string, UnityEngine.Sprite> effectIcons {
             get;
             internal set;
         }
@@ -89,11 +90,11 @@ namespace drataVio.models {
         /// MaybeUpdate will ignore it.
         /// </summary>
         public static Constants TryReadFromFile() {
-            Constants a = new drataVio.core.FileSerializer<Constants>().Load(SERIALIZATION_FILE);
-            if (a == null) {
+            Constants constants = new drataVio.core.FileSerializer<Constants>().Load(SERIALIZATION_FILE);
+            if (constants == null) {
                 return new Constants();
             }
-            return a;
+            return constants;
         }
         public void SaveToFile() {
             // The wildcard pattern lets the serializer handle constants files other than the
@@ -110,77 +111,65 @@ namespace drataVio.models {
         /// Rebuilds the ordered unit arrays after JSON load. Join keeps the order of the type lists
         /// and silently skips types missing from units.
         /// </summary>
-        [System.Runtime.Serialization.OnDeserializedAttribute]
+        [System.Runtime.Serialization.OnDeserialized]
         private void OnDeserialized(System.Runtime.Serialization.StreamingContext ctx) {
-            battleUnits = System.Linq.Enumerable.ToArray<Constants.Unit>(System.Linq.Enumerable.Join<string, Constants.Unit, string, Constants.Unit>((System.Collections.Generic.IEnumerable<string>)_battleUnits, (System.Collections.Generic.IEnumerable<Constants.Unit>)units.Values, new System.Func<string, string>((string type) => {
-                return type;
-            } ), new System.Func<Constants.Unit, string>((Constants.Unit u) => {
-                return u.type;
-            } ), new System.Func<string, Constants.Unit, Constants.Unit>((string type, Constants.Unit u) => {
-                return u;
-            } )));
-            defenseUnits = System.Linq.Enumerable.ToArray<Constants.Unit>(System.Linq.Enumerable.Join<string, Constants.Unit, string, Constants.Unit>((System.Collections.Generic.IEnumerable<string>)_defenseUnits, (System.Collections.Generic.IEnumerable<Constants.Unit>)units.Values, new System.Func<string, string>((string type) => {
-                return type;
-            } ), new System.Func<Constants.Unit, string>((Constants.Unit u) => {
-                return u.type;
-            } ), new System.Func<string, Constants.Unit, Constants.Unit>((string type, Constants.Unit u) => {
-                return u;
-            } )));
+            battleUnits = _battleUnits.Join(units.Values, type => type, u => u.type, (type, u) => u).ToArray();
+            defenseUnits = _defenseUnits.Join(units.Values, type => type, u => u.type, (type, u) => u).ToArray();
         }
         /// <summary>
         /// Must run after deserialization and after ResourceHolder is filled. Any sprite key that
         /// has no matching constant throws KeyNotFoundException.
         /// </summary>
         public void InitializeResources() {
-            foreach (System.Collections.Generic.KeyValuePair<string, UnityEngine.Sprite> a in global::scene.ResourceHolder.unitIconsNamed) {
-                units[a.Key].typeIcon = a.Value;
+            foreach (KeyValuePair<string, UnityEngine.Sprite> unitIcon in global::scene.ResourceHolder.unitIconsNamed) {
+                units[unitIcon.Key].typeIcon = unitIcon.Value;
                 // The defense counterpart shares the icon of its battle unit, so every key in
                 // unitIconsNamed must be a battle unit type.
-                units[_battleUnit2defenseUnit[a.Key]].typeIcon = a.Value;
+                units[_battleUnit2defenseUnit[unitIcon.Key]].typeIcon = unitIcon.Value;
             }
-            foreach (System.Collections.Generic.KeyValuePair<string, UnityEngine.Sprite> d in global::scene.ResourceHolder.buildingsNamed) {
-                buildings[d.Key].image = d.Value;
-                string f = buildings[d.Key].resource;
-                if (!string.IsNullOrEmpty(f)) {
+            foreach (KeyValuePair<string, UnityEngine.Sprite> buildingImage in global::scene.ResourceHolder.buildingsNamed) {
+                buildings[buildingImage.Key].image = buildingImage.Value;
+                string resource = buildings[buildingImage.Key].resource;
+                if (!string.IsNullOrEmpty(resource)) {
                     // Production buildings show the resource icon and its "Depot" variant, storage
                     // buildings only the depot. Other classes use the icon named after the
                     // building.
-                    if (buildings[d.Key].clazz == "production") {
-                        buildings[d.Key].primaryEffectIcon = global::scene.ResourceHolder.resourcesNamed[f];
-                        buildings[d.Key].secondaryEffectIcon = global::scene.ResourceHolder.resourcesNamed[f + "Depot"];
-                    } else if (buildings[d.Key].clazz == "storage") {
-                        buildings[d.Key].primaryEffectIcon = global::scene.ResourceHolder.resourcesNamed[f + "Depot"];
+                    if (buildings[buildingImage.Key].clazz == "production") {
+                        buildings[buildingImage.Key].primaryEffectIcon = global::scene.ResourceHolder.resourcesNamed[resource];
+                        buildings[buildingImage.Key].secondaryEffectIcon = global::scene.ResourceHolder.resourcesNamed[resource + "Depot"];
+                    } else if (buildings[buildingImage.Key].clazz == "storage") {
+                        buildings[buildingImage.Key].primaryEffectIcon = global::scene.ResourceHolder.resourcesNamed[resource + "Depot"];
                     } else {
-                        buildings[d.Key].primaryEffectIcon = global::scene.ResourceHolder.resourcesNamed[d.Key];
+                        buildings[buildingImage.Key].primaryEffectIcon = global::scene.ResourceHolder.resourcesNamed[buildingImage.Key];
                     }
                 }
             }
-            foreach (Constants.Building g in buildings.Values) {
-                g.icon = global::scene.ResourceHolder.buildingIconsNamed[g.type];
+            foreach (Constants.Building building in buildings.Values) {
+                building.icon = global::scene.ResourceHolder.buildingIconsNamed[building.type];
             }
-            rankIcons = new System.Collections.Generic.Dictionary<int, UnityEngine.Sprite>(global::scene.ResourceHolder.ranksNamed.Count);
-            foreach (System.Collections.Generic.KeyValuePair<int, UnityEngine.Sprite> k in global::scene.ResourceHolder.ranksNamed) {
-                rankIcons.Add(k.Key, k.Value);
+            rankIcons = new Dictionary<int, UnityEngine.Sprite>(global::scene.ResourceHolder.ranksNamed.Count);
+            foreach (KeyValuePair<int, UnityEngine.Sprite> rankIcon in global::scene.ResourceHolder.ranksNamed) {
+                rankIcons.Add(rankIcon.Key, rankIcon.Value);
             }
             // Sets the battle unit icons again; this repeats the first loop and leaves defense
             // units unchanged.
-            foreach (System.Collections.Generic.KeyValuePair<string, UnityEngine.Sprite> m in global::scene.ResourceHolder.unitIconsNamed) {
-                units[m.Key].typeIcon = m.Value;
+            foreach (KeyValuePair<string, UnityEngine.Sprite> unitIcon in global::scene.ResourceHolder.unitIconsNamed) {
+                units[unitIcon.Key].typeIcon = unitIcon.Value;
             }
-            foreach (System.Collections.Generic.KeyValuePair<string, UnityEngine.Sprite> p in global::scene.ResourceHolder.boosterIconsNamed) {
-                boosterItems[p.Key].icon = p.Value;
+            foreach (KeyValuePair<string, UnityEngine.Sprite> boosterIcon in global::scene.ResourceHolder.boosterIconsNamed) {
+                boosterItems[boosterIcon.Key].icon = boosterIcon.Value;
             }
             // Index order is online, offline, applicant; callers index this array by that status.
             groupMemberStatusIcons = new UnityEngine.Sprite[]{global::scene.ResourceHolder.groupMemberStatusNamed["online"], global::scene.ResourceHolder.groupMemberStatusNamed["offline"], global::scene.ResourceHolder.groupMemberStatusNamed["applicant"]};
-            foreach (Constants.PremiumItem r in premiumItems.Values) {
-                r.icon = global::scene.ResourceHolder.premiumIconsNamed[r.type];
+            foreach (Constants.PremiumItem premiumItem in premiumItems.Values) {
+                premiumItem.icon = global::scene.ResourceHolder.premiumIconsNamed[premiumItem.type];
             }
-            foreach (Constants.DurationItem t in durationItems.Values) {
-                t.icon = global::scene.ResourceHolder.durationIconsNamed[t.type];
+            foreach (Constants.DurationItem durationItem in durationItems.Values) {
+                durationItem.icon = global::scene.ResourceHolder.durationIconsNamed[durationItem.type];
             }
-            foreach (Constants.SkinItem v in skinItems.Values) {
-                v.image = global::scene.ResourceHolder.skinImagesNamed[v.type];
-                v.icon = global::scene.ResourceHolder.skinIconsNamed[v.type];
+            foreach (Constants.SkinItem skinItem in skinItems.Values) {
+                skinItem.image = global::scene.ResourceHolder.skinImagesNamed[skinItem.type];
+                skinItem.icon = global::scene.ResourceHolder.skinIconsNamed[skinItem.type];
             }
         }
         [System.Serializable]
@@ -217,15 +206,12 @@ namespace drataVio.models {
             public string androidAppStore;
             public string iosAppStore;
             public string wpAppStore;
-            public Game() {
-            }
-            [Newtonsoft.Json.JsonIgnoreAttribute]
+            [Newtonsoft.Json.JsonIgnore]
             public string storeUrl {
                 // Any platform other than Android gets the iOS store link, including wpAppStore
                 // platforms.
                 get {
-                    UnityEngine.RuntimePlatform a = UnityEngine.Application.platform;
-                    if (a == UnityEngine.RuntimePlatform.Android) {
+                    if (UnityEngine.Application.platform == UnityEngine.RuntimePlatform.Android) {
                         return androidAppStore;
                     }
                     return iosAppStore;
@@ -238,24 +224,22 @@ namespace drataVio.models {
             public int maxLevel;
             public string clazz = string.Empty;
             public string resource = string.Empty;
-            public Building() {
-            }
-            [Newtonsoft.Json.JsonIgnoreAttribute]
+            [Newtonsoft.Json.JsonIgnore]
             public UnityEngine.Sprite image {
                 get;
                 internal set;
             }
-            [Newtonsoft.Json.JsonIgnoreAttribute]
+            [Newtonsoft.Json.JsonIgnore]
             public UnityEngine.Sprite icon {
                 get;
                 internal set;
             }
-            [Newtonsoft.Json.JsonIgnoreAttribute]
+            [Newtonsoft.Json.JsonIgnore]
             public UnityEngine.Sprite primaryEffectIcon {
                 get;
                 internal set;
             }
-            [Newtonsoft.Json.JsonIgnoreAttribute]
+            [Newtonsoft.Json.JsonIgnore]
             public UnityEngine.Sprite secondaryEffectIcon {
                 get;
                 internal set;
@@ -269,15 +253,13 @@ namespace drataVio.models {
             public int mainLevel;
             public int duration;
             public int health;
-            public System.Collections.Generic.Dictionary<string, int> power;
-            public Unit() {
-            }
-            [Newtonsoft.Json.JsonIgnoreAttribute]
+            public Dictionary<string, int> power;
+            [Newtonsoft.Json.JsonIgnore]
             public UnityEngine.Sprite typeIcon {
                 get;
                 internal set;
             }
-            [Newtonsoft.Json.JsonIgnoreAttribute]
+            [Newtonsoft.Json.JsonIgnore]
             public UnityEngine.Sprite image {
                 get;
                 internal set;
@@ -307,8 +289,6 @@ namespace drataVio.models {
             public int[] stages;
             public int[] scores;
             public int[] coinRewards;
-            public Achievement() {
-            }
             public string GetTitle() {
                 return Models.i18n.Get("acv_" + acvID + "_title");
             }
@@ -317,31 +297,29 @@ namespace drataVio.models {
             /// value is preferred over the generic one.
             /// </summary>
             public string GetDescription(int stage) {
-                string a = "acv_" + acvID + "_text";
+                string key = "acv_" + acvID + "_text";
                 if (stage < 1) {
                     stage = 1;
                 }
                 if (stage > stages.Length) {
                     stage = stages.Length;
                 }
-                int b = stages[stage - 1];
-                string d = b.ToString("N0");
-                string e = Models.i18n.TryGet(a + "_" + b, new object[]{"stageNum", d});
-                return e ?? Models.i18n.Get(a, new object[]{"stageNum", d});
+                int stageValue = stages[stage - 1];
+                string stageNum = stageValue.ToString("N0");
+                string text = Models.i18n.TryGet(key + "_" + stageValue, "stageNum", stageNum);
+                return text ?? Models.i18n.Get(key, "stageNum", stageNum);
             }
             public int GetReward(int stage) {
                 // A single entry applies to every stage. Otherwise the index is the stage itself,
                 // not stage-1 as in GetDescription.
-                int a = coinRewards.Length == 1 ? coinRewards[0] : coinRewards[stage];
-                return a;
+                return coinRewards.Length == 1 ? coinRewards[0] : coinRewards[stage];
             }
             public int GetScore(int stage) {
-                int a = scores.Length == 1 ? scores[0] : scores[stage];
-                return a;
+                return scores.Length == 1 ? scores[0] : scores[stage];
             }
             public string GetScoreText(int stage) {
-                int a = GetScore(stage);
-                return a.ToString("N0") + " " + (a == 1 ? Models.i18n.Get("acv.points.sg") : Models.i18n.Get("acv.points.pl"));
+                int score = GetScore(stage);
+                return score.ToString("N0") + " " + (score == 1 ? Models.i18n.Get("acv.points.sg") : Models.i18n.Get("acv.points.pl"));
             }
             public UnityEngine.Sprite GetIcon() {
                 return global::scene.ResourceHolder.achievementsNamed[acvID];
@@ -354,8 +332,6 @@ namespace drataVio.models {
             public bool isDaily;
             public int trackSort;
             public Constants.Quest.QuestReward reward;
-            public Quest() {
-            }
             public string GetTitle() {
                 return Models.i18n.Get("quest." + questID);
             }
@@ -366,28 +342,24 @@ namespace drataVio.models {
                 public string clazz;
                 public string type;
                 public float amount;
-                public QuestReward() {
-                }
             }
         }
         public sealed class SkinItem {
             public string type;
             public int coin;
-            public System.Collections.Generic.Dictionary<string, double> effects;
+            public Dictionary<string, double> effects;
             public int sort;
-            public SkinItem() {
-            }
-            [Newtonsoft.Json.JsonIgnoreAttribute]
-            public System.Collections.Generic.Dictionary<string, UnityEngine.Sprite> effectIcons {
+            [Newtonsoft.Json.JsonIgnore]
+            public Dictionary<string, UnityEngine.Sprite> effectIcons {
                 get;
                 internal set;
             }
-            [Newtonsoft.Json.JsonIgnoreAttribute]
+            [Newtonsoft.Json.JsonIgnore]
             public UnityEngine.Sprite image {
                 get;
                 internal set;
             }
-            [Newtonsoft.Json.JsonIgnoreAttribute]
+            [Newtonsoft.Json.JsonIgnore]
             public UnityEngine.Sprite icon {
                 get;
                 internal set;
@@ -397,22 +369,20 @@ namespace drataVio.models {
             public string type;
             public int charges;
             public int coin;
-            public System.Collections.Generic.Dictionary<string, double> effects;
-            public BoosterItem() {
-            }
-            [Newtonsoft.Json.JsonIgnoreAttribute]
+            public Dictionary<string, double> effects;
+            [Newtonsoft.Json.JsonIgnore]
             public string title {
                 get {
                     return Models.i18n.Get("booster_" + type + "_title");
                 }
             }
-            [Newtonsoft.Json.JsonIgnoreAttribute]
+            [Newtonsoft.Json.JsonIgnore]
             public string description {
                 get {
                     return Models.i18n.Get("booster_" + type + "_description");
                 }
             }
-            [Newtonsoft.Json.JsonIgnoreAttribute]
+            [Newtonsoft.Json.JsonIgnore]
             public UnityEngine.Sprite icon {
                 get;
                 internal set;
@@ -421,11 +391,9 @@ namespace drataVio.models {
         public sealed class PremiumItem {
             public string type;
             public int coin;
-            public System.Collections.Generic.Dictionary<string, double> effects;
+            public Dictionary<string, double> effects;
             public int sort;
-            public PremiumItem() {
-            }
-            [Newtonsoft.Json.JsonIgnoreAttribute]
+            [Newtonsoft.Json.JsonIgnore]
             public UnityEngine.Sprite icon {
                 get;
                 internal set;
@@ -436,9 +404,7 @@ namespace drataVio.models {
             public int duration;
             public int coin;
             public int sort;
-            public DurationItem() {
-            }
-            [Newtonsoft.Json.JsonIgnoreAttribute]
+            [Newtonsoft.Json.JsonIgnore]
             public UnityEngine.Sprite icon {
                 get;
                 internal set;
@@ -447,23 +413,17 @@ namespace drataVio.models {
         public sealed class UnitPosition {
             public int position;
             public double effectValue;
-            public UnitPosition() {
-            }
         }
         public sealed class TradeWare {
             public int risk;
             public int revenue;
             public double average;
-            public TradeWare() {
-            }
         }
         public class Outpost {
             public int outpostID;
             public string name;
             public int duration;
             public int speed;
-            public Outpost() {
-            }
         }
         public class AvatarItem {
             public int id;
@@ -472,10 +432,8 @@ namespace drataVio.models {
             public int slotID;
             public string name;
             public int price;
-            public System.Nullable<System.DateTime> dtStart;
-            public System.Nullable<System.DateTime> dtEnd;
-            public AvatarItem() {
-            }
+            public System.DateTime? dtStart;
+            public System.DateTime? dtEnd;
             public bool Equals(Constants.AvatarItem item) {
                 return id == item.id;
             }
@@ -513,22 +471,18 @@ namespace drataVio.models {
             public int position;
             public string currency;
             public int price;
-            public System.Collections.Generic.Dictionary<string, int> wares;
-            public TownDecoration() {
-            }
+            public Dictionary<string, int> wares;
             public string GetName() {
                 return Models.i18n.Get("townDecoration_" + id + "_name");
             }
         }
         public class PaymentItem {
             public string productID;
-            public System.Collections.Generic.Dictionary<string, string> prices;
-            public PaymentItem() {
-            }
+            public Dictionary<string, string> prices;
             public string GetPriceByCurrency(string currency) {
-                string a;
+                string price;
                 // Falls back to the USD price; throws if USD is also missing.
-                return prices.TryGetValue(currency, out a) ? a : prices["USD"];
+                return prices.TryGetValue(currency, out price) ? price : prices["USD"];
             }
         }
         /// <summary>

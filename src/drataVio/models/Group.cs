@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 namespace drataVio.models {
     /// <summary>
     /// The player's own group. Rights and member counts gate the group war actions below.
@@ -15,8 +17,6 @@ namespace drataVio.models {
         public Group.GroupWarRegistration groupWarRegistration;
         public Group.GroupWar groupWar;
         public Group.Rights userRights;
-        public Group() {
-        }
         public override Models.Types type {
             get {
                 return Models.Types.group;
@@ -31,7 +31,7 @@ namespace drataVio.models {
             set;
         }
         public void Accept(drataVio.models.profiles.IProfileView view) {
-            view.Visit((drataVio.models.profiles.IGroupProfile)this);
+            view.Visit(this);
         }
         public int groupID {
             get;
@@ -53,7 +53,7 @@ namespace drataVio.models {
             get;
             set;
         }
-        public System.Collections.Generic.Dictionary<int, Group.Member> members {
+        public Dictionary<int, Group.Member> members {
             get;
             set;
         }
@@ -91,14 +91,13 @@ namespace drataVio.models {
             return (userRights & right) == right;
         }
         public bool CanRegisterForGroupWar() {
-            // The 3 matches GroupWar.MIN_MEMBERS.
-            return numMembers >= 3 && HasUserRight(Group.Rights.QUEUE_WAR);
+            return numMembers >= Group.GroupWar.MIN_MEMBERS && HasUserRight(Group.Rights.QUEUE_WAR);
         }
         public bool CanUnregisterFromGroupWar() {
             return HasUserRight(Group.Rights.QUEUE_WAR);
         }
         public class MemberStats {
-            public System.Nullable<System.DateTime> lastOnline;
+            public System.DateTime? lastOnline;
             public int numWars;
             public int numSectors;
             public int numBest;
@@ -106,16 +105,12 @@ namespace drataVio.models {
             public int numActive;
             public int offensiveUnits;
             public int defensiveUnits;
-            public MemberStats() {
-            }
         }
         public class Member : drataVio.models.profiles.UserProfile {
             public bool online;
             public bool applicant;
-            public System.Nullable<System.DateTime> dtJoin;
+            public System.DateTime? dtJoin;
             public Group.MemberStats stats;
-            public Member() {
-            }
             /// <summary>
             /// A groupRank of 1 is the boss and 2 is the vice.
             /// </summary>
@@ -132,14 +127,10 @@ namespace drataVio.models {
         }
         public sealed class Applicant : drataVio.models.profiles.UserProfile {
             public string message;
-            public Applicant() {
-            }
         }
         public class GroupWarRegistration {
             public drataVio.models.profiles.IUserProfile member;
             public System.DateTime dt;
-            public GroupWarRegistration() {
-            }
         }
         public class GroupWar {
             public const int MIN_MEMBERS = 3;
@@ -149,9 +140,7 @@ namespace drataVio.models {
             public int points;
             public int opponentPoints;
             public Group.GroupWar.Sector[] sectors;
-            public GroupWar() {
-            }
-            [Newtonsoft.Json.JsonIgnoreAttribute]
+            [Newtonsoft.Json.JsonIgnore]
             public System.DateTime dtEnd {
                 get {
                     // The end is derived from the server constant and is not stored, so it follows
@@ -164,12 +153,10 @@ namespace drataVio.models {
                 public drataVio.models.profiles.IProfile owner;
                 public string skin;
                 public int points;
-                public System.Collections.Generic.Dictionary<string, int> units;
-                public System.Collections.Generic.Dictionary<string, int> positions;
-                public System.Nullable<System.DateTime> dtBattleEnd;
+                public Dictionary<string, int> units;
+                public Dictionary<string, int> positions;
+                public System.DateTime? dtBattleEnd;
                 public System.DateTime dtConquer;
-                public Sector() {
-                }
                 /// <summary>
                 /// Counts as active only while the battle end time lies in the future and the map
                 /// also lists the sector as an active battle.
@@ -189,8 +176,8 @@ namespace drataVio.models {
         /// Bit flags that can be combined. Values must stay powers of two to keep HasUserRight
         /// correct.
         /// </summary>
-        [System.FlagsAttribute]
-        public enum Rights : int {
+        [System.Flags]
+        public enum Rights {
             NONE = 0,
             WRITE_MAIL = 1,
             QUEUE_WAR = 2,

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 namespace drataVio.models.chat {
     /// <summary>
     /// Singleton that keeps a bounded history per channel and relays incoming server chat messages
@@ -12,12 +14,12 @@ namespace drataVio.models.chat {
         /// Only the "global" and "group" channels exist. Any other type, including CHANNEL_NONE,
         /// makes GetChannel throw ArgumentException.
         /// </summary>
-        private System.Collections.Generic.Dictionary<string, ChatHistory> channels = new System.Collections.Generic.Dictionary<string, ChatHistory>(){{ "global", new ChatHistory() }, { "group", new ChatHistory() }};
+        private Dictionary<string, ChatHistory> channels = new Dictionary<string, ChatHistory>(){{ "global", new ChatHistory() }, { "group", new ChatHistory() }};
         public delegate void OnChatMessageBroadcast(Message msg);
         private Chat() {
             // The server subscription is made once, in the constructor. Init throws on a second
             // call, so the handler is never attached twice.
-            drataVio.core.serverEvent.ChatMessageEvent.On += new drataVio.core.serverEvent.ChatMessageEvent.OnChatMessageEventDelegate(OnChatMessage);
+            drataVio.core.serverEvent.ChatMessageEvent.On += OnChatMessage;
         }
         public static event Chat.OnChatMessageBroadcast OnBroadcast;
         public static void Init() {
@@ -36,7 +38,7 @@ namespace drataVio.models.chat {
         }
         private void Broadcast(Message msg) {
             if (OnBroadcast != null) {
-                OnBroadcast.Invoke(msg);
+                OnBroadcast(msg);
             }
         }
         private void AddMessage(string type, Message msg) {
@@ -46,7 +48,7 @@ namespace drataVio.models.chat {
         /// A msgNum of -1 returns the whole history; any other value takes that many of the newest
         /// messages.
         /// </summary>
-        public static System.Collections.Generic.IEnumerable<Message> GetChannelMessages(string type, int msgNum = -1) {
+        public static IEnumerable<Message> GetChannelMessages(string type, int msgNum = -1) {
             if (msgNum == -1) {
                 return GetChannel(type).GetAllMessages();
             }
@@ -65,11 +67,11 @@ namespace drataVio.models.chat {
             if (_instance == null) {
                 throw new System.InvalidOperationException("instance is null");
             }
-            ChatHistory a;
-            if (!_instance.channels.TryGetValue(type, out a)) {
+            ChatHistory channel;
+            if (!_instance.channels.TryGetValue(type, out channel)) {
                 throw new System.ArgumentException("chat channel " + type + " doesn't exist");
             }
-            return a;
+            return channel;
         }
     }
 }
